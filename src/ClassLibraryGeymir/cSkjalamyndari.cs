@@ -661,7 +661,7 @@ namespace ClassLibraryGeymir
             System.Net.NetworkInformation.Ping pingVefur = new System.Net.NetworkInformation.Ping();
             string strConntStringVefur = string.Empty;
             if (!bVefur) {
-                strConntStringVefur = "server=localhost;user id=root;Password=YOUR_PASSWORD;persist security info=True;database=geymsluskrá;allow user variables=True;character set=utf8";
+                strConntStringVefur = ClassLibraryGeymir.Properties.Settings.Default.connStrLocal;
             }
             DataSet dataset = new DataSet();
 

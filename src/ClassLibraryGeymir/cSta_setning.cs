@@ -303,7 +303,7 @@ namespace ClassLibraryGeymir
         public static void skraAdgerd(string strAuðkenni, string strHilla, string strHeiti, string strBreidd, string strAðgerð, string strSkjalamyndari, string strSkjalaflokkur, string strAthugsemdir, string strStaða)
         {
             string statement = "";
-            using (MySqlConnection conn = new MySqlConnection("server=localhost;user id=root;Password=PASSWORD_PLACEHOLDER;persist security info=True;database=geymsluskrá;allow user variables=True;character set=utf8"))
+            using (MySqlConnection conn = new MySqlConnection(ClassLibraryGeymir.Properties.Settings.Default.connStrLocal))
             {
                 conn.Open();
                 using (MySqlCommand cmd = new MySqlCommand(statement, conn))
@@ -331,7 +331,7 @@ namespace ClassLibraryGeymir
         public static void eydaAdgerd(string strAuðkenni, string strHilla)
         {
             string statement = "";
-            using (MySqlConnection conn = new MySqlConnection("server=localhost;user id=root;Password=PASSWORD_PLACEHOLDER;persist security info=True;database=geymsluskrá;allow user variables=True;character set=utf8"))
+            using (MySqlConnection conn = new MySqlConnection(ClassLibraryGeymir.Properties.Settings.Default.connStrLocal))
             {
                 conn.Open();
                 using (MySqlCommand cmd = new MySqlCommand(statement, conn))
@@ -351,7 +351,7 @@ namespace ClassLibraryGeymir
         public static void eydaAdgerdHillu(string strHilla)
         {
             string statement = "";
-            using (MySqlConnection conn = new MySqlConnection("server=localhost;user id=root;Password=PASSWORD_PLACEHOLDER;persist security info=True;database=geymsluskrá;allow user variables=True;character set=utf8"))
+            using (MySqlConnection conn = new MySqlConnection(ClassLibraryGeymir.Properties.Settings.Default.connStrLocal))
             {
                 conn.Open();
                 using (MySqlCommand cmd = new MySqlCommand(statement, conn))
@@ -370,7 +370,7 @@ namespace ClassLibraryGeymir
         public static void eydaAdgerdHilluOllu()
         {
             string statement = "";
-            using (MySqlConnection conn = new MySqlConnection("server=localhost;user id=root;Password=PASSWORD_PLACEHOLDER;persist security info=True;database=geymsluskrá;allow user variables=True;character set=utf8"))
+            using (MySqlConnection conn = new MySqlConnection(ClassLibraryGeymir.Properties.Settings.Default.connStrLocal))
             {
                 conn.Open();
                 using (MySqlCommand cmd = new MySqlCommand(statement, conn))
@@ -387,7 +387,7 @@ namespace ClassLibraryGeymir
         public static void uppfaeraAðgerð(string strAuðkenni, string strHilla, string strAðgerð)
         {
             string statement = "";
-            using (MySqlConnection conn = new MySqlConnection("server=localhost;user id=root;Password=PASSWORD_PLACEHOLDER;persist security info=True;database=geymsluskrá;allow user variables=True;character set=utf8"))
+            using (MySqlConnection conn = new MySqlConnection(ClassLibraryGeymir.Properties.Settings.Default.connStrLocal))
             {
                 conn.Open();
                 using (MySqlCommand cmd = new MySqlCommand(statement, conn))
@@ -408,7 +408,7 @@ namespace ClassLibraryGeymir
         public static void uppfæraVantarKassaIhillu(string strAuðkenni, string strVantar)
         {
             string statement = "";
-            using (MySqlConnection conn = new MySqlConnection("server=localhost;user id=root;Password=PASSWORD_PLACEHOLDER;persist security info=True;database=geymsluskrá;allow user variables=True;character set=utf8"))
+            using (MySqlConnection conn = new MySqlConnection(ClassLibraryGeymir.Properties.Settings.Default.connStrLocal))
             {
                 conn.Open();
                 using (MySqlCommand cmd = new MySqlCommand(statement, conn))
@@ -430,7 +430,7 @@ namespace ClassLibraryGeymir
             string preStatement = string.Format("SELECT id, auðkenni, skjalaflokkur, skjalamyndari as heiti_skjalamyndara, "
                                                 + " hilla, aðgerð, Athugasemdir, breidd, staðaEkkiSkrad FROM adgerdir_offline a");                             
 
-            DataSet dsDataSet = MySqlHelper.ExecuteDataset("server=localhost;user id=root;Password=PASSWORD_PLACEHOLDER;persist security info=True;database=geymsluskrá;allow user variables=True;character set=utf8", preStatement);
+            DataSet dsDataSet = MySqlHelper.ExecuteDataset(ClassLibraryGeymir.Properties.Settings.Default.connStrLocal, preStatement);
 
             return dsDataSet.Tables[0].Copy();
         }
@@ -440,7 +440,7 @@ namespace ClassLibraryGeymir
             string preStatement = "SELECT id, auðkenni, skjalaflokkur, skjalamyndari as heiti_skjalamyndara, "
                                                 + " hilla, aðgerð, Athugasemdir FROM adgerdir_offline a where hilla = @hilla";
 
-            DataSet dsDataSet = MySqlHelper.ExecuteDataset("server=localhost;user id=root;Password=PASSWORD_PLACEHOLDER;persist security info=True;database=geymsluskrá;allow user variables=True;character set=utf8", preStatement, new MySqlParameter("@hilla", strHilla));
+            DataSet dsDataSet = MySqlHelper.ExecuteDataset(ClassLibraryGeymir.Properties.Settings.Default.connStrLocal, preStatement, new MySqlParameter("@hilla", strHilla));
 
             return dsDataSet.Tables[0].Copy();
         }
@@ -450,7 +450,7 @@ namespace ClassLibraryGeymir
             string preStatement = "SELECT id, auðkenni, skjalaflokkur, skjalamyndari as heiti_skjalamyndara, "
                                                 + " hilla, aðgerð, breidd, Athugasemdir FROM adgerdir_offline a where hilla = @hilla";
 
-            DataSet dsDataSet = MySqlHelper.ExecuteDataset("server=localhost;user id=root;Password=PASSWORD_PLACEHOLDER;persist security info=True;database=geymsluskrá;allow user variables=True;character set=utf8", preStatement, new MySqlParameter("@hilla", strHilla));
+            DataSet dsDataSet = MySqlHelper.ExecuteDataset(ClassLibraryGeymir.Properties.Settings.Default.connStrLocal, preStatement, new MySqlParameter("@hilla", strHilla));
 
             return dsDataSet.Tables[0].Copy();
         }
@@ -458,7 +458,7 @@ namespace ClassLibraryGeymir
         public static void uppfæraLaustPlassHillu(string strHilla, int iBreidd)
         {
             string statement = "";
-            using (MySqlConnection conn = new MySqlConnection("server=localhost;user id=root;Password=PASSWORD_PLACEHOLDER;persist security info=True;database=geymsluskrá;allow user variables=True;character set=utf8"))
+            using (MySqlConnection conn = new MySqlConnection(ClassLibraryGeymir.Properties.Settings.Default.connStrLocal))
             {
                 conn.Open();
                 using (MySqlCommand cmd = new MySqlCommand(statement, conn))
@@ -481,7 +481,7 @@ namespace ClassLibraryGeymir
 
             string preStatement = "SELECT breidd  FROM adgerdir_offline a where hilla = @hilla";
             
-            iLaustPlass = Convert.ToInt32(MySqlHelper.ExecuteScalar("server=localhost;user id=root;Password=PASSWORD_PLACEHOLDER;persist security info=True;database=geymsluskrá;allow user variables=True;character set=utf8", preStatement, new MySqlParameter("@hilla", strHilla)));
+            iLaustPlass = Convert.ToInt32(MySqlHelper.ExecuteScalar(ClassLibraryGeymir.Properties.Settings.Default.connStrLocal, preStatement, new MySqlParameter("@hilla", strHilla)));
 
             return iLaustPlass;
         }
@@ -490,7 +490,7 @@ namespace ClassLibraryGeymir
         {
             string preStatement = "SELECT auðkenni, hilla,aðgerð FROM adgerdir_offline a where auðkenni like CONCAT(@auðkenni, '%')";
 
-            DataSet dsDataSet = MySqlHelper.ExecuteDataset("server=localhost;user id=root;Password=PASSWORD_PLACEHOLDER;persist security info=True;database=geymsluskrá;allow user variables=True;character set=utf8", preStatement, new MySqlParameter("@auðkenni", strAuðkenni));
+            DataSet dsDataSet = MySqlHelper.ExecuteDataset(ClassLibraryGeymir.Properties.Settings.Default.connStrLocal, preStatement, new MySqlParameter("@auðkenni", strAuðkenni));
 
             return dsDataSet.Tables[0].Copy();
         }
@@ -499,7 +499,7 @@ namespace ClassLibraryGeymir
         {
             string preStatement = "SELECT auðkenni, hilla,aðgerð FROM adgerdir_offline a where auðkenni like @auðkenni";
 
-            DataSet dsDataSet = MySqlHelper.ExecuteDataset("server=localhost;user id=root;Password=PASSWORD_PLACEHOLDER;persist security info=True;database=geymsluskrá;allow user variables=True;character set=utf8", preStatement, new MySqlParameter("@auðkenni", strAuðkenni));
+            DataSet dsDataSet = MySqlHelper.ExecuteDataset(ClassLibraryGeymir.Properties.Settings.Default.connStrLocal, preStatement, new MySqlParameter("@auðkenni", strAuðkenni));
 
             return dsDataSet.Tables[0].Copy();
         }
@@ -508,7 +508,7 @@ namespace ClassLibraryGeymir
         {
             string preStatement = "SELECT auðkenni, hilla,aðgerð FROM adgerdir_offline a where auðkenni = @auðkenni";
 
-            DataSet dsDataSet = MySqlHelper.ExecuteDataset("server=localhost;user id=root;Password=PASSWORD_PLACEHOLDER;persist security info=True;database=geymsluskrá;allow user variables=True;character set=utf8", preStatement, new MySqlParameter("@auðkenni", strAuðkenni));
+            DataSet dsDataSet = MySqlHelper.ExecuteDataset(ClassLibraryGeymir.Properties.Settings.Default.connStrLocal, preStatement, new MySqlParameter("@auðkenni", strAuðkenni));
 
             return dsDataSet.Tables[0].Copy();
         }
@@ -518,7 +518,7 @@ namespace ClassLibraryGeymir
             string preStatement = string.Format("SELECT distinct hilla, (select count(*) FROM adgerdir_offline where aðgerð = 'Nýtt' AND hilla = a.hilla) as Nýtt"
                                                 + ", (select count(*) FROM adgerdir_offline where aðgerð = 'Eyða'AND hilla = a.hilla) as Eyða, breidd FROM adgerdir_offline a group by hilla;");
 
-            DataSet dsDataSet = MySqlHelper.ExecuteDataset("server=localhost;user id=root;Password=PASSWORD_PLACEHOLDER;persist security info=True;database=geymsluskrá;allow user variables=True;character set=utf8", preStatement);
+            DataSet dsDataSet = MySqlHelper.ExecuteDataset(ClassLibraryGeymir.Properties.Settings.Default.connStrLocal, preStatement);
             
 
             return dsDataSet.Tables[0].Copy();
@@ -528,7 +528,7 @@ namespace ClassLibraryGeymir
         {
             string preStatement = string.Format("SELECT id, heiti, yfirlit_innihald, tímabil FROM `geymsluskrá`.`skráningar` s where tilheyrir_skráningu = {0} order by heiti;", id);
 
-            DataSet dsDataSet = MySqlHelper.ExecuteDataset("server=localhost;user id=root;Password=PASSWORD_PLACEHOLDER;persist security info=True;database=geymsluskrá;allow user variables=True;character set=utf8", preStatement);
+            DataSet dsDataSet = MySqlHelper.ExecuteDataset(ClassLibraryGeymir.Properties.Settings.Default.connStrLocal, preStatement);
             DataTable dtTable = new DataTable();
 
             dtTable = dsDataSet.Tables[0];

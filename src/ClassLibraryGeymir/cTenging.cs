@@ -14,7 +14,7 @@ namespace ClassLibraryGeymir
             
             if (!b)
             {
-                return "server=203.0.113.15;user id=root;Password=YOUR_PASSWORD;persist security info=True;database=geymsluskrá;allow user variables=True;character set=utf8";
+                return ClassLibraryGeymir.Properties.Settings.Default.connStrYtri;
             }
             else
             {
@@ -32,7 +32,7 @@ namespace ClassLibraryGeymir
                 }
                 else if(cNotandi.VirkurNotandi.ID != string.Empty)
                 {
-                    strTengiStreng = "server=203.0.113.15;user id=root;Password=YOUR_PASSWORD;persist security info=True;database=geymsluskrá;allow user variables=True;character set=utf8";
+                    strTengiStreng = ClassLibraryGeymir.Properties.Settings.Default.connStrYtri;
                 }
 
                 return strTengiStreng;
@@ -45,7 +45,7 @@ namespace ClassLibraryGeymir
 
             if (!b)
             {
-                return "server=203.0.113.15;user id=root;Password=YOUR_PASSWORD;persist security info=True;database=geymsluskrá;allow user variables=True;character set=utf8";
+                return ClassLibraryGeymir.Properties.Settings.Default.connStrYtri;
             }
             else
             {
@@ -72,7 +72,7 @@ namespace ClassLibraryGeymir
 
             if (!b)
             {
-                return "server=192.168.165.139;user id=root;Password=YOUR_PASSWORD;persist security info=True;database=geymsluskrá;allow user variables=True;character set=utf8";
+                return ClassLibraryGeymir.Properties.Settings.Default.connStrInnra;
             }
             else
             {
@@ -99,7 +99,7 @@ namespace ClassLibraryGeymir
         public static System.Data.SqlClient.SqlConnection tengingThjodskra()
         {
             var connTh = string.Empty;
-            System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(@"user id=YOUR_USER;password=YOUR_PASSWORD;server=registrydb.example;Trusted_Connection=yes;database=AMFIL2;connection timeout=30");
+            System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(ClassLibraryGeymir.Properties.Settings.Default.connStrThjodskra);
             return conn;
         }
 

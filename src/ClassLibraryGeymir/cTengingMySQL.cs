@@ -33,7 +33,7 @@ namespace ClassLibraryGeymir
                 }
                 else
                 {
-                    m_strConnectionString = "DRIVER={MySQL ODBC 3.51 Driver}; server=192.168.1.44;uid=root;pwd=YOUR_PASSWORD;database=domabaekur; OPTION=3";
+                    m_strConnectionString = ClassLibraryGeymir.Properties.Settings.Default.connStrOdbc;
                 }
             }
         }

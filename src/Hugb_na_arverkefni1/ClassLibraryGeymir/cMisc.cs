@@ -42,7 +42,7 @@ namespace ClassLibraryGeymir
         /// <param name="bSidasta">bool til að segja hvort að þetta sé síðasta síða eður ei</param>
         public static int bulkLoadKyndillStort(string strSlod, string strTafla, string strID, int iNumer, bool bSidasta)
         {
-            MySqlConnection objconnection = new MySqlConnection("server=localhost;user id=root;Password=DB_PASSWORD;persist security info=True;database=geymsluskrá;allow user variables=True;character set=utf8");
+            MySqlConnection objconnection = new MySqlConnection(ClassLibraryGeymir.Properties.Settings.Default.connStrLocal);
             objconnection.Open();
 
             //þegar tekið er inn mikið gagn þá þarf að skipta því upp í mörg skref því ella myndi ekki allt koma inn.
@@ -102,7 +102,7 @@ namespace ClassLibraryGeymir
         /// <param name="strID"> String með sviða nafni fyrir islantod</param>
         public static int bulkLoadKyndill(string strSlod, string strTafla, string strID)
         {
-            MySqlConnection objconnection = new MySqlConnection("server=localhost;user id=root;Password=DB_PASSWORD;persist security info=True;database=geymsluskrá;allow user variables=True;character set=utf8");
+            MySqlConnection objconnection = new MySqlConnection(ClassLibraryGeymir.Properties.Settings.Default.connStrLocal);
             objconnection.Open();
 
             //þegar tekið er inn mikið gagn þá þarf að skipta því upp í mörg skref því ella myndi ekki allt koma inn.
@@ -332,7 +332,7 @@ namespace ClassLibraryGeymir
             string strError = string.Empty;
 
 
-            MySqlConnection objconnection = new MySqlConnection("server=localhost;user id=root;Password=DB_PASSWORD;persist security info=True;database=geymsluskrá;allow user variables=True;character set=utf8");
+            MySqlConnection objconnection = new MySqlConnection(ClassLibraryGeymir.Properties.Settings.Default.connStrLocal);
             objconnection.Open();
             MySqlCommand objcmd = new MySqlCommand(strCommand, objconnection);
             try
@@ -369,7 +369,7 @@ namespace ClassLibraryGeymir
             string strError = string.Empty;
             
 
-            MySqlConnection objconnection = new MySqlConnection("server=localhost;user id=root;Password=DB_PASSWORD;persist security info=True;database=geymsluskrá;allow user variables=True;character set=utf8");
+            MySqlConnection objconnection = new MySqlConnection(ClassLibraryGeymir.Properties.Settings.Default.connStrLocal);
             objconnection.Open();
             MySqlCommand objcmd = new MySqlCommand(strCommand, objconnection);
 
@@ -406,7 +406,7 @@ namespace ClassLibraryGeymir
             string strError = string.Empty;
             
 
-            MySqlConnection objconnection = new MySqlConnection("server=localhost;user id=root;Password=DB_PASSWORD;persist security info=True;database=geymsluskrá;allow user variables=True;character set=utf8");
+            MySqlConnection objconnection = new MySqlConnection(ClassLibraryGeymir.Properties.Settings.Default.connStrLocal);
             objconnection.Open();
             MySqlCommand objcmd = new MySqlCommand(strCommand, objconnection);
 
@@ -491,7 +491,7 @@ namespace ClassLibraryGeymir
         {
             string strCommand = "";
 
-            MySqlConnection objconnection = new MySqlConnection("server=localhost;user id=root;Password=DB_PASSWORD;persist security info=True;database=geymsluskrá;allow user variables=True;character set=utf8");
+            MySqlConnection objconnection = new MySqlConnection(ClassLibraryGeymir.Properties.Settings.Default.connStrLocal);
             objconnection.Open();
             MySqlCommand objcmd = new MySqlCommand(strCommand, objconnection);
             strCommand = string.Format("UPDATE dags_uppfærslu SET virk = 0;");
@@ -507,7 +507,7 @@ namespace ClassLibraryGeymir
         {
             string strsDags = string.Empty;
             string strSQL = string.Format("SELECT dags FROM dags_uppfærslu Where virk = 1");
-            strsDags = MySqlHelper.ExecuteScalar("server=localhost;user id=root;Password=DB_PASSWORD;persist security info=True;database=geymsluskrá;allow user variables=True;character set=utf8", strSQL).ToString();
+            strsDags = MySqlHelper.ExecuteScalar(ClassLibraryGeymir.Properties.Settings.Default.connStrLocal, strSQL).ToString();
             return strsDags;
         }
 
@@ -516,7 +516,7 @@ namespace ClassLibraryGeymir
         {
             string strCommand = "";
 
-            MySqlConnection objconnection = new MySqlConnection("server=localhost;user id=root;Password=DB_PASSWORD;persist security info=True;database=geymsluskrá;allow user variables=True;character set=utf8");
+            MySqlConnection objconnection = new MySqlConnection(ClassLibraryGeymir.Properties.Settings.Default.connStrLocal);
             objconnection.Open();
             MySqlCommand objcmd = new MySqlCommand(strCommand, objconnection);
 
@@ -591,7 +591,7 @@ namespace ClassLibraryGeymir
             string strResult = string.Empty;
 
             string strSQL = string.Format("SELECT {0} FROM `checksum` c;", strTafla);
-            strResult = MySqlHelper.ExecuteScalar("server=localhost;user id=root;Password=DB_PASSWORD;persist security info=True;database=geymsluskrá;allow user variables=True;character set=utf8", strSQL).ToString();
+            strResult = MySqlHelper.ExecuteScalar(ClassLibraryGeymir.Properties.Settings.Default.connStrLocal, strSQL).ToString();
 
             return strResult;
 
@@ -605,7 +605,7 @@ namespace ClassLibraryGeymir
             DataSet dWork = new DataSet();
 
 
-            dWork = MySqlHelper.ExecuteDataset("server=localhost;user id=root;Password=DB_PASSWORD;persist security info=True;database=geymsluskrá;allow user variables=True;character set=utf8", strSQL);
+            dWork = MySqlHelper.ExecuteDataset(ClassLibraryGeymir.Properties.Settings.Default.connStrLocal, strSQL);
      
 
             //búa til nýja vinnutöflu
@@ -634,7 +634,7 @@ namespace ClassLibraryGeymir
             string strTengiStrengur = string.Empty;
             if (!bTengingYtri)
             {
-                strTengiStrengur = "server=localhost;user id=root;Password=DB_PASSWORD;persist security info=True;database=geymsluskrá;allow user variables=True;character set=utf8";
+                strTengiStrengur = ClassLibraryGeymir.Properties.Settings.Default.connStrLocal;
             }
 
             DataSet ds = new DataSet();

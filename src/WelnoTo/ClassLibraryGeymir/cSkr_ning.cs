@@ -26,7 +26,7 @@ namespace ClassLibraryGeymir
 		public void sækjaSkráninguInnra(int iSkráningarID, string strNotandi)
 		{
 			string strSkipun = string.Format("SELECT * FROM `skráningar` WHERE id='{0}'", iSkráningarID);
-			DataRow drGögn = MySqlHelper.ExecuteDataRow("server = 192.168.165.139; user id = root; Password = YOUR_PASSWORD; persist security info = True; database = geymsluskrá; allow user variables = True; character set = utf8",
+			DataRow drGögn = MySqlHelper.ExecuteDataRow(ClassLibraryGeymir.Properties.Settings.Default.connStrInnra,
 				strSkipun);
 
 			if (drGögn != null)
@@ -250,7 +250,7 @@ namespace ClassLibraryGeymir
 		/// </summary>
 		public void sækjaSkráninguInnra(string strAuðkenni, string strNotandi)
 		{
-			int iID = Convert.ToInt32(MySqlHelper.ExecuteScalar("server = 192.168.165.139; user id = root; Password = YOUR_PASSWORD; persist security info = True; database = geymsluskrá; allow user variables = True; character set = utf8",
+			int iID = Convert.ToInt32(MySqlHelper.ExecuteScalar(ClassLibraryGeymir.Properties.Settings.Default.connStrInnra,
 							string.Format("SELECT id FROM `skráningar` WHERE `auðkenni`='{0}'",
 							öruggurStrengur(strAuðkenni))));
 
