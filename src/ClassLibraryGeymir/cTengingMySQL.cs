@@ -40,6 +40,7 @@ namespace ClassLibraryGeymir
 
         public cTengingMySQL(string strNewString)
         {
+            m_strConnectionString = strNewString;
         }
 
         public virtual System.Data.Odbc.OdbcConnection OpenConnection()

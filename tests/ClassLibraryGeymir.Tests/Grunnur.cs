@@ -1,0 +1,29 @@
+using System;
+using MySql.Data.MySqlClient;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace ClassLibraryGeymir.Tests
+{
+    /// <summary>Sameiginleg gögn prófananna: hver prófun býr til sín eigin gögn í sameiginlega grunninum.</summary>
+    static class Grunnur
+    {
+        public const string Tengistrengur = "server=localhost;user id=geymir;Password=geymir;database=geymsluskrá;allow user variables=True;character set=utf8";
+
+        /// <summary>Einkvæmur strengur, svo að prófanir rekist ekki á eldri gögn.</summary>
+        public static string Einkvæmt() => Guid.NewGuid().ToString("N").Substring(0, 8);
+
+        public static object Scalar(string sql, params MySqlParameter[] p) => MySqlHelper.ExecuteScalar(Tengistrengur, sql, p);
+
+        /// <summary>Vörslustofnun með gefnu auðkenni (og vörslustillingum); skilar id hennar.</summary>
+        public static int NýVörslustofnun(string strAuðkenni, string strHeiti = "Prófunarsafn")
+        {
+            int id = Convert.ToInt32(Scalar("INSERT INTO `vörslustofnanir` (`auðkenni`, `opinbert_heiti`) VALUES (@a, @h); SELECT LAST_INSERT_ID();",
+                new MySqlParameter("@a", strAuðkenni), new MySqlParameter("@h", strHeiti)));
+            Scalar("INSERT INTO `vorslustillingar` (`vörslustofnun`, `server`, `pass`) VALUES (@id, 'localhost', @p)",
+                new MySqlParameter("@id", id), new MySqlParameter("@p", Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("geymir"))));
+            return id;
+        }
+    }
+}
