@@ -566,11 +566,11 @@ namespace ClassLibraryGeymir
                 else if(tmpNotandi.Lykilord != base64Encode(this.Lykilord))
                 {
                     #region FIX FOR WRONG INFO
-                    externalcmd.CommandText = string.Format("Update mysql.`user` u set Password = Password('{0}') Where user = '{1}'", this.base64Encode(this.Lykilord), strNotendanafn);
+                    externalcmd.CommandText = string.Format("ALTER USER '{1}'@'%' IDENTIFIED BY '{0}'", this.base64Encode(this.Lykilord), strNotendanafn);
                     externalcmd.ExecuteNonQuery();
                         if (servercmd != null)
                         {
-                        servercmd.CommandText = string.Format("Update mysql.`user` u set Password = Password('{0}') Where user = '{1}'", this.base64Encode(this.Lykilord), strNotendanafn);
+                        servercmd.CommandText = string.Format("ALTER USER '{1}'@'%' IDENTIFIED BY '{0}'", this.base64Encode(this.Lykilord), strNotendanafn);
                         servercmd.ExecuteNonQuery();
                         }
                     #endregion FIX FOR WRONG INFO
@@ -668,7 +668,7 @@ namespace ClassLibraryGeymir
                 MySqlHelper.ExecuteNonQuery(cTenging.sækjaTengiStrengYtri(), string.Format("FLUSH PRIVILEGES;"));
                 if (tmpVorslustofnunID != 99)
                 {
-                    MySqlHelper.ExecuteNonQuery(cTenging.sækjaTengiStreng(), string.Format("Drop user '{0}'", MySqlHelper.EscapeString(tmpNot)));
+                    MySqlHelper.ExecuteNonQuery(cTenging.sækjaTengiStreng(), string.Format("Drop user if exists '{0}'", MySqlHelper.EscapeString(tmpNot)));
                     MySqlHelper.ExecuteNonQuery(cTenging.sækjaTengiStreng(), string.Format("FLUSH PRIVILEGES;"));
                 }
                 hreinsaHlut();
@@ -723,7 +723,7 @@ namespace ClassLibraryGeymir
         {
             if (System.Text.RegularExpressions.Regex.IsMatch(Uppsetningar, string.Format(":::{0}=[^:]+:::", strKey)))
             {
-                return System.Text.RegularExpressions.Regex.Match(Uppsetningar, string.Format(":::{0}=([^:]+):::", strKey)).Captures[0].Value;
+                return System.Text.RegularExpressions.Regex.Match(Uppsetningar, string.Format(":::{0}=([^:]+):::", strKey)).Groups[1].Value;
             }
 
             return "";
@@ -876,6 +876,8 @@ namespace ClassLibraryGeymir
 
         public string skilaAthugasemdumDálks(string strDálkur)
         {
+            if (m_dtbDálkaComment.Rows.Find(strDálkur) != null)
+                return m_dtbDálkaComment.Rows.Find(strDálkur)["athugasemdir"].ToString();
             return "";
         }
         #region pantanir NEW
