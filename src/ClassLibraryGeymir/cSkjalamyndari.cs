@@ -989,7 +989,7 @@ namespace ClassLibraryGeymir
             DataSet ds = new DataSet();
             DataTable dt = new DataTable();
 
-            strSQL = String.Format("SELECT distinct(sk.id) as skjalamyndari FROM skjalamyndarar sk, skráningar s where s.upplýsingastig = 'afhending' and tilbuin = 1 and sk.gerð like 'Einka%' order by sk.heiti;; ");
+            strSQL = String.Format("SELECT distinct(sk.id) as skjalamyndari FROM skjalamyndarar sk, skráningar s where s.upplýsingastig = 'afhending' and tilbuin = 1 and sk.id = s.skjalamyndari and sk.gerð like 'Einka%' order by sk.heiti;; ");
             ds = MySqlHelper.ExecuteDataset(cTenging.sækjaTengiStrengYtri(), strSQL);
             dt = ds.Tables[0].Copy();
             dt.TableName = "Skjalamyndarar";
