@@ -393,7 +393,7 @@ namespace ClassLibraryGeymir
                 using (MySqlCommand cmd = new MySqlCommand(statement, conn))
                 {
                     statement = "UPDATE `adgerdir_offline` SET "
-                                        + " `auðkenni`=@nyttGildi WHERE `hilla`=@hilla AND `aðgerð`=@leitarGildi";
+                                        + " `aðgerð`=@nyttGildi WHERE `hilla`=@hilla AND `auðkenni`=@leitarGildi";
 
                     cmd.CommandText = statement;
                     cmd.Parameters.AddWithValue("@nyttGildi", strAðgerð ?? string.Empty);
