@@ -375,7 +375,7 @@ namespace ClassLibraryGeymir
         public static DataTable sækjaIdListaMeðÖllumUndirfærslum( int iFærsluID)
         {
            
-            string strTjeda = sækjaEinindi(iFærsluID, "");
+            string strTjeda = sækjaEinindi(iFærsluID, "upplýsingastig");
             string strQuery;
             strQuery = string.Format("select id from skráningar where id={0}\n", iFærsluID);
             // Sjá hvort fara eigi niður á eitt stig enn eða ekki
@@ -414,7 +414,7 @@ namespace ClassLibraryGeymir
         public static DataTable sækjaIdListaMeðÖllumUndirfærslumVefur(int iFærsluID)
         {
 
-            string strTjeda = sækjaEinindi(iFærsluID, "");
+            string strTjeda = sækjaEinindi(iFærsluID, "upplýsingastig");
             string strQuery;
             strQuery = string.Format("select id from skráningar where id={0}\n", iFærsluID);
             // Sjá hvort fara eigi niður á eitt stig enn eða ekki

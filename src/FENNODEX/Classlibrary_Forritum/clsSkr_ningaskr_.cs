@@ -157,7 +157,7 @@ namespace ClassLibraryGeymir
             string strLeittFyrir = "Villanr: #" + iIDVilla + " óleyst";
             string strLeittEftir = "Villanr: #" + iIDVilla + " leyst";
             string strVilla = string.Empty;
-            string strThess = sækjaEinindiInnra(strAuðkenni, "", strNotandi);
+            string strThess = sækjaEinindiInnra(strAuðkenni, "athugasemdir_skjalavarðar", strNotandi);
             if (strStada == "Afgreitt")
             {
                 strVilla = strThess.Replace(strLeittFyrir, strLeittEftir);

@@ -313,24 +313,24 @@ namespace ClassLibraryGeymir
                     if (!strSQL.EndsWith("AND ")) strSQL += "AND ";
                     if (strTímabil.Length == 4)
                     {
-                        strSQL += String.Format(@"(LEFT(tímabil,4) >= {0})  And tímabil != ''", strTímabil);
+                        strSQL += String.Format(@"(LEFT(s.tímabil,4) >= {0})  And s.tímabil != ''", strTímabil);
                     } if (strTímabil.StartsWith("-"))
                     {
                         strTímabil = strTímabil.Remove(0, 1);
-                        strSQL += String.Format(@"(RIGHT(tímabil,4) <={0})  And tímabil != ''", strTímabil);
+                        strSQL += String.Format(@"(RIGHT(s.tímabil,4) <={0})  And s.tímabil != ''", strTímabil);
                     }
                 }
                 if (Regex.IsMatch(strTímabil, @"^\d\d\d\d-\d\d\d\d$"))
                 {
                     if (!strSQL.EndsWith("AND ")) strSQL += "AND ";
-                    strSQL += String.Format(@"(LEFT(tímabil,4) >= {0} AND RIGHT(tímabil,4) <={1})  And tímabil != ''", strTímabil.Split(new char[] { '-' })[0], strTímabil.Split(new char[] { '-' })[1]);
+                    strSQL += String.Format(@"(LEFT(s.tímabil,4) >= {0} AND RIGHT(s.tímabil,4) <={1})  And s.tímabil != ''", strTímabil.Split(new char[] { '-' })[0], strTímabil.Split(new char[] { '-' })[1]);
                 }
             }
 
             if (!string.IsNullOrEmpty(strAfhendingarár))
             {
                 if (!strSQL.EndsWith("AND ")) strSQL += "AND ";
-                strSQL += String.Format("(INSTR(`auðkenni`, '-{0}-') > 0 OR INSTR(`afhendingar_tilfærslur`, '{0}') > 0)\n",
+                strSQL += String.Format("(INSTR(s.`auðkenni`, '-{0}-') > 0 OR INSTR(`afhendingar_tilfærslur`, '{0}') > 0)\n",
                         MySqlHelper.EscapeString(strAfhendingarár));
             }
 
@@ -388,7 +388,7 @@ namespace ClassLibraryGeymir
             OldAuðkenni = Regex.Replace(OldAuðkenni, "\\?", @"\?");
 
             //fyrst skoðum við vörslustofnunina
-            sVörslustofnun = cVörslustofnun.sækjaEinindi(Vörslustofnun, "");
+            sVörslustofnun = cVörslustofnun.sækjaEinindi(Vörslustofnun, "auðkenni");
 
             if (sVörslustofnun == "" && Regex.IsMatch(OldAuðkenni, @"^.+?-(.+?)-")) sVörslustofnun = Regex.Match(OldAuðkenni, @"^.+?-(.+?)-").Groups[1].Value;
             else
@@ -397,7 +397,7 @@ namespace ClassLibraryGeymir
 
             sKóði += sVörslustofnun;
 
-            sFlokkun = cSkjalamyndari.sækjaEinindi(Skjalamyndari, "");
+            sFlokkun = cSkjalamyndari.sækjaEinindi(Skjalamyndari, "auðkenni");
             if (sFlokkun == "" && Regex.IsMatch(OldAuðkenni, @"^.+?-.+?-(\d+)-")) sFlokkun = Regex.Match(OldAuðkenni, @"^.+?-.+?-(\d+)-").Groups[1].Value;//sækja gamalt auðkenni
             else
                 if (sFlokkun == "")
@@ -418,7 +418,7 @@ namespace ClassLibraryGeymir
                 {
                     iAfhendingar = Convert.ToInt32(bAfhendingar[0]);
                 }
-                if (bAfhendingar[1] != string.Empty)
+                if (bAfhendingar.Length > 1 && bAfhendingar[1] != string.Empty)
                 {
                     iTilfærslur = Convert.ToInt32(bAfhendingar[1]);
                 }

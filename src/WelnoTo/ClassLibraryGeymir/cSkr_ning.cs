@@ -73,7 +73,7 @@ namespace ClassLibraryGeymir
 				m_strHverSkráði = Convert.ToString(drGögn["hver_skráði"]);
 				m_dtmDagsSkráð = drGögn["dags_skráð"] is DBNull ? DateTime.MinValue : Convert.ToDateTime(drGögn["dags_skráð"]);
 				m_strHverBreytti = Convert.ToString(drGögn["hver_breytti"]);
-				m_bTilBuin = Convert.ToInt32(drGögn["tilbuin"]);
+				Tilbuin = Convert.ToInt32(drGögn["tilbuin"]);
 
 				m_bTekkad = Convert.ToBoolean(drGögn["tekkad"]);
 
@@ -489,7 +489,7 @@ namespace ClassLibraryGeymir
 			}
 
 			strQuery += "FROM skráningar\n" +
-				"WHERE\n tilbuin = 1 AND ";
+				"WHERE\n tilbuin = 1 ";
 
 
 
@@ -499,7 +499,7 @@ namespace ClassLibraryGeymir
 				for (int i = 0; i < strVörslustofnanir.Length; i++)
 					strVörslustofnanir[i] = string.Format("vörslustofnun = {0}", Regex.Match(strVörslustofnanir[i], @"(\d+)").Groups[1].Value);
 
-				strQuery += "(" + String.Join(" OR ", strVörslustofnanir) + ")\n";
+				strQuery += "AND (" + String.Join(" OR ", strVörslustofnanir) + ")\n";
 			}
 
 			if ((strSkjalamyndarar != null) && (strSkjalamyndarar.Length > 0) && (strSkjalamyndarar[0] != ""))
@@ -584,7 +584,8 @@ namespace ClassLibraryGeymir
 				strQuery = strQuery.Remove(strQuery.Length - 6);
 
 
-			strQuery += " order by score desc ";
+			if (!String.IsNullOrEmpty(strLeitarorð) && strLeitarorð != "*")
+				strQuery += " order by score desc ";
 			if (pagenum != 0) // 0 þýðir að skila öllum niðurstöðum
 			{
 				strQuery = strQuery + "LIMIT " + page + ", " + pagenum;

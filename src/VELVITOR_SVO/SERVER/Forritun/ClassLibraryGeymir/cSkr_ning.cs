@@ -17,7 +17,7 @@ namespace ClassLibraryGeymir
         public static DataTable sækjaIDListaAfÖllumÖrkumUndirFærslu(int iFærsluID)
         {
             if (iFærsluID == 0) return MySqlHelper.ExecuteDataset(cTenging.sækjaTengiStreng(), "select id from skráningar where id=-1").Tables[0].Copy();
-            string strUpplýsingastigFærslu = sækjaEinindi(iFærsluID, "");
+            string strUpplýsingastigFærslu = sækjaEinindi(iFærsluID, "upplýsingastig");
             string strCommand = "";
             if (strUpplýsingastigFærslu == "Skjal") strCommand += string.Format("select s1.id from skráningar s1, skráningar s2 where s2.tilheyrir_skráningu=s1.id and s2.id={0} AND s1.upplýsingastig='Örk'", iFærsluID);
             else if (strUpplýsingastigFærslu == "Örk") strCommand += string.Format("select id from skráningar where id={0} AND upplýsingastig='Örk'", iFærsluID);
@@ -38,7 +38,7 @@ namespace ClassLibraryGeymir
         public static DataTable sækjaIDListaAfÖllumKössumUndirFærslu(int iFærsluID)
         {
             if (iFærsluID == 0) return MySqlHelper.ExecuteDataset(cTenging.sækjaTengiStreng(), "select id from skráningar where id=-1").Tables[0].Copy();
-            string strUpplýsingastigFærslu = sækjaEinindi(iFærsluID, "");
+            string strUpplýsingastigFærslu = sækjaEinindi(iFærsluID, "upplýsingastig");
             string strCommand = "";
             if (strUpplýsingastigFærslu == "Skjal") strCommand += string.Format("select s1.id from skráningar s1, skráningar s2, skráningar s3 where s3.tilheyrir_skráningu=s2.id and s2.tilheyrir_skráningu=s1.id and s3.id={0} AND s1.upplýsingastig='Kassi'", iFærsluID);
             else if (strUpplýsingastigFærslu == "Örk") strCommand += string.Format("select s1.id from skráningar s1, skráningar s2 where s2.tilheyrir_skráningu=s1.id and s2.id={0} AND s1.upplýsingastig='Kassi'", iFærsluID);
@@ -237,14 +237,14 @@ namespace ClassLibraryGeymir
         public static DataTable sækjaIDListaAfÖllumSkjalaflokkumUndirFærslu(int iFærsluID)
         {
             if (iFærsluID == 0) return MySqlHelper.ExecuteDataset(cTenging.sækjaTengiStreng(), "select id from skráningar where id=-1").Tables[0].Copy();
-            string strUpplýsingastigFærslu = sækjaEinindi(iFærsluID, "");
+            string strUpplýsingastigFærslu = sækjaEinindi(iFærsluID, "upplýsingastig");
             string strCommand = "";
-            if (strUpplýsingastigFærslu == "Skjal") strCommand += string.Format("select s1.id from skráningar s1, skráningar s2, skráningar s3 where s3.tilheyrir_skráningu=s2.id and s2.tilheyrir_skráningu=s1.id and s3.id={0} AND s1.upplýsingastig='Skjalaflokkur'", iFærsluID);
-            else if (strUpplýsingastigFærslu == "Örk") strCommand += string.Format("select s1.id from skráningar s1, skráningar s2 where s2.tilheyrir_skráningu=s1.id and s2.id={0} AND s1.upplýsingastig='Skjalaflokkur'", iFærsluID);
-            else if (strUpplýsingastigFærslu == "Kassi") strCommand += string.Format("select id from skráningar where id={0} AND upplýsingastig='Skjalaflokkur'", iFærsluID);
-            else if (strUpplýsingastigFærslu == "Skjalaflokkur") strCommand += string.Format("select s2.id from skráningar s1, skráningar s2 where s2.tilheyrir_skráningu=s1.id and s1.id={0} AND s2.upplýsingastig='Skjalaflokkur'", iFærsluID);
-            else if (strUpplýsingastigFærslu == "Yfirskjalaflokkur") strCommand += string.Format("select s3.id from skráningar s1, skráningar s2, skráningar s3 where s3.tilheyrir_skráningu=s2.id and s2.tilheyrir_skráningu=s1.id and s1.id={0} AND s3.upplýsingastig='Skjalaflokkur'", iFærsluID);
-            else if (strUpplýsingastigFærslu == "Afhending") strCommand += string.Format("select s4.id from skráningar s1, skráningar s2, skráningar s3, skráningar s4 where s4.tilheyrir_skráningu=s3.id and s3.tilheyrir_skráningu=s2.id and s2.tilheyrir_skráningu=s1.id and s1.id={0} AND s4.upplýsingastig='Skjalaflokkur'", iFærsluID);
+            if (strUpplýsingastigFærslu == "Örk") strCommand += string.Format("select s1.id from skráningar s1, skráningar s2, skráningar s3 where s3.tilheyrir_skráningu=s2.id and s2.tilheyrir_skráningu=s1.id and s3.id={0} AND s1.upplýsingastig='Skjalaflokkur'", iFærsluID);
+            else if (strUpplýsingastigFærslu == "Kassi") strCommand += string.Format("select s1.id from skráningar s1, skráningar s2 where s2.tilheyrir_skráningu=s1.id and s2.id={0} AND s1.upplýsingastig='Skjalaflokkur'", iFærsluID);
+            else if (strUpplýsingastigFærslu == "Skjalaflokkur") strCommand += string.Format("select id from skráningar where id={0} AND upplýsingastig='Skjalaflokkur'", iFærsluID);
+            else if (strUpplýsingastigFærslu == "Yfirskjalaflokkur") strCommand += string.Format("select s2.id from skráningar s1, skráningar s2 where s2.tilheyrir_skráningu=s1.id and s1.id={0} AND s2.upplýsingastig='Skjalaflokkur'", iFærsluID);
+            else if (strUpplýsingastigFærslu == "Afhending") strCommand += string.Format("select s3.id from skráningar s1, skráningar s2, skráningar s3 where s3.tilheyrir_skráningu=s2.id and s2.tilheyrir_skráningu=s1.id and s1.id={0} AND s3.upplýsingastig='Skjalaflokkur'", iFærsluID);
+            else if (strUpplýsingastigFærslu == "Skjal") strCommand += string.Format("select s1.id from skráningar s1, skráningar s2, skráningar s3, skráningar s4 where s4.tilheyrir_skráningu=s3.id and s3.tilheyrir_skráningu=s2.id and s2.tilheyrir_skráningu=s1.id and s4.id={0} AND s1.upplýsingastig='Skjalaflokkur'", iFærsluID);
             else strCommand += string.Format("select id from skráningar WHERE id=-1");
 
             DataTable dsKassar = MySqlHelper.ExecuteDataset(cTenging.sækjaTengiStreng(), strCommand).Tables[0].Copy();
@@ -259,14 +259,14 @@ namespace ClassLibraryGeymir
         public static DataTable sækjaIDListaAfÖllumYfirskjalaflokkumUndirFærslu(int iFærsluID)
         {
             if (iFærsluID == 0) return MySqlHelper.ExecuteDataset(cTenging.sækjaTengiStreng(), "select id from skráningar where id=-1").Tables[0].Copy();
-            string strUpplýsingastigFærslu = sækjaEinindi(iFærsluID, "");
+            string strUpplýsingastigFærslu = sækjaEinindi(iFærsluID, "upplýsingastig");
             string strCommand = "";
-            if (strUpplýsingastigFærslu == "Skjal") strCommand += string.Format("select s1.id from skráningar s1, skráningar s2, skráningar s3 where s3.tilheyrir_skráningu=s2.id and s2.tilheyrir_skráningu=s1.id and s3.id={0} AND s1.upplýsingastig='Yfirskjalaflokkur'", iFærsluID);
-            else if (strUpplýsingastigFærslu == "Örk") strCommand += string.Format("select s1.id from skráningar s1, skráningar s2 where s2.tilheyrir_skráningu=s1.id and s2.id={0} AND s1.upplýsingastig='Yfirskjalaflokkur'", iFærsluID);
-            else if (strUpplýsingastigFærslu == "Kassi") strCommand += string.Format("select id from skráningar where id={0} AND upplýsingastig='Yfirskjalaflokkur'", iFærsluID);
-            else if (strUpplýsingastigFærslu == "Skjalaflokkur") strCommand += string.Format("select s2.id from skráningar s1, skráningar s2 where s2.tilheyrir_skráningu=s1.id and s1.id={0} AND s2.upplýsingastig='Yfirskjalaflokkur'", iFærsluID);
-            else if (strUpplýsingastigFærslu == "Yfirskjalaflokkur") strCommand += string.Format("select s3.id from skráningar s1, skráningar s2, skráningar s3 where s3.tilheyrir_skráningu=s2.id and s2.tilheyrir_skráningu=s1.id and s1.id={0} AND s3.upplýsingastig='Yfirskjalaflokkur'", iFærsluID);
-            else if (strUpplýsingastigFærslu == "Afhending") strCommand += string.Format("select s4.id from skráningar s1, skráningar s2, skráningar s3, skráningar s4 where s4.tilheyrir_skráningu=s3.id and s3.tilheyrir_skráningu=s2.id and s2.tilheyrir_skráningu=s1.id and s1.id={0} AND s4.upplýsingastig='Yfirskjalaflokkur'", iFærsluID);
+            if (strUpplýsingastigFærslu == "Kassi") strCommand += string.Format("select s1.id from skráningar s1, skráningar s2, skráningar s3 where s3.tilheyrir_skráningu=s2.id and s2.tilheyrir_skráningu=s1.id and s3.id={0} AND s1.upplýsingastig='Yfirskjalaflokkur'", iFærsluID);
+            else if (strUpplýsingastigFærslu == "Skjalaflokkur") strCommand += string.Format("select s1.id from skráningar s1, skráningar s2 where s2.tilheyrir_skráningu=s1.id and s2.id={0} AND s1.upplýsingastig='Yfirskjalaflokkur'", iFærsluID);
+            else if (strUpplýsingastigFærslu == "Yfirskjalaflokkur") strCommand += string.Format("select id from skráningar where id={0} AND upplýsingastig='Yfirskjalaflokkur'", iFærsluID);
+            else if (strUpplýsingastigFærslu == "Afhending") strCommand += string.Format("select s2.id from skráningar s1, skráningar s2 where s2.tilheyrir_skráningu=s1.id and s1.id={0} AND s2.upplýsingastig='Yfirskjalaflokkur'", iFærsluID);
+            else if (strUpplýsingastigFærslu == "Örk") strCommand += string.Format("select s1.id from skráningar s1, skráningar s2, skráningar s3, skráningar s4 where s4.tilheyrir_skráningu=s3.id and s3.tilheyrir_skráningu=s2.id and s2.tilheyrir_skráningu=s1.id and s4.id={0} AND s1.upplýsingastig='Yfirskjalaflokkur'", iFærsluID);
+            else if (strUpplýsingastigFærslu == "Skjal") strCommand += string.Format("select s1.id from skráningar s1, skráningar s2, skráningar s3, skráningar s4, skráningar s5 where s5.tilheyrir_skráningu=s4.id and s4.tilheyrir_skráningu=s3.id and s3.tilheyrir_skráningu=s2.id and s2.tilheyrir_skráningu=s1.id and s5.id={0} AND s1.upplýsingastig='Yfirskjalaflokkur'", iFærsluID);
             else strCommand += string.Format("select id from skráningar WHERE id=-1");
 
             DataTable dsKassar = MySqlHelper.ExecuteDataset(cTenging.sækjaTengiStreng(), strCommand).Tables[0].Copy();
