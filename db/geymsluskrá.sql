@@ -163,15 +163,15 @@ CREATE TABLE IF NOT EXISTS skráningar_staðsetningar (
 
 CREATE TABLE IF NOT EXISTS afhendingaskrá (
   ID INT NOT NULL AUTO_INCREMENT, afhendingaar INT NOT NULL DEFAULT 0, afhendinganr INT NOT NULL DEFAULT 0,
-  fra_ar VARCHAR(50) NULL, til_ar VARCHAR(50) NULL, motttakandi VARCHAR(255) NULL, tegund VARCHAR(255) NULL DEFAULT '',
+  fra_ar VARCHAR(50) NULL, til_ar VARCHAR(50) NULL, motttakandi VARCHAR(255) NULL, tegund ENUM('','Opinber skjöl','Einkaskjöl') NULL DEFAULT '',
   afhendingaradili VARCHAR(500) NULL, heiti VARCHAR(1000) NULL DEFAULT '', innihald TEXT NULL, afhent_annad TEXT NULL,
-  gerd VARCHAR(255) NULL DEFAULT '', stada VARCHAR(255) NULL, vorslustofnun INT NOT NULL DEFAULT 0, vorslunumer VARCHAR(255) NULL,
+  gerd ENUM('','Pappírsgögn','Rafræn gögn','Ljósmyndir','Kort og teikningar','Hljóð- og myndefni') NULL DEFAULT '', stada VARCHAR(255) NULL, vorslustofnun INT NOT NULL DEFAULT 0, vorslunumer VARCHAR(255) NULL,
   dags_skrað DATETIME NULL, skrad_af VARCHAR(255) NULL, dags_breytt DATETIME NULL, breytt_af VARCHAR(255) NULL,
   dags_mott VARCHAR(50) NULL, athugasemdir TEXT NULL, skraext TINYINT NULL DEFAULT 0, hillumetrar VARCHAR(50) NULL DEFAULT '',
   gagnastaerd INT NULL, heimilisfang VARCHAR(255) NULL, tengilidur VARCHAR(255) NULL, yfirlestur TINYINT(1) NULL,
   vidbot TINYINT NULL, geymsla VARCHAR(255) NULL, skra VARCHAR(255) NULL, svaedi VARCHAR(255) NULL,
-  rannsoknarsvid VARCHAR(255) NULL, flutningsadili VARCHAR(255) NULL, vorslugerd VARCHAR(255) NULL DEFAULT '',
-  adgangur VARCHAR(255) NULL DEFAULT '',
+  rannsoknarsvid VARCHAR(255) NULL, flutningsadili VARCHAR(255) NULL, vorslugerd ENUM('','Afhending','Geymsla','Lán') NULL DEFAULT '',
+  adgangur ENUM('','Opinn','Takmarkaður','Lokaður') NULL DEFAULT '',
   PRIMARY KEY (ID)
 ) ENGINE=InnoDB;
 

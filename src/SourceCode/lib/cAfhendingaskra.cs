@@ -1307,7 +1307,7 @@ namespace ClassLibraryGeymir
                 drRow["hús"] = strarrSofn[0];
                 drRow["herbergi"] = strarrSofn[1];
                 drRow["stæða"] = strarrSofn[2];
-                drRow["hilla2"] = strarrSofn[2];
+                drRow["hilla2"] = strarrSofn[3];
             }
 
             return dtVantar;
