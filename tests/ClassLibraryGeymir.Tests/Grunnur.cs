@@ -14,6 +14,9 @@ namespace ClassLibraryGeymir.Tests
         /// <summary>Einkvæmur strengur, svo að prófanir rekist ekki á eldri gögn.</summary>
         public static string Einkvæmt() => Guid.NewGuid().ToString("N").Substring(0, 8);
 
+        /// <summary>Tölulegt auðkenni skjalamyndara úr einkvæmum streng (cSkjalamyndari.Vista reiknar næsta auðkenni sem max+1).</summary>
+        public static string AuðkenniSkjalamyndara(string u) => (Convert.ToInt32(u.Substring(0, 6), 16) % 90000 + 10000).ToString();
+
         public static object Scalar(string sql, params MySqlParameter[] p) => MySqlHelper.ExecuteScalar(Tengistrengur, sql, p);
 
         /// <summary>Vörslustofnun með gefnu auðkenni (og vörslustillingum); skilar id hennar.</summary>

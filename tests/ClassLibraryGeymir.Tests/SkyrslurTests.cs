@@ -19,9 +19,6 @@ namespace ClassLibraryGeymir.Tests
             return dt;
         }
 
-        /// <summary>Tölulegt auðkenni skjalamyndara (cSkjalamyndari.Vista reiknar næsta auðkenni sem max+1).</summary>
-        static string MA(string u) => (Convert.ToInt32(u.Substring(0, 6), 16) % 90000 + 10000).ToString();
-
         record Safn(string U, int Vörsla, int Myndari, int Afh, int Kassi, int Örk1, int Örk2, int Hilla1, int Hilla2, string Notandi);
 
         /// <summary>Vörslustofnun, skjalamyndari, afhending og stigveldið Afhending &gt; Yfirskjalaflokkur &gt; Skjalaflokkur &gt; Kassi &gt; tvær arkir;
@@ -32,7 +29,7 @@ namespace ClassLibraryGeymir.Tests
             int v = Grunnur.NýVörslustofnun("Y" + u, "Skjalasafn " + u);
             string strNotandi = "n" + u;
             Grunnur.Scalar("INSERT INTO notendur SET id=@p0, nafn=@p1", new MySqlParameter("@p0", strNotandi), new MySqlParameter("@p1", "Jón " + u));
-            int m = Setja("INSERT INTO skjalamyndarar SET auðkenni=@p0, heiti=@p1, tímabil='1900-1990', hver_skráði=@p2", MA(u), "Hreppur " + u, strNotandi);
+            int m = Setja("INSERT INTO skjalamyndarar SET auðkenni=@p0, heiti=@p1, tímabil='1900-1990', hver_skráði=@p2", Grunnur.AuðkenniSkjalamyndara(u), "Hreppur " + u, strNotandi);
             Setja("INSERT INTO skjalamyndari_tengs SET skjalamyndari=@p0, heiti=@p1, gerð_tengsla='Undirstofnun'", m, "Skóli " + u);
             int afh = Setja("INSERT INTO afhendingaskrá SET heiti=@p0, afhendingaar=1995, afhendinganr=3, vorslustofnun=@p1, hillumetrar='2'", "Afhending " + u, v);
             string sq = "INSERT INTO skráningar SET vörslustofnun=@p0, skjalamyndari=@p1, tilheyrir_skráningu=@p2, upplýsingastig=@p3, auðkenni=@p4, heiti=@p5, tímabil=@p6, yfirlit_innihald=@p7, hver_skráði=@p8";
@@ -58,7 +55,7 @@ namespace ClassLibraryGeymir.Tests
             Setja("INSERT INTO skráningar SET vörslustofnun=@p0, skjalamyndari=@p1, tilheyrir_skráningu=@p2, upplýsingastig='Örk', auðkenni=@p3, yfirlit_innihald=@p4",
                 sf.Vörsla, sf.Myndari, sf.Kassi, "IS-Y" + sf.U + "-A/1-1-3", "Bréf " + sf.U);
 
-            DataRow[] allar = cSkýrslur.listaAllaGeymsluskrá().Select("auðkenniSkjalamyndara = '" + MA(sf.U) + "'", "efni");
+            DataRow[] allar = cSkýrslur.listaAllaGeymsluskrá().Select("auðkenniSkjalamyndara = '" + Grunnur.AuðkenniSkjalamyndara(sf.U) + "'", "efni");
             Assert.Equal(new[] { "Bréf " + sf.U, "Skeyti " + sf.U }, allar.Select(r => (string)r["efni"]));
             DataRow ö = allar[1];
             Assert.Equal((sf.Örk2, "Skjalasafn " + sf.U, "Hreppur " + sf.U, "Fundargerðir", "1950-1970", "IS-Y" + sf.U + "-A/1-1-2", "1951", "Y" + sf.U),
@@ -85,7 +82,7 @@ namespace ClassLibraryGeymir.Tests
             Assert.Equal((1, "Y" + sf.U, "Skjalasafn " + sf.U), (v.Rows.Count, (string)v.Rows[0]["auðkenni"], (string)v.Rows[0]["opinbert_heiti"]));
 
             DataTable m = cSkýrslur.sækjaSkjalamyndaraSemTöflu(sf.Myndari);
-            Assert.Equal((MA(sf.U), "Hreppur " + sf.U, "1900-1990", "Skóli " + sf.U, "Undirstofnun", "Jón " + sf.U),
+            Assert.Equal((Grunnur.AuðkenniSkjalamyndara(sf.U), "Hreppur " + sf.U, "1900-1990", "Skóli " + sf.U, "Undirstofnun", "Jón " + sf.U),
                 ((string)m.Rows[0]["auðkenni"], (string)m.Rows[0]["heiti"], (string)m.Rows[0]["tímabil"], (string)m.Rows[0]["heiti_tengdra"], (string)m.Rows[0]["gerð_tengsla"], (string)m.Rows[0]["hver_skráði"]));
 
             foreach (DataTable a in new[] { cSkýrslur.sækjaStakaAfhendingu(sf.Afh), cSkýrslur.sækjaStakaAfhendinguInnra(sf.Afh, "") })

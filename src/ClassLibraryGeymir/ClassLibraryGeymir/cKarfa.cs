@@ -435,13 +435,13 @@ namespace ClassLibraryGeymir
 
         public static void uppFæraStöðuPöntunar(string id)
         {
-            string sql = string.Format("update pöntun SET stada = 'Lokið', dagslokid = '{0}' WHERE karfa = @karfa;", "sysdate()");
+            string sql = string.Format("update karfa SET stada = 'Lokið', dagslokid = {0} WHERE karfa = @karfa;", "sysdate()");
             MySqlHelper.ExecuteNonQuery(Properties.Settings.Default.connStrVef, sql, new MySqlParameter("@karfa", id));
         }
 
         public static void korfuEndurVirk(string id)
         {
-            string sql = string.Format("update karfa SET stada = 'Virk', dagslokid = '{0}' WHERE karfa = @karfa;", "sysdate()");
+            string sql = string.Format("update karfa SET stada = 'Virk', dagslokid = {0} WHERE karfa = @karfa;", "sysdate()");
             MySqlHelper.ExecuteNonQuery(Properties.Settings.Default.connStrVef, sql, new MySqlParameter("@karfa", id));
         }
 
@@ -740,7 +740,7 @@ namespace ClassLibraryGeymir
         public static DataTable saekjaKorfuInfo(int karfa)
         {
             string strSql = string.Format(
-            @"SELECT p.audkenni, yfirlit_innihald, sk.heiti, k.skilabod FROM `geymsluskrá`.karfa k, pontun p, skráningar s, skjalamyndarar sk   where k.karfa = p.karfa and p.audkenni = s.auðkenni and sk.id = s.skjalamyndari and  k.karfa = {0};",
+            @"SELECT p.audkenni, s.yfirlit_innihald, sk.heiti, k.skilabod FROM `geymsluskrá`.karfa k, pontun p, skráningar s, skjalamyndarar sk   where k.karfa = p.karfa and p.audkenni = s.auðkenni and sk.id = s.skjalamyndari and  k.karfa = {0};",
             karfa);
 
             DataTable table = new DataTable();
@@ -889,7 +889,7 @@ namespace ClassLibraryGeymir
         public static DataTable saekjaUtlanaLIsta(int iVarsla, string strID)
         {
             string strSql = string.Format(
-             "SELECT sk.heiti as skjalamyndari, s.heiti, p.audkenni, n.nafn, k.notandi as kennitala, 'Vantar staðsetninguna mína nógu langt?' as staðsetning, 'Vantar' as stadur, 'Vantar' as afgreiddaf, 'dags. tekið' as dagsetning FROM skjalamyndarar sk, karfa k, pontun p, skráningar s, notendur n where sk.id = s.skjalamyndari and n.id=k.notandi and s.auðkenni = p.audkenni and k.karfa = p.karfa and stada = 'Virk' and vorslustofnun = {0};", iVarsla);
+             "SELECT sk.heiti as skjalamyndari, s.heiti, p.audkenni, n.nafn, k.notandi as kennitala, 'Vantar staðsetninguna mína nógu langt?' as staðsetning, 'Vantar' as stadur, 'Vantar' as afgreiddaf, 'dags. tekið' as dagsetning FROM skjalamyndarar sk, karfa k, pontun p, skráningar s, notendur n where sk.id = s.skjalamyndari and n.id=k.notandi and s.auðkenni = p.audkenni and k.karfa = p.karfa and k.stada = 'Virk' and vorslustofnun = {0};", iVarsla);
 
             DataTable ds = new DataTable();
             MySqlDataReader reader = MySql.Data.MySqlClient.MySqlHelper.ExecuteReader(Properties.Settings.Default.connStrVef, strSql);
@@ -1444,7 +1444,7 @@ namespace ClassLibraryGeymir
             }
 
             int skjan = Convert.ToInt32(cSkjalamyndari.sækjaIdEftirNafni(noudur.Trim()));
-            string skja = cSkjalamyndari.sækjaEinindi(skjan, "");
+            string skja = cSkjalamyndari.sækjaEinindi(skjan, "auðkenni");
 
             string[] num = numeri.Split('-');
             int firsttala = Convert.ToInt32(num[1]);
@@ -1567,9 +1567,9 @@ namespace ClassLibraryGeymir
             message.IsBodyHtml = true;
 
 
-            SmtpClient smtp = new SmtpClient("smtp.gmail.com", 587)
+            SmtpClient smtp = new SmtpClient(Properties.Settings.Default.smtpServer, Properties.Settings.Default.smtpPort)
             {
-                Credentials = new NetworkCredential("<SMTP_USER>", "<SMTP_PASSWORD>"),
+                Credentials = new NetworkCredential(Properties.Settings.Default.smtpNotandi, Properties.Settings.Default.smtpLykilord),
                 EnableSsl = true
             };
 
@@ -1678,7 +1678,7 @@ namespace ClassLibraryGeymir
             MySqlConnection conn = new MySqlConnection(cTenging.sækjaTengiStrengInnra(strNotandi));
             conn.Open();
 
-            string strSql = string.Format("Insert into `karfa` (notandi, stada, dagspantad, dagslokid, vorslustofnun, skilabod) VALUES(@notandi, @stada, {0},'{1}',{2}, @skilabod)", "sysdate()", dagsLokid, vorslustofnun);
+            string strSql = string.Format("Insert into `karfa` (notandi, stada, dagspantad, dagslokid, vorslustofnun, skilabod) VALUES(@notandi, @stada, {0},{1},{2}, @skilabod)", "sysdate()", dagsLokid ?? "null", vorslustofnun);
 
             MySqlCommand cmd = new MySqlCommand(strSql, conn);
             cmd.Parameters.AddWithValue("@notandi", Eigandi);

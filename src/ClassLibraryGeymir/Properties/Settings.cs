@@ -61,5 +61,37 @@ namespace ClassLibraryGeymir.Properties {
                 return ((string)(this["connStrOdbc"]));
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("localhost")]
+        public string smtpServer {
+            get {
+                return ((string)(this["smtpServer"]));
+            }
+        }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("2525")]
+        public int smtpPort {
+            get {
+                return ((int)(this["smtpPort"]));
+            }
+        }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("geymir")]
+        public string smtpNotandi {
+            get {
+                return ((string)(this["smtpNotandi"]));
+            }
+        }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("geymir")]
+        public string smtpLykilord {
+            get {
+                return ((string)(this["smtpLykilord"]));
+            }
+        }
     }
 }
