@@ -19,13 +19,11 @@ namespace ClassLibraryGeymir.Tests
 
         public static object Scalar(string sql, params MySqlParameter[] p) => MySqlHelper.ExecuteScalar(Tengistrengur, sql, p);
 
-        /// <summary>Vörslustofnun með gefnu auðkenni (og vörslustillingum); skilar id hennar.</summary>
+        /// <summary>Vörslustofnun með gefnu auðkenni; skilar id hennar.</summary>
         public static int NýVörslustofnun(string strAuðkenni, string strHeiti = "Prófunarsafn")
         {
             int id = Convert.ToInt32(Scalar("INSERT INTO `vörslustofnanir` (`auðkenni`, `opinbert_heiti`) VALUES (@a, @h); SELECT LAST_INSERT_ID();",
                 new MySqlParameter("@a", strAuðkenni), new MySqlParameter("@h", strHeiti)));
-            Scalar("INSERT INTO `vorslustillingar` (`vörslustofnun`, `server`, `pass`) VALUES (@id, 'localhost', @p)",
-                new MySqlParameter("@id", id), new MySqlParameter("@p", Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("geymir"))));
             return id;
         }
     }

@@ -11,6 +11,8 @@ namespace ClassLibraryGeymir.Tests
         {
             string strAuðkenni = "V" + Grunnur.Einkvæmt();
             int id = Grunnur.NýVörslustofnun(strAuðkenni, "Héraðsskjalasafn " + strAuðkenni);
+            Grunnur.Scalar("INSERT INTO `vorslustillingar` (`vörslustofnun`, `server`, `pass`) VALUES (@id, 'localhost', @p)",
+                new MySqlParameter("@id", id), new MySqlParameter("@p", System.Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("geymir"))));
 
             cVörslustofnun v = new cVörslustofnun(id);
             Assert.Equal(id, v.ID);
