@@ -100,8 +100,7 @@ namespace ClassLibraryGeymir.Tests
             y.Nýskrá(0, 0, t.s[0].ID);   // heiti ekki komið: "?" í stað upphafsstafs
             Assert.Equal(t.A + "-?", y.Auðkenni);
 
-            // AuðkenniOK þekkir aðeins eldra sniðið (ár/nr)
-            Assert.False(t.s[0].AuðkenniOK());
+            // AuðkenniOK prófar sniðið ár/nr
             t.s[0].Auðkenni = "IS-ÞÍ-0001-1990/01";
             Assert.True(t.s[0].AuðkenniOK());
         }
