@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using MySql.Data.MySqlClient;
 using Xunit;
 
@@ -18,6 +19,12 @@ namespace ClassLibraryGeymir.Tests
         public static string AuðkenniSkjalamyndara(string u) => (Convert.ToInt32(u.Substring(0, 6), 16) % 90000 + 10000).ToString();
 
         public static object Scalar(string sql, params MySqlParameter[] p) => MySqlHelper.ExecuteScalar(Tengistrengur, sql, p);
+
+        /// <summary>SQL með gildunum @p0, @p1, …</summary>
+        public static object Q(string sql, params object[] gildi) => Scalar(sql, gildi.Select((g, i) => new MySqlParameter("@p" + i, g)).ToArray());
+
+        /// <summary>INSERT með gildunum @p0, @p1, …; skilar nýja id-inu.</summary>
+        public static int Setja(string sql, params object[] gildi) => Convert.ToInt32(Q(sql + "; SELECT LAST_INSERT_ID();", gildi));
 
         /// <summary>Vörslustofnun með gefnu auðkenni; skilar id hennar.</summary>
         public static int NýVörslustofnun(string strAuðkenni, string strHeiti = "Prófunarsafn")

@@ -19,23 +19,22 @@ namespace ClassLibraryGeymir.Tests
             sA = Grunnur.AuðkenniSkjalamyndara(e);
             skjHeiti = "Skjalamyndari " + e;
             int skj = I("INSERT INTO skjalamyndarar (auðkenni, heiti) VALUES (@p0, @p1); SELECT LAST_INSERT_ID()", sA, skjHeiti);
-            Q("INSERT INTO notendur (id, notendanafn, vörslustofnun, nafn, heimilisfang) VALUES (@p0, @p1, @p2, @p3, 'Gata 1, 101 Reykjavík')", notandi, "k" + e, vs, "Jón " + e);
+            Grunnur.Q("INSERT INTO notendur (id, notendanafn, vörslustofnun, nafn, heimilisfang) VALUES (@p0, @p1, @p2, @p3, 'Gata 1, 101 Reykjavík')", notandi, "k" + e, vs, "Jón " + e);
             aAfh = "IS-ÞÍ-" + sA + "-1976-000"; aKassi = aAfh + "-3"; aÖrk = aKassi + "-0001"; // 000: engin afhendingaskrá ber það id
             int afh = Skrá(aAfh, "Afhending", 0, skj);
             kassi = Skrá(aKassi, "Kassi", afh, skj);
             Skrá(aÖrk, "Örk", kassi, skj);
-            Q("INSERT INTO skráningar_staðsetningar (skráning, staðsetning, heiti) VALUES (@p0, 1, @p1)", afh, "Hilla " + e);
+            Grunnur.Q("INSERT INTO skráningar_staðsetningar (skráning, staðsetning, heiti) VALUES (@p0, 1, @p1)", afh, "Hilla " + e);
             afhId = I("INSERT INTO afhendingaskrá (heiti, innihald, fra_ar, til_ar, adgangur) VALUES (@p0, @p1, '1990', '1995', 'Takmarkaður'); SELECT LAST_INSERT_ID()", "Afhending " + e, "Bréf " + e);
-            Q("INSERT INTO afhendingar_staðsetningar (afhending, staðsetning, heiti) VALUES (@p0, 1, @p1)", afhId, "Bretti " + e);
+            Grunnur.Q("INSERT INTO afhendingar_staðsetningar (afhending, staðsetning, heiti) VALUES (@p0, 1, @p1)", afhId, "Bretti " + e);
             aÓskráð = "IS-ÞÍ-" + sA + "-2001-" + afhId;
         }
 
-        static object Q(string sql, params object[] v) => Grunnur.Scalar(sql, v.Select((x, i) => new MySqlParameter("@p" + i, x)).ToArray());
-        static int I(string sql, params object[] v) => Convert.ToInt32(Q(sql, v));
+        static int I(string sql, params object[] v) => Convert.ToInt32(Grunnur.Q(sql, v));
         int Skrá(string a, string stig, int yfir, int skj) => I("INSERT INTO skráningar (vörslustofnun, skjalamyndari, tilheyrir_skráningu, auðkenni, heiti, tímabil, upplýsingastig, heiti_skjalamyndara, afhendingar_tilfærslur, yfirlit_innihald, skilyrði_aðgengi) VALUES (@p0, @p1, @p2, @p3, @p4, '1976-1980', @p5, @p6, @p7, @p8, 'Lokað'); SELECT LAST_INSERT_ID()",
             vs, skj, yfir, a, stig + " " + e, stig, skjHeiti, "A" + e, "Innihald " + stig);
-        static string P(string dálkar, string a, int karfa) => Convert.ToString(Q("SELECT concat_ws('|', " + dálkar + ") FROM pontun WHERE audkenni = @p0 AND karfa = @p1", a, karfa));
-        static string K(string dálkar, int karfa) => Convert.ToString(Q("SELECT concat_ws('|', " + dálkar + ") FROM karfa WHERE karfa = @p0", karfa));
+        static string P(string dálkar, string a, int karfa) => Convert.ToString(Grunnur.Q("SELECT concat_ws('|', " + dálkar + ") FROM pontun WHERE audkenni = @p0 AND karfa = @p1", a, karfa));
+        static string K(string dálkar, int karfa) => Convert.ToString(Grunnur.Q("SELECT concat_ws('|', " + dálkar + ") FROM karfa WHERE karfa = @p0", karfa));
         static DataRow[] Mín(DataTable dt, int karfa) => dt.Select("karfa = " + karfa);
         static DataRow Ein(DataTable dt) => dt.Rows.Cast<DataRow>().Single();
         static string G(DataRow r, params string[] d) => string.Join("|", (d.Length == 0 ? r.ItemArray : d.Select(x => r[x])).Select(x => x is decimal m ? m.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) : x.ToString()));
@@ -307,7 +306,7 @@ namespace ClassLibraryGeymir.Tests
                 foreach (string s in new[] { "Útlán", "Ófrágengið", "Lokið" })
                     foreach (string a in new[] { aKassi, aÓskráð }) cKarfa.stadaPontunBreytt(a, k.idKarfa, s, "", st, "");
             Assert.Equal("Lokið Lokið", K("stada", k1.idKarfa) + " " + K("stada", k2.idKarfa));
-            Q("UPDATE karfa SET dagspantad = @p1 WHERE notandi = @p0; UPDATE notendur SET dags_skráð = @p1 WHERE id = @p0; UPDATE pontun p, karfa k SET p.dags_lanad = k.dagspantad + INTERVAL 2 DAY, p.dags_skilad = k.dagspantad + INTERVAL IF(p.sid = 0, 6, 4) DAY WHERE p.karfa = k.karfa AND k.notandi = @p0", notandi, d);
+            Grunnur.Q("UPDATE karfa SET dagspantad = @p1 WHERE notandi = @p0; UPDATE notendur SET dags_skráð = @p1 WHERE id = @p0; UPDATE pontun p, karfa k SET p.dags_lanad = k.dagspantad + INTERVAL 2 DAY, p.dags_skilad = k.dagspantad + INTERVAL IF(p.sid = 0, 6, 4) DAY WHERE p.karfa = k.karfa AND k.notandi = @p0", notandi, d);
 
             Func<DataTable, string> sal = dt => G(dt.Select("staddur = '" + salur + "'").Single());
             Assert.Equal("3|2|" + salur, sal(cKarfa.sækjaHvertFóreftirDagsetningu(st, fra, til, "")));

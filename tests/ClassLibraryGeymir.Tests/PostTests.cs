@@ -10,7 +10,6 @@ namespace ClassLibraryGeymir.Tests
 {
     public class PostTests
     {
-        static object Q(string sql, params object[] v) => Grunnur.Scalar(sql, v.Select((x, i) => new MySqlParameter("@p" + i, x)).ToArray());
 
         [Fact]
         public void K10_PöntunSendÍTölvupósti()
@@ -19,10 +18,10 @@ namespace ClassLibraryGeymir.Tests
             string e = Grunnur.Einkvæmt(), notandi = "P" + e, nafn = "Jón Pétursson " + e, netfang = "p" + e + "@example.is", skjHeiti = "Skjalamyndari " + e;
             int vs = Grunnur.NýVörslustofnun("P" + e);
             string sA = Grunnur.AuðkenniSkjalamyndara(e);
-            int skj = Convert.ToInt32(Q("INSERT INTO skjalamyndarar (auðkenni, heiti) VALUES (@p0, @p1); SELECT LAST_INSERT_ID()", sA, skjHeiti));
-            Q("INSERT INTO notendur (id, notendanafn, vörslustofnun, nafn, email) VALUES (@p0, @p0, @p1, @p2, @p3)", notandi, vs, nafn, netfang);
+            int skj = Convert.ToInt32(Grunnur.Q("INSERT INTO skjalamyndarar (auðkenni, heiti) VALUES (@p0, @p1); SELECT LAST_INSERT_ID()", sA, skjHeiti));
+            Grunnur.Q("INSERT INTO notendur (id, notendanafn, vörslustofnun, nafn, email) VALUES (@p0, @p0, @p1, @p2, @p3)", notandi, vs, nafn, netfang);
             string aAfh = "IS-ÞÍ-" + sA + "-1976-000";
-            Func<string, string, int, int> skrá = (a, stig, yfir) => Convert.ToInt32(Q("INSERT INTO skráningar (vörslustofnun, skjalamyndari, tilheyrir_skráningu, auðkenni, heiti, upplýsingastig, heiti_skjalamyndara, yfirlit_innihald) VALUES (@p0, @p1, @p2, @p3, @p4, @p4, @p5, @p6); SELECT LAST_INSERT_ID()",
+            Func<string, string, int, int> skrá = (a, stig, yfir) => Convert.ToInt32(Grunnur.Q("INSERT INTO skráningar (vörslustofnun, skjalamyndari, tilheyrir_skráningu, auðkenni, heiti, upplýsingastig, heiti_skjalamyndara, yfirlit_innihald) VALUES (@p0, @p1, @p2, @p3, @p4, @p4, @p5, @p6); SELECT LAST_INSERT_ID()",
                 vs, skj, yfir, a, stig, skjHeiti, "Innihald " + a.Last()));
             int afh = skrá(aAfh, "Afhending", 0);
             skrá(aAfh + "-1", "Kassi", afh);

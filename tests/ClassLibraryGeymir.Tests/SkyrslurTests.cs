@@ -8,8 +8,6 @@ namespace ClassLibraryGeymir.Tests
 {
     public class SkyrslurTests
     {
-        static int Setja(string sql, params object[] gildi) =>
-            Convert.ToInt32(Grunnur.Scalar(sql + "; SELECT LAST_INSERT_ID();", gildi.Select((g, i) => new MySqlParameter("@p" + i, g)).ToArray()));
 
         static DataTable Idir(params int[] ids)
         {
@@ -29,19 +27,19 @@ namespace ClassLibraryGeymir.Tests
             int v = Grunnur.NýVörslustofnun("Y" + u, "Skjalasafn " + u);
             string strNotandi = "n" + u;
             Grunnur.Scalar("INSERT INTO notendur SET id=@p0, nafn=@p1", new MySqlParameter("@p0", strNotandi), new MySqlParameter("@p1", "Jón " + u));
-            int m = Setja("INSERT INTO skjalamyndarar SET auðkenni=@p0, heiti=@p1, tímabil='1900-1990', hver_skráði=@p2", Grunnur.AuðkenniSkjalamyndara(u), "Hreppur " + u, strNotandi);
-            Setja("INSERT INTO skjalamyndari_tengs SET skjalamyndari=@p0, heiti=@p1, gerð_tengsla='Undirstofnun'", m, "Skóli " + u);
-            int afh = Setja("INSERT INTO afhendingaskrá SET heiti=@p0, afhendingaar=1995, afhendinganr=3, vorslustofnun=@p1, hillumetrar='2'", "Afhending " + u, v);
+            int m = Grunnur.Setja("INSERT INTO skjalamyndarar SET auðkenni=@p0, heiti=@p1, tímabil='1900-1990', hver_skráði=@p2", Grunnur.AuðkenniSkjalamyndara(u), "Hreppur " + u, strNotandi);
+            Grunnur.Setja("INSERT INTO skjalamyndari_tengs SET skjalamyndari=@p0, heiti=@p1, gerð_tengsla='Undirstofnun'", m, "Skóli " + u);
+            int afh = Grunnur.Setja("INSERT INTO afhendingaskrá SET heiti=@p0, afhendingaar=1995, afhendinganr=3, vorslustofnun=@p1, hillumetrar='2'", "Afhending " + u, v);
             string sq = "INSERT INTO skráningar SET vörslustofnun=@p0, skjalamyndari=@p1, tilheyrir_skráningu=@p2, upplýsingastig=@p3, auðkenni=@p4, heiti=@p5, tímabil=@p6, yfirlit_innihald=@p7, hver_skráði=@p8";
-            int a = Setja(sq, v, m, 0, "Afhending", "IS-Y" + u + "-1995/3", "Afhending " + u, "1950-1970", null, strNotandi);
-            int y = Setja(sq, v, m, a, "Yfirskjalaflokkur", "IS-Y" + u + "-A", "Fundargerðir", "1950-1970", null, strNotandi);
-            int s = Setja(sq, v, m, y, "Skjalaflokkur", "IS-Y" + u + "-A/1", "Bréfasafn", "1950-1960", null, strNotandi);
-            int k = Setja(sq, v, m, s, "Kassi", "IS-Y" + u + "-A/1-1", "Kassi 1", "1950-1955", null, strNotandi);
-            int ö1 = Setja(sq, v, m, k, "Örk", "IS-Y" + u + "-A/1-1-1", "Örk 1", "1950", "Bréf " + u, strNotandi);
-            int ö2 = Setja(sq, v, m, k, "Örk", "IS-Y" + u + "-A/1-1-2", "Örk 2", "1951", "Skeyti " + u, strNotandi);
+            int a = Grunnur.Setja(sq, v, m, 0, "Afhending", "IS-Y" + u + "-1995/3", "Afhending " + u, "1950-1970", null, strNotandi);
+            int y = Grunnur.Setja(sq, v, m, a, "Yfirskjalaflokkur", "IS-Y" + u + "-A", "Fundargerðir", "1950-1970", null, strNotandi);
+            int s = Grunnur.Setja(sq, v, m, y, "Skjalaflokkur", "IS-Y" + u + "-A/1", "Bréfasafn", "1950-1960", null, strNotandi);
+            int k = Grunnur.Setja(sq, v, m, s, "Kassi", "IS-Y" + u + "-A/1-1", "Kassi 1", "1950-1955", null, strNotandi);
+            int ö1 = Grunnur.Setja(sq, v, m, k, "Örk", "IS-Y" + u + "-A/1-1-1", "Örk 1", "1950", "Bréf " + u, strNotandi);
+            int ö2 = Grunnur.Setja(sq, v, m, k, "Örk", "IS-Y" + u + "-A/1-1-2", "Örk 2", "1951", "Skeyti " + u, strNotandi);
             string sh = "INSERT INTO staðsetningar SET vörslustofnun=@p0, staðsetning=@p1, hús=@p2, herbergi='2', stæða_svæði='3', hilla=@p3, hillumetrar='100', tegund='Hilla'";
-            int h1 = Setja(sh, v, u + " 2 3 1", u, "1");
-            int h2 = Setja(sh, v, u + " 2 3 2", u, "2");
+            int h1 = Grunnur.Setja(sh, v, u + " 2 3 1", u, "1");
+            int h2 = Grunnur.Setja(sh, v, u + " 2 3 2", u, "2");
             foreach (int h in new[] { h1, h2 })
                 Grunnur.Scalar("INSERT INTO skráningar_staðsetningar SET skráning=@p0, staðsetning=@p1, auðkenni=@p2", new MySqlParameter("@p0", k), new MySqlParameter("@p1", h), new MySqlParameter("@p2", "IS-Y" + u + "-A/1-1"));
             return new Safn(u, v, m, afh, k, ö1, ö2, h1, h2, strNotandi);
@@ -52,7 +50,7 @@ namespace ClassLibraryGeymir.Tests
         {
             Safn sf = NýttSafn();
             // Þriðja örk með sama efni og örk 1 undir sama yfirskjalaflokki: geymsluskráin sýnir hana ekki sér (group by skjalamyndari, yfirskjalaflokkur, efni).
-            Setja("INSERT INTO skráningar SET vörslustofnun=@p0, skjalamyndari=@p1, tilheyrir_skráningu=@p2, upplýsingastig='Örk', auðkenni=@p3, yfirlit_innihald=@p4",
+            Grunnur.Setja("INSERT INTO skráningar SET vörslustofnun=@p0, skjalamyndari=@p1, tilheyrir_skráningu=@p2, upplýsingastig='Örk', auðkenni=@p3, yfirlit_innihald=@p4",
                 sf.Vörsla, sf.Myndari, sf.Kassi, "IS-Y" + sf.U + "-A/1-1-3", "Bréf " + sf.U);
 
             DataRow[] allar = cSkýrslur.listaAllaGeymsluskrá().Select("auðkenniSkjalamyndara = '" + Grunnur.AuðkenniSkjalamyndara(sf.U) + "'", "efni");

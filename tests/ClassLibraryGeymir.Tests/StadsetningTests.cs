@@ -11,8 +11,6 @@ namespace ClassLibraryGeymir.Tests
         /// <summary>Einkvæmt húsnúmer (hús er tala í EyðaStaðsetningumHerbergi og limmMidarSkradir).</summary>
         static string NýttHús() => (100000000 + (Guid.NewGuid().GetHashCode() & 0x7fffffff) % 900000000).ToString();
 
-        static int Setja(string sql, params object[] gildi) =>
-            Convert.ToInt32(Grunnur.Scalar(sql + "; SELECT LAST_INSERT_ID();", gildi.Select((g, i) => new MySqlParameter("@p" + i, g)).ToArray()));
 
         static cStaðsetning NýHilla(string strHús, string strHerbergi, string strRöð, string strHilla, string strMetrar = "100")
         {
@@ -27,9 +25,9 @@ namespace ClassLibraryGeymir.Tests
         static (int, int, string) NýrKassiOgÖrk(string strHús)
         {
             string strAuðkenni = "IS-P" + strHús + "-A-1";
-            int iKassi = Setja("INSERT INTO skráningar SET upplýsingastig='Kassi', auðkenni=@p0, heiti='Kassi 1', heiti_skjalamyndara=@p1, afhendingar_tilfærslur='1990-001', magn_lýsing='12', tímabil='1950-1960'",
+            int iKassi = Grunnur.Setja("INSERT INTO skráningar SET upplýsingastig='Kassi', auðkenni=@p0, heiti='Kassi 1', heiti_skjalamyndara=@p1, afhendingar_tilfærslur='1990-001', magn_lýsing='12', tímabil='1950-1960'",
                 strAuðkenni, "Hreppur " + strHús);
-            int iÖrk = Setja("INSERT INTO skráningar SET upplýsingastig='Örk', auðkenni=@p0, heiti='Bréf', yfirlit_innihald='Bréf og skeyti', tímabil='1950', tilheyrir_skráningu=@p1",
+            int iÖrk = Grunnur.Setja("INSERT INTO skráningar SET upplýsingastig='Örk', auðkenni=@p0, heiti='Bréf', yfirlit_innihald='Bréf og skeyti', tímabil='1950', tilheyrir_skráningu=@p1",
                 strAuðkenni + "-01", iKassi);
             return (iKassi, iÖrk, strAuðkenni);
         }
@@ -93,7 +91,7 @@ namespace ClassLibraryGeymir.Tests
             sVinna.Vista("próf");
             var (iKassi, _, _) = NýrKassiOgÖrk(strHús);
             s.Skráning_Add(iKassi);
-            int iAfh = Setja("INSERT INTO afhendingaskrá SET heiti=@p0, afhendingaar=1990, afhendinganr=7, hillumetrar='3'", "Sýsla " + strHús);
+            int iAfh = Grunnur.Setja("INSERT INTO afhendingaskrá SET heiti=@p0, afhendingaar=1990, afhendinganr=7, hillumetrar='3'", "Sýsla " + strHús);
             s.Skráning_AddAfhending(iAfh, s.Staðsetning);
             Grunnur.Scalar("INSERT INTO afhendingar_vantar SET heiti='Kort', hilla=@h, hillaID=@id, staða='Vantar'", new MySqlParameter("@h", s.Staðsetning), new MySqlParameter("@id", s.ID));
 
@@ -129,7 +127,7 @@ namespace ClassLibraryGeymir.Tests
             string strHús = NýttHús();
             cStaðsetning s = NýHilla(strHús, "3", "2", "1");
             var (iKassi, iÖrk, strAuðkenni) = NýrKassiOgÖrk(strHús);
-            int iAfh = Setja("INSERT INTO afhendingaskrá SET heiti=@p0, afhendingaar=1991, afhendinganr=2, hillumetrar='4'", "Sýsla " + strHús);
+            int iAfh = Grunnur.Setja("INSERT INTO afhendingaskrá SET heiti=@p0, afhendingaar=1991, afhendinganr=2, hillumetrar='4'", "Sýsla " + strHús);
 
             s.Skráning_Add(iKassi);
             s.Skráning_AddAfhending(iAfh, s.Staðsetning);
@@ -205,7 +203,7 @@ namespace ClassLibraryGeymir.Tests
 
             s.Skráning_Add(iKassi);
             Assert.Equal(strAuðkenni, cStaðsetning.sækjaKassaUtfraStaðsetninguOffline(strHilla).Rows[0]["auðkenni"]);
-            int iAfh = Setja("INSERT INTO afhendingaskrá SET heiti=@p0, afhendingaar=1992, afhendinganr=3", "Sýsla " + strHús);
+            int iAfh = Grunnur.Setja("INSERT INTO afhendingaskrá SET heiti=@p0, afhendingaar=1992, afhendinganr=3", "Sýsla " + strHús);
             s.Skráning_AddAfhending(iAfh, strHilla);
             Assert.Equal("1992/3", cStaðsetning.sækjaAfhendingaUtfraStaðsetninguOffline(strHilla).Rows[0]["afharnr"]);
             Grunnur.Scalar("INSERT INTO afhendingar_vantar SET heiti='Kort', hilla=@h, hillaID=@id, staða='Vantar'", new MySqlParameter("@h", strHilla), new MySqlParameter("@id", s.ID));
