@@ -850,7 +850,7 @@ namespace ClassLibraryGeymir
         public static int sækjaFjöldaEkkiKennitala()
         {
             int retVal = 0;
-            retVal = Convert.ToInt32(MySqlHelper.ExecuteScalar(cTenging.sækjaTengiStrengYtri(), "SELECT cast(max(case length(id) when '13' then substring(id, 1,10) else substring(id, 12,10) end) as UNSIGNED) as nr FROM `geymsluskrá`.notendur n where id like '000%' or id like '%-000%';"));
+            retVal = Convert.ToInt32(MySqlHelper.ExecuteScalar(cTenging.sækjaTengiStrengYtri(), "SELECT IFNULL(cast(max(case length(id) when '13' then substring(id, 1,10) else substring(id, 12,10) end) as UNSIGNED),0) as nr FROM `geymsluskrá`.notendur n where id like '000%' or id like '%-000%';"));
             return retVal;
         }
 

@@ -94,7 +94,7 @@ namespace ClassLibraryGeymir
 
             string strQuery;
             DataSet ds;
-            strQuery = string.Format("SELECT id, `auðkenni`, heiti, `tímabil`, SF_finnaStadsetninguSkraningar(s.id) as staðsetning, `upplýsingastig`  FROM `skráningar` s WHERE `upplýsingastig`='Yfirskjalaflokkur' AND `id`={0} ORDER BY `auðkenni`, id", iID);
+            strQuery = string.Format("SELECT id, `auðkenni`, heiti, `tímabil`, SF_finnaStadsetninguSkraningar(s.id) as staðsetning, `upplýsingastig`  FROM `skráningar` s WHERE `upplýsingastig`='Yfirskjalaflokkur' AND `tilheyrir_skráningu`={0} ORDER BY `auðkenni`, id", iID);
             ds = MySqlHelper.ExecuteDataset(cTenging.sækjaTengiStreng(), strQuery);
             DataTable dt = ds.Tables[0].Copy();
             dt.TableName = "Skráningar";

@@ -76,6 +76,7 @@ namespace ClassLibraryGeymir.Tests
         [Fact]
         public void AfhendingBreyttOgGeymsluskráTengd()
         {
+            Assert.Equal(0, cAfhendingaskra.sækjaHæstaAfhnrAr(ár));
             cAfhendingaskra a = Ný(1);
             Ný(2);
             Assert.Equal(2, cAfhendingaskra.sækjaHæstaAfhnrAr(ár));

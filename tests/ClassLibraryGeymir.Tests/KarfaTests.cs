@@ -43,6 +43,7 @@ namespace ClassLibraryGeymir.Tests
         [Fact]
         public void K1_KarfaOpnuðOgFundinSemVirkKarfaNotanda()
         {
+            Assert.Equal(0, cKarfa.saekjaVirkaKorfuInnra(notandi, vs, st));
             cKarfa k = new cKarfa(vs, notandi, "innra");
             Assert.Equal(k.idKarfa, cKarfa.saekjaVirkaKorfu(notandi, vs));
             Assert.Equal(k.idKarfa, cKarfa.saekjaVirkaKorfuInnra(notandi, vs, st));
@@ -60,6 +61,7 @@ namespace ClassLibraryGeymir.Tests
         {
             string safn = "Safn " + e;
             foreach (string a in new[] { aKassi, aKassi, aÖrk }) cKarfa.skraItem(a, notandi, safn); // ekki tvískráð
+            cKarfa.skraItem(aAfh, "annar" + e, safn); // ósk annars notanda í sama safni
             Assert.Equal(2, cKarfa.saekjaItemLista(notandi).Rows.Count);
             DataTable dt = cKarfa.saekjaItemLista2(notandi).Tables.Cast<DataTable>().Single();
             Assert.Equal(safn + ":" + aKassi + "/" + aÖrk, dt.TableName + ":" + new cKarfa().dtToString(dt));

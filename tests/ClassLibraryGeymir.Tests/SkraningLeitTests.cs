@@ -91,10 +91,10 @@ namespace ClassLibraryGeymir.Tests
             DataTable dtKarfa = cSkráning.saekjaDtFyrirKorfu(new[] { h.Afh, h.Stig[3].Auðkenni });
             Assert.Equal(2, dtKarfa.Rows.Count);
             Assert.Equal("Prófunarsafn", dtKarfa.Rows[0]["Vörslustofnun"]);
-            Grunnur.Scalar("INSERT INTO karfa (notandi) VALUES (@n); INSERT INTO pontun (karfa, audkenni) VALUES (LAST_INSERT_ID(), @a)",
-                new MySqlParameter("@n", h.strNotandi), new MySqlParameter("@a", h.Stig[3].Auðkenni));
-            DataRow rPróf = cSkráning.saekjaDtFyrirProfil(new[] { h.Stig[3].Auðkenni }, h.strNotandi).Rows.Cast<DataRow>().Single();
-            Assert.Equal("Kassi 1", rPróf["Heiti"]);
+            Grunnur.Scalar("INSERT INTO karfa (notandi) VALUES (@n); INSERT INTO pontun (karfa, audkenni) VALUES (LAST_INSERT_ID(), @a), (LAST_INSERT_ID(), @b)",
+                new MySqlParameter("@n", h.strNotandi), new MySqlParameter("@a", h.Stig[3].Auðkenni), new MySqlParameter("@b", h.Stig[4].Auðkenni));
+            DataTable dtPróf = cSkráning.saekjaDtFyrirProfil(new[] { h.Stig[3].Auðkenni, h.Stig[4].Auðkenni }, h.strNotandi); // tveir hlutir sömu körfu: tvær línur
+            Assert.Equal(new[] { "Kassi 1", "Örk: 1" }, dtPróf.Rows.Cast<DataRow>().Select(r => r["Heiti"].ToString()).OrderBy(x => x, StringComparer.Ordinal));
         }
 
         [Fact]

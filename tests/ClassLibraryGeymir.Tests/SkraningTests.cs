@@ -225,6 +225,7 @@ namespace ClassLibraryGeymir.Tests
             Assert.Equal(Id(a, y, f, k, ö, s), Id(S.sækjaIDListaEftirAuðkenni(a.Auðkenni)));
             Assert.Equal(Id(a, y, f, k, ö, s), Id(S.sækjaIdListaMeðÖllumUndirfærslum(a.ID)));
             Assert.Equal(Id(a, y, f), Id(S.sækjaAllaSkjalaFlokka(a.Auðkenni)));
+            Assert.Equal(Id(y), Id(S.sækjaYfirskjalaflokkaAfhendingar(a.ID)));
             Assert.Equal(Id(k), Id(S.sækjaKassaUndirAfhendingu(a.Auðkenni)));
             foreach (S x in t.s)   // stig undir (eða yfir) hvaða skráningu sem er
             {

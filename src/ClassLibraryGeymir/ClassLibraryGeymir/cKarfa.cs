@@ -774,7 +774,7 @@ namespace ClassLibraryGeymir
         public static int saekjaVirkaKorfuInnra(string notandi, int vorslustofnun, string strUser)
         {
             string strSql = string.Format(
-                @"SELECT max(karfa) FROM karfa WHERE notandi = @notandi AND stada = 'Virk' AND vorslustofnun = {0};",
+                @"SELECT IFNULL(max(karfa),0) FROM karfa WHERE notandi = @notandi AND stada = 'Virk' AND vorslustofnun = {0};",
                 vorslustofnun);
 
             return Convert.ToInt32(MySqlHelper.ExecuteScalar(cTenging.sækjaTengiStrengInnra(strUser), strSql, new MySqlParameter("@notandi", notandi)));
@@ -1187,9 +1187,9 @@ namespace ClassLibraryGeymir
             {
                 string s = r[0].ToString();
                 string strSql = 
-                @"SELECT audkenni FROM khlutir WHERE vorslustofnun = @vorslustofnun;"; //Fá öll item fyrir ákveðna vörslustofnun
+                @"SELECT audkenni FROM khlutir WHERE vorslustofnun = @vorslustofnun AND notandi = @notandi;"; //Fá öll item fyrir ákveðna vörslustofnun
 
-                DataTable items = MySqlHelper.ExecuteDataset(Properties.Settings.Default.connStrVef, strSql, new MySqlParameter("@vorslustofnun", s)).Tables[0].Copy();
+                DataTable items = MySqlHelper.ExecuteDataset(Properties.Settings.Default.connStrVef, strSql, new MySqlParameter("@vorslustofnun", s), new MySqlParameter("@notandi", notandi)).Tables[0].Copy();
                 items.TableName = s;
                 ds.Tables.Add(items);
             }

@@ -1167,7 +1167,7 @@ namespace ClassLibraryGeymir
         public static int sækjaHæstaAfhnrAr(int iAr)
         {
             int iReturn = 0;
-            iReturn = Convert.ToInt32(MySqlHelper.ExecuteScalar(cTenging.sækjaTengiStreng(), string.Format(@"SELECT max(afhendinganr) FROM `afhendingaskrá` a where afhendingaar = {0};", iAr)));
+            iReturn = Convert.ToInt32(MySqlHelper.ExecuteScalar(cTenging.sækjaTengiStreng(), string.Format(@"SELECT IFNULL(max(afhendinganr),0) FROM `afhendingaskrá` a where afhendingaar = {0};", iAr)));
             return iReturn;
         }
 

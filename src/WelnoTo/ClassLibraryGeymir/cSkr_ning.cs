@@ -157,7 +157,7 @@ namespace ClassLibraryGeymir
 		{
 			//Búum til streng sem að sækir það sem á að skrifa út
 			String[] arrAudkenni = pantanir;
-			string strQuery = "SELECT s.heiti as Heiti, s.auðkenni as Auðkenni, s.heiti_skjalamyndara as Skjalamyndari, v.opinbert_heiti as Vörslustofnun, k.karfa as Karfa" +
+			string strQuery = "SELECT s.heiti as Heiti, s.auðkenni as Auðkenni, s.heiti_skjalamyndara as Skjalamyndari, v.opinbert_heiti as Vörslustofnun, p.karfa as Karfa" +
 								" FROM `skráningar` s,`vörslustofnanir` v, `pontun` p, `karfa` k " + 
 								" WHERE v.ID = s.vörslustofnun AND s.auðkenni = p.audkenni AND k.karfa = p.karfa AND k.notandi = '" + öruggurStrengur(strNotandi) + "'" +
 								" AND (";
