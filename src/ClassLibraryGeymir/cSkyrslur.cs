@@ -39,7 +39,7 @@ namespace ClassLibraryGeymir
 "(select c.tímabil from skráningar a left join skráningar b on (a.tilheyrir_skráningu = b.id) left join skráningar c on (b.tilheyrir_skráningu = c.id) where a.id = s.id) as skjalaflokkur_tímabil,"+
 "s.auðkenni, s.tímabil, s.yfirlit_innihald as efni, s.athugasemdir,"+
 "(select auðkenni from vörslustofnanir where id=s.vörslustofnun) as geymsla "+
-"from skráningar s where id in (";
+"from skráningar s where id in (NULL, ";
 
             List<MySqlParameter> færibreytur = new List<MySqlParameter>();
             foreach (DataRow dr in dtArkirIDs.Rows)
@@ -105,7 +105,7 @@ namespace ClassLibraryGeymir
 "tímabil,"+
 "(select heiti from skráningar where id=s.tilheyrir_skráningu) as skjalaflokkur "+
 "FROM `skráningar` s "+
-"WHERE id  in (";
+"WHERE id  in (NULL, ";
 
             List<MySqlParameter> færibreytur = new List<MySqlParameter>();
             foreach (DataRow dr in dtArkirIDs.Rows)
@@ -137,7 +137,7 @@ namespace ClassLibraryGeymir
         public static DataTable listaHillur(DataTable dtStadirIDs)
         {
             string sql = "SELECT s.`id`, s.`hús`, s.`herbergi`, s.`stæða_svæði` as stæða, s.`hilla`, s.`hillumetrar`, s.`athugasemdir`, s.`tegund`, s.`staðsetning` FROM `geymsluskrá`.`staðsetningar` s "+
-"WHERE id  in (";
+"WHERE id  in (NULL, ";
 
             List<MySqlParameter> færibreytur = new List<MySqlParameter>();
             foreach (DataRow dr in dtStadirIDs.Rows)

@@ -65,6 +65,7 @@ namespace ClassLibraryGeymir.Tests
             DataRow r = valdar[1];
             Assert.Equal((sf.Örk2, "Hreppur " + sf.U, "Fundargerðir", "Bréfasafn", "1950-1960", "Skeyti " + sf.U, "Y" + sf.U),
                 (Convert.ToInt32(r["id"]), (string)r["skjalamyndari"], (string)r["yfirskjalaflokkur"], (string)r["skjalaflokkur"], (string)r["skjalaflokkur_tímabil"], (string)r["efni"], (string)r["geymsla"]));
+            Assert.Empty(cSkýrslur.listaSkjalaskrá(Idir()).Rows); // ekkert valið
         }
 
         [Fact]
@@ -94,6 +95,7 @@ namespace ClassLibraryGeymir.Tests
             Safn sf = NýttSafn();
 
             DataRow[] l = cSkýrslur.listaLímmiða(Idir(sf.Örk1, sf.Örk2)).Select("", "audkenni");
+            Assert.Empty(cSkýrslur.listaLímmiða(Idir()).Rows);
             Assert.Equal(new[] { sf.Örk1, sf.Örk2 }, l.Select(r => Convert.ToInt32(r["id"])));
             Assert.Equal(("Hreppur " + sf.U, sf.Myndari, "IS-Y" + sf.U + "-A/1-1-2", "1951", "Kassi 1"),
                 ((string)l[1]["skjalamyndari"], Convert.ToInt32(l[1]["skjalID"]), (string)l[1]["audkenni"], (string)l[1]["tímabil"], (string)l[1]["skjalaflokkur"]));
@@ -103,6 +105,7 @@ namespace ClassLibraryGeymir.Tests
             Assert.Equal(new[] { sf.Hilla1, sf.Hilla2 }, h.Select(r => Convert.ToInt32(r["id"])));
             Assert.Equal((sf.U, "2", "3", "2", "100", "Hilla", sf.U + " 2 3 2"),
                 ((string)h[1]["hús"], (string)h[1]["herbergi"], (string)h[1]["stæða"], (string)h[1]["hilla"], (string)h[1]["hillumetrar"], (string)h[1]["tegund"], (string)h[1]["staðsetning"]));
+            Assert.Empty(cSkýrslur.listaHillur(Idir()).Rows);
         }
     }
 }
