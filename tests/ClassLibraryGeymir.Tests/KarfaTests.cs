@@ -125,12 +125,12 @@ namespace ClassLibraryGeymir.Tests
             cKarfa.korfuLokid(id.ToString());
             string saga = K("stada", id);
             cKarfa.korfuEndurVirk(id.ToString());
-            saga += " " + K("stada", id);
+            saga += " " + K("stada, dagslokid IS NULL", id);
             cKarfa.uppFæraStöðuPöntunar(id.ToString());
             saga += " " + K("stada, dagslokid IS NOT NULL", id);
             cKarfa.endurVirkjaKorfu(id, st);
             cKarfa.breytaLanthega(id, "Nýr", "0101019999", st);
-            Assert.Equal("Lokið Virk Lokið|1 Virk|Nýr|0101019999", saga + " " + K("stada, dagslokid, nafn, notandi", id));
+            Assert.Equal("Lokið Virk|1 Lokið|1 Virk|Nýr|0101019999", saga + " " + K("stada, dagslokid, nafn, notandi", id));
         }
 
         [Fact]

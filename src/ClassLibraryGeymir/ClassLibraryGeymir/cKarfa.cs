@@ -441,7 +441,7 @@ namespace ClassLibraryGeymir
 
         public static void korfuEndurVirk(string id)
         {
-            string sql = string.Format("update karfa SET stada = 'Virk', dagslokid = {0} WHERE karfa = @karfa;", "sysdate()");
+            string sql = string.Format("update karfa SET stada = 'Virk', dagslokid = {0} WHERE karfa = @karfa;", "null");
             MySqlHelper.ExecuteNonQuery(Properties.Settings.Default.connStrVef, sql, new MySqlParameter("@karfa", id));
         }
 
