@@ -30,7 +30,7 @@ namespace ClassLibraryGeymir.Tests
             cKarfa k = new cKarfa(vs, notandi, "vefur");
             k.setjaIkorfu(aAfh + "-1", k.idKarfa);
             k.setjaIkorfu(aAfh + "-2", k.idKarfa);
-            k.sendaPontunPost(k.idKarfa, k.buaTilXml(k.idKarfa, new cSkráning()), "", "Takk " + e);
+            k.sendaPontunPost(k.idKarfa, k.buaTilXml(k.idKarfa, new cSkráning()), "", "Takk & bless " + e);
 
             string póstur = Directory.GetFiles("/tmp/geymir-smtp", "*.eml").OrderBy(x => x).Select(File.ReadAllText).Last(x => x.Contains(netfang));
             int skil = póstur.IndexOf("\r\n\r\n");
@@ -43,7 +43,7 @@ namespace ClassLibraryGeymir.Tests
             Assert.Contains("Subject: Pöntun á skjalaskrám frá: " + nafn + " (" + netfang + ")", haus);
             foreach (int n in new[] { 1, 2 })
                 Assert.Contains("<b>" + n + ". Skjalamyndari: </b>" + skjHeiti + "<br/>  <b>Innihald: </b>Innihald " + n + " <br /><b>Auðkenni: </b> <a href =http://archive-search.example:8080/default.aspx?leit=\"" + aAfh + "-" + n + "\"><i>ÞÍ</i>. " + skjHeiti + " 1976-0 " + n + "</a>", meginmál);
-            Assert.Contains("<b>Skilaboð: </b><p>Takk " + e + "</p>", meginmál);
+            Assert.Contains("<b>Skilaboð: </b><p>Takk &amp; bless " + e + "</p>", meginmál);
         }
     }
 }

@@ -1540,7 +1540,7 @@ namespace ClassLibraryGeymir
             MailAddress to = new MailAddress(string.Format("{0} <{1}>", "hey dút", strEmailVarlsa)); // Hvert er verið að senda
             MailAddress replyTo = new MailAddress(netfang); //Sá/Sú sem á að svara
 
-            MailMessage message = new MailMessage(from, to);
+            using MailMessage message = new MailMessage(from, to);
             message.Subject = "Pöntun á skjalaskrám frá: " + heiti + " (" + netfang + ")"; //Titill
             message.ReplyTo = replyTo;
             message.Body += heiti + "-" + Eigandi + " (" + netfang + ") hefur pantað eftirfarandi skjöl:<br/>";
@@ -1562,12 +1562,12 @@ namespace ClassLibraryGeymir
                 message.Body += "<br/><b>" + i + ". Skjalamyndari: </b>" + cSkjalamyndari.sækjaEinindi(skrá.Skjalamyndari, "heiti") + "<br/>  <b>Innihald: </b>" + skrá.YfirlitOgInnihald + " <br /><b>Auðkenni: </b> <a href =http://archive-search.example:8080/default.aspx?leit=" + tilvísunAuðkenni(visun) + ">" + auðkenniTilvísun(skrá.Auðkenni) + "</a>" + "<br/><br/>";
                 i++;
             }
-            message.Body += "<br/><br/> <b>Skilaboð: </b><p>" + strAthugasemdir + "</p>";
-            message.Body = message.Body.Replace("/n", "<br />");
+            message.Body += "<br/><br/> <b>Skilaboð: </b><p>" + WebUtility.HtmlEncode(strAthugasemdir) + "</p>";
+            message.Body = message.Body.Replace("\n", "<br />");
             message.IsBodyHtml = true;
 
 
-            SmtpClient smtp = new SmtpClient(Properties.Settings.Default.smtpServer, Properties.Settings.Default.smtpPort)
+            using SmtpClient smtp = new SmtpClient(Properties.Settings.Default.smtpServer, Properties.Settings.Default.smtpPort)
             {
                 Credentials = new NetworkCredential(Properties.Settings.Default.smtpNotandi, Properties.Settings.Default.smtpLykilord),
                 EnableSsl = true
