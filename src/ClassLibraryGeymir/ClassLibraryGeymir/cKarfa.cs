@@ -153,10 +153,10 @@ namespace ClassLibraryGeymir
                 m_bTekkad = 1;
             }
 
-            MySqlConnection dbCon = new MySqlConnection(cTenging.sækjaTengiStrengInnra(strNotandi));
+            using MySqlConnection dbCon = new MySqlConnection(cTenging.sækjaTengiStrengInnra(strNotandi));
             dbCon.Open();
 
-            MySqlCommand dbCmd = new MySqlCommand("", dbCon);
+            using MySqlCommand dbCmd = new MySqlCommand("", dbCon);
 
             // Setur upp breytur fyrir skipanir
             string bbb = que.HeitiSkjalamyndara + " " + que.AfhendingarOgTilfærslur;
@@ -1248,7 +1248,7 @@ namespace ClassLibraryGeymir
            
             conn.Open();
 
-            MySqlCommand cmd = new MySqlCommand(strSql, conn);
+            using MySqlCommand cmd = new MySqlCommand(strSql, conn);
             cmd.Parameters.AddWithValue("@notandi", Eigandi);
             cmd.Parameters.AddWithValue("@stada", Stada);
             cmd.Parameters.AddWithValue("@vorslustofnun", vorslustofnun);
@@ -1259,6 +1259,7 @@ namespace ClassLibraryGeymir
             cmd.Parameters.AddWithValue("@heimilisfang", thjonn.heimilsfang);
 
             cmd.ExecuteNonQuery();
+            conn.Close();
 
             idKarfa = saekjaVirkaKorfuInnra(Eigandi, vorslustofnun, "0000000000"); //Sæki virka körfu eigandans
 
@@ -1675,7 +1676,7 @@ namespace ClassLibraryGeymir
 
         public void skraKorfuInnriVefur(string strNotandi)
         {
-            MySqlConnection conn = new MySqlConnection(cTenging.sækjaTengiStrengInnra(strNotandi));
+            using MySqlConnection conn = new MySqlConnection(cTenging.sækjaTengiStrengInnra(strNotandi));
             conn.Open();
 
             string strSql = string.Format("Insert into `karfa` (notandi, stada, dagspantad, dagslokid, vorslustofnun, skilabod) VALUES(@notandi, @stada, {0},{1},{2}, @skilabod)", "sysdate()", dagsLokid ?? "null", vorslustofnun);
