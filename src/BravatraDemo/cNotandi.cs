@@ -520,7 +520,7 @@ namespace ClassLibraryGeymir
             #region FIX FOR WRONG INFO
             externalcmd.Parameters.AddWithValue("@id", m_strID);
             externalcmd.Parameters.AddWithValue("@notendanafn", Notendanafn);
-            externalcmd.Parameters.AddWithValue("@lykilorð", base64Encode(Lykilord));
+            externalcmd.Parameters.AddWithValue("@lykilorð", Lykilord == sækjaEinindi(m_strID, "lykilorð") ? Lykilord : base64Encode(Lykilord));
             externalcmd.Parameters.AddWithValue("@vörslustofnun", VörslustofnunID);
             externalcmd.Parameters.AddWithValue("@hlutverk", Hlutverk);
             externalcmd.Parameters.AddWithValue("@réttindi", Réttindi);

@@ -115,6 +115,8 @@ namespace ClassLibraryGeymir.Tests
                 Assert.NotNull(b.DagsBreytt);
                 Tengjast("n" + e, b.Lykilord);
                 Assert.Throws<MySqlException>(() => Tengjast("n" + e, strGamla));
+                b.Vista("breytandi"); // óbreytt lykilorð vistað aftur
+                Assert.Equal(n.ID, cNotandi.logonStatic("n" + e, b.Lykilord));
             }
             finally { n.Eyða(); }
         }
