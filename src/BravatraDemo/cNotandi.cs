@@ -639,7 +639,9 @@ namespace ClassLibraryGeymir
                 iSkráningarVeffrum > 0 ||
                 iSkráningarutlán > 0 ||
                 iLantakendur > 0 ||
-                iStadsetningar > 0)
+                iStadsetningar > 0 ||
+                iNotendur > 0 ||
+                (m_strID != "" && m_strID == VirkurNotandi.ID))
             {
                 strMsg = string.Format("Ekki er hægt að eyða '{0}' þar sem notandinn er tekin fram í eftirfarandi töflum:\n", Nafn);
                 strMsg += (iVörslustofnunFrum > 0 ? string.Format("Vörslustofnanir : í {0} færslum\n", iVörslustofnunFrum) : "");

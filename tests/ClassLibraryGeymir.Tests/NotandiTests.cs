@@ -134,6 +134,9 @@ namespace ClassLibraryGeymir.Tests
                 Assert.Contains("Vörslustofnanir : í 1 færslum", n.Eyða());
                 Assert.Equal(n.ID, new cNotandi(n.ID).ID);
                 Grunnur.Scalar("UPDATE `vörslustofnanir` SET `hver_skráði`=NULL WHERE id=@v", pV);
+                new cNotandi().logon("n" + e, n.Lykilord);
+                Assert.Contains("Ekki hægt að eyða eigin notendaaðgangi", n.Eyða());
+                new cNotandi().logon("", "");
 
                 Grunnur.Scalar("INSERT INTO karfa (notandi, nafn) VALUES (@id, 'Karfa')", pId);
                 Assert.Equal("", n.Eyða());
@@ -144,6 +147,7 @@ namespace ClassLibraryGeymir.Tests
             }
             finally
             {
+                new cNotandi().logon("", "");
                 Grunnur.Scalar("UPDATE `vörslustofnanir` SET `hver_skráði`=NULL WHERE id=@v", pV);
                 if (n.ID != "") n.Eyða();
             }
