@@ -86,7 +86,7 @@ namespace ClassLibraryGeymir
                 }
                 else
                 {
-                    strTengiStreng = "server=" + cv.Server + ";user id=root;Password=YOUR_PASSWORD;persist security info=True;database=geymsluskrá;allow user variables=True;character set=utf8";
+                    strTengiStreng = "server=" + cv.Server + ";user id=" + ClassLibraryGeymir.Properties.Settings.Default.innraNotandi + ";Password=" + ClassLibraryGeymir.Properties.Settings.Default.innraLykilord + ";persist security info=True;database=geymsluskrá;allow user variables=True;character set=utf8";
                 }
 
                 return strTengiStreng;

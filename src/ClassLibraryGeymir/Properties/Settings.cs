@@ -93,5 +93,21 @@ namespace ClassLibraryGeymir.Properties {
                 return ((string)(this["smtpLykilord"]));
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("root")]
+        public string innraNotandi {
+            get {
+                return ((string)(this["innraNotandi"]));
+            }
+        }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("YOUR_PASSWORD")]
+        public string innraLykilord {
+            get {
+                return ((string)(this["innraLykilord"]));
+            }
+        }
     }
 }
