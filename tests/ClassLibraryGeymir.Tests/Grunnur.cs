@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using MySql.Data.MySqlClient;
 using Xunit;
@@ -17,6 +18,16 @@ namespace ClassLibraryGeymir.Tests
 
         /// <summary>Tölulegt auðkenni skjalamyndara úr einkvæmum streng (cSkjalamyndari.Vista reiknar næsta auðkenni sem max+1).</summary>
         public static string AuðkenniSkjalamyndara(string u) => (Convert.ToInt32(u.Substring(0, 6), 16) % 90000 + 10000).ToString();
+
+        /// <summary>TCP-tengingar þessa ferlis við MariaDB (3306) og þjóðskrá (14330) sem enn eru opnar þegar tengipottar eru tæmdir: tengingar sem var ekki lokað.</summary>
+        public static int OpnarTengingar()
+        {
+            MySqlConnection.ClearAllPools();
+            System.Data.SqlClient.SqlConnection.ClearAllPools();
+            var sökklar = new DirectoryInfo("/proc/self/fd").GetFiles().Select(f => f.LinkTarget).ToHashSet();
+            return File.ReadLines("/proc/net/tcp").Concat(File.ReadLines("/proc/net/tcp6")).Select(l => l.Split(' ', StringSplitOptions.RemoveEmptyEntries))
+                .Count(c => c[3] == "01" && (c[2].EndsWith(":0CEA") || c[2].EndsWith(":37FA")) && sökklar.Contains("socket:[" + c[9] + "]"));
+        }
 
         public static object Scalar(string sql, params MySqlParameter[] p) => MySqlHelper.ExecuteScalar(Tengistrengur, sql, p);
 

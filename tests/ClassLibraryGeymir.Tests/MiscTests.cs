@@ -81,7 +81,9 @@ namespace ClassLibraryGeymir.Tests
 
             string strChecksum = cMisc.sækjaChecksumuLocalt("dags_uppfærslu").Rows[0]["Checksum"].ToString();
             Assert.Equal(strChecksum, cMisc.sækjaChecksumu("dags_uppfærslu").Rows[0]["Checksum"].ToString());
+            int iTengingar = Grunnur.OpnarTengingar();
             cMisc.skrChecksum("dags_uppfærslu", strChecksum);
+            Assert.Equal(iTengingar, Grunnur.OpnarTengingar());
             Assert.Equal(strChecksum, cMisc.sækjaLocalChecksumuSkrada("dags_uppfærslu"));
         }
 

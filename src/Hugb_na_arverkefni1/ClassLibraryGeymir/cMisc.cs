@@ -491,7 +491,7 @@ namespace ClassLibraryGeymir
         {
             string strCommand = "";
 
-            MySqlConnection objconnection = new MySqlConnection(ClassLibraryGeymir.Properties.Settings.Default.connStrLocal);
+            using MySqlConnection objconnection = new MySqlConnection(ClassLibraryGeymir.Properties.Settings.Default.connStrLocal);
             objconnection.Open();
             MySqlCommand objcmd = new MySqlCommand(strCommand, objconnection);
             strCommand = string.Format("UPDATE dags_uppfærslu SET virk = 0;");
@@ -516,7 +516,7 @@ namespace ClassLibraryGeymir
         {
             string strCommand = "";
 
-            MySqlConnection objconnection = new MySqlConnection(ClassLibraryGeymir.Properties.Settings.Default.connStrLocal);
+            using MySqlConnection objconnection = new MySqlConnection(ClassLibraryGeymir.Properties.Settings.Default.connStrLocal);
             objconnection.Open();
             MySqlCommand objcmd = new MySqlCommand(strCommand, objconnection);
 
