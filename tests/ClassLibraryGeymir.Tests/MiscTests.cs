@@ -29,7 +29,10 @@ namespace ClassLibraryGeymir.Tests
             try
             {
                 Grunnur.Scalar($"INSERT INTO {strTafla} VALUES ('IS-XY-9', 'úrelt'), ('IS-ZZ-1', 'annað safn')");
+                int iTengingar = Grunnur.OpnarTengingar();
                 Assert.Equal(2, cMisc.bulkLoad(strSlóð, "IS-XY", strTafla));
+                Assert.Equal(2, cMisc.bulkLoadYtri(strSlóð, "IS-XY", strTafla));
+                Assert.Equal(iTengingar, Grunnur.OpnarTengingar());
                 Assert.Equal(new[] { "annað safn", "Ása", "Þórður" }, Raðir(strTafla, "heiti"));
             }
             finally { File.Delete(strSlóð); Grunnur.Scalar($"DROP TABLE {strTafla}"); }
@@ -44,9 +47,13 @@ namespace ClassLibraryGeymir.Tests
             try
             {
                 Grunnur.Scalar($"INSERT INTO {strTafla} VALUES (1, 'úrelt')");
+                int iTengingar = Grunnur.OpnarTengingar();
                 Assert.Equal(2, cMisc.bulkLoadKyndillStort(strSíða0, strTafla, "id", 0, false));
                 Assert.Equal(1, cMisc.bulkLoadKyndillStort(strSíða1, strTafla, "id", 1, true));
                 Assert.Equal(new[] { "10", "11", "12" }, Raðir(strTafla, "id"));
+                Assert.Equal(1, cMisc.bulkLoadKyndill(strSíða1, strTafla, "id"));
+                Assert.Equal(iTengingar, Grunnur.OpnarTengingar());
+                Assert.Equal(new[] { "12" }, Raðir(strTafla, "id"));
             }
             finally { File.Delete(strSíða0); File.Delete(strSíða1); Grunnur.Scalar($"DROP TABLE {strTafla}"); }
         }

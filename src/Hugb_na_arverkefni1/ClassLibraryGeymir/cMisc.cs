@@ -42,7 +42,7 @@ namespace ClassLibraryGeymir
         /// <param name="bSidasta">bool til að segja hvort að þetta sé síðasta síða eður ei</param>
         public static int bulkLoadKyndillStort(string strSlod, string strTafla, string strID, int iNumer, bool bSidasta)
         {
-            MySqlConnection objconnection = new MySqlConnection(ClassLibraryGeymir.Properties.Settings.Default.connStrLocal);
+            using MySqlConnection objconnection = new MySqlConnection(ClassLibraryGeymir.Properties.Settings.Default.connStrLocal);
             objconnection.Open();
 
             //þegar tekið er inn mikið gagn þá þarf að skipta því upp í mörg skref því ella myndi ekki allt koma inn.
@@ -102,7 +102,7 @@ namespace ClassLibraryGeymir
         /// <param name="strID"> String með sviða nafni fyrir islantod</param>
         public static int bulkLoadKyndill(string strSlod, string strTafla, string strID)
         {
-            MySqlConnection objconnection = new MySqlConnection(ClassLibraryGeymir.Properties.Settings.Default.connStrLocal);
+            using MySqlConnection objconnection = new MySqlConnection(ClassLibraryGeymir.Properties.Settings.Default.connStrLocal);
             objconnection.Open();
 
             //þegar tekið er inn mikið gagn þá þarf að skipta því upp í mörg skref því ella myndi ekki allt koma inn.
@@ -158,7 +158,7 @@ namespace ClassLibraryGeymir
         /// <param name="strTafla">Tafla sem á að bæta í</param>
         public static int bulkLoad(string strSlod, string strAuðkenni, string strTafla)
         {
-            MySqlConnection objconnection = new MySqlConnection(cTenging.sækjaTengiStreng());
+            using MySqlConnection objconnection = new MySqlConnection(cTenging.sækjaTengiStreng());
             objconnection.Open();
 
             string strCommand = string.Empty;
@@ -215,7 +215,7 @@ namespace ClassLibraryGeymir
         /// <param name="strTafla">Tafla sem á að bæta í</param>
         public static int bulkLoadYtri(string strSlod, string strAuðkenni, string strTafla)
         {
-            MySqlConnection objconnection = new MySqlConnection(cTenging.sækjaTengiStrengYtri());
+            using MySqlConnection objconnection = new MySqlConnection(cTenging.sækjaTengiStrengYtri());
             objconnection.Open();
 
             string strCommand = string.Empty;
@@ -369,7 +369,7 @@ namespace ClassLibraryGeymir
             string strError = string.Empty;
             
 
-            MySqlConnection objconnection = new MySqlConnection(ClassLibraryGeymir.Properties.Settings.Default.connStrLocal);
+            using MySqlConnection objconnection = new MySqlConnection(ClassLibraryGeymir.Properties.Settings.Default.connStrLocal);
             objconnection.Open();
             MySqlCommand objcmd = new MySqlCommand(strCommand, objconnection);
 
@@ -406,7 +406,7 @@ namespace ClassLibraryGeymir
             string strError = string.Empty;
             
 
-            MySqlConnection objconnection = new MySqlConnection(ClassLibraryGeymir.Properties.Settings.Default.connStrLocal);
+            using MySqlConnection objconnection = new MySqlConnection(ClassLibraryGeymir.Properties.Settings.Default.connStrLocal);
             objconnection.Open();
             MySqlCommand objcmd = new MySqlCommand(strCommand, objconnection);
 
