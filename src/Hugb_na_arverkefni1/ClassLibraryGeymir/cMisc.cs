@@ -507,7 +507,7 @@ namespace ClassLibraryGeymir
         {
             string strsDags = string.Empty;
             string strSQL = string.Format("SELECT dags FROM dags_uppfærslu Where virk = 1");
-            strsDags = MySqlHelper.ExecuteScalar(ClassLibraryGeymir.Properties.Settings.Default.connStrLocal, strSQL).ToString();
+            strsDags = Convert.ToString(MySqlHelper.ExecuteScalar(ClassLibraryGeymir.Properties.Settings.Default.connStrLocal, strSQL));
             return strsDags;
         }
 
