@@ -62,7 +62,7 @@ namespace ClassLibraryGeymir
 
         public static DataTable thodSkraEinstaklingur(string strKennitala)
         {
-            SqlConnection cn = new SqlConnection(ClassLibraryGeymir.Properties.Settings.Default.connStrThjodskra);
+            using SqlConnection cn = new SqlConnection(ClassLibraryGeymir.Properties.Settings.Default.connStrThjodskra);
             cn.Open();
             SqlCommand sql = new SqlCommand("Select ATNAFN as nafn, ATKENN as kennitala, ATHEIM as heimilisfang, ATPONR as pstnr, po.APPOST as stadur from [AMFIL2].[dbo].[AM0005P] po, [AMFIL2].[dbo].[TJODARSYN] th WHERE  po.APPONR = th.ATPONR and ATKENN = @kennitala and ATEINK = 'E'", cn);
             sql.Parameters.AddWithValue("@kennitala", strKennitala ?? "");
@@ -73,7 +73,7 @@ namespace ClassLibraryGeymir
 
         public static DataTable thodSkraFyrirTaeki(string strKennitala)
         {
-            SqlConnection cn = new SqlConnection(ClassLibraryGeymir.Properties.Settings.Default.connStrThjodskra);
+            using SqlConnection cn = new SqlConnection(ClassLibraryGeymir.Properties.Settings.Default.connStrThjodskra);
             cn.Open();
             SqlCommand sql = new SqlCommand("Select ATNAFN as nafn, ATKENN as kennitala, ATHEIM as heimilisfang, ATPONR as pstnr, po.APPOST as stadur from [AMFIL2].[dbo].[AM0005P] po, [AMFIL2].[dbo].[TJODARSYN] th WHERE  po.APPONR = th.ATPONR and ATKENN = @kennitala and ATEINK = 'F'", cn);
             sql.Parameters.AddWithValue("@kennitala", strKennitala ?? "");
@@ -84,7 +84,7 @@ namespace ClassLibraryGeymir
 
         public static DataTable thodskraOllFyrirtaeki()
         {
-            SqlConnection cn = new SqlConnection(ClassLibraryGeymir.Properties.Settings.Default.connStrThjodskra);
+            using SqlConnection cn = new SqlConnection(ClassLibraryGeymir.Properties.Settings.Default.connStrThjodskra);
             cn.Open();
             SqlCommand sql = new SqlCommand("Select ATNAFN as nafn, ATKENN as kennitala, ATHEIM as heimilisfang, ATPONR as pstnr, po.APPOST as stadur from [AMFIL2].[dbo].[AM0005P] po, [AMFIL2].[dbo].[TJODARSYN] th WHERE  po.APPONR = th.ATPONR and ATEINK = 'F' order by ATNAFN", cn);
             DataTable var = new DataTable();
@@ -94,7 +94,7 @@ namespace ClassLibraryGeymir
 
         public static DataTable thodskraAllaEinstaklinga()
         {
-            SqlConnection cn = new SqlConnection(ClassLibraryGeymir.Properties.Settings.Default.connStrThjodskra);
+            using SqlConnection cn = new SqlConnection(ClassLibraryGeymir.Properties.Settings.Default.connStrThjodskra);
             cn.Open();
             SqlCommand sql = new SqlCommand("Select ATNAFN as nafn, ATKENN as kennitala, ATHEIM as heimilisfang from AMFIL2.dbo.TJODARSYN where ATEINK = 'E' order by ATNAFN", cn);
             DataTable var = new DataTable();
@@ -104,7 +104,7 @@ namespace ClassLibraryGeymir
 
         public static DataTable thodskraAllaEinstaklinga(string strStaf)
         {
-            SqlConnection cn = new SqlConnection(ClassLibraryGeymir.Properties.Settings.Default.connStrThjodskra);
+            using SqlConnection cn = new SqlConnection(ClassLibraryGeymir.Properties.Settings.Default.connStrThjodskra);
             cn.Open();
             string sqlString = "Select ATNAFN as nafn, ATKENN as kennitala, ATHEIM as heimilisfang, ATPONR as pstnr, po.APPOST as stadur from [AMFIL2].[dbo].[AM0005P] po, [AMFIL2].[dbo].[TJODARSYN] th WHERE  po.APPONR = th.ATPONR and ATEINK = 'E' and ATNAFN like @staf + '%' order by ATNAFN";
             SqlCommand sql = new SqlCommand(sqlString, cn);
@@ -135,7 +135,7 @@ namespace ClassLibraryGeymir
 
         public static DataTable thodskraOllFyrirTaeki(string strStaf)
         {
-            SqlConnection cn = new SqlConnection(ClassLibraryGeymir.Properties.Settings.Default.connStrThjodskra);
+            using SqlConnection cn = new SqlConnection(ClassLibraryGeymir.Properties.Settings.Default.connStrThjodskra);
             cn.Open();
             string sqlString = "Select ATNAFN as nafn, ATKENN as kennitala, ATHEIM as heimilisfang, ATPONR as pstnr, po.APPOST as stadur from [AMFIL2].[dbo].[AM0005P] po, [AMFIL2].[dbo].[TJODARSYN] th WHERE  po.APPONR = th.ATPONR and ATEINK = 'F' and ATNAFN like @staf + '%' order by ATNAFN";
 

@@ -25,6 +25,7 @@ namespace ClassLibraryGeymir.Tests
             {
                 using (var cn = cTenging.tengingThjodskra()) { cn.Open(); Assert.Equal("AMFIL2", cn.Database); }
 
+                int iTengingar = Grunnur.OpnarTengingar();
                 DataTable dt = cNotandi.thodSkraEinstaklingur(ktJón);
                 Assert.Equal(strNafn + " Jón", dt.Rows[0]["nafn"]);
                 Assert.Equal("Aðalgata 1", dt.Rows[0]["heimilisfang"]);
@@ -40,6 +41,7 @@ namespace ClassLibraryGeymir.Tests
                 var allir = cNotandi.thodskraAllaEinstaklinga().AsEnumerable().Select(r => r["kennitala"].ToString()).ToList();
                 Assert.Contains(ktJón, allir);
                 Assert.DoesNotContain(ktFyrirtæki, allir);
+                Assert.Equal(iTengingar, Grunnur.OpnarTengingar());
             }
             finally
             {
