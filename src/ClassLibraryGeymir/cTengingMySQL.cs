@@ -191,7 +191,7 @@ namespace ClassLibraryGeymir
 
 
             odsTemp = LoadData(strSQL);
-            if (odsTemp.Tables[0].Rows[0].ItemArray[0].ToString() == "1")
+            if (odsTemp.Tables[0].Rows.Count != 0 && odsTemp.Tables[0].Rows[0].ItemArray[0].ToString() == "1")
             {
                 blnReturn = true;
                 odsTemp.Dispose();

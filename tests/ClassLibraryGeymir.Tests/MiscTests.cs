@@ -141,6 +141,7 @@ namespace ClassLibraryGeymir.Tests
                 Assert.Equal("Blað", t.LoadString($"SELECT heiti FROM {strTafla} WHERE id = 8"));
                 Assert.True(s.LoadBoolean($"SELECT virk FROM {strTafla} WHERE id = 7"));
                 Assert.False(t.LoadBoolean($"SELECT virk FROM {strTafla} WHERE id = 8"));
+                Assert.False(t.LoadBoolean($"SELECT virk FROM {strTafla} WHERE id = 9"));
             }
             finally { t.ExecuteSQL($"DROP TABLE {strTafla}"); }
         }
