@@ -66,8 +66,14 @@ namespace ClassLibraryGeymir
             ODa = new System.Data.Odbc.OdbcDataAdapter(OCmd);
             odsReturnDataSet = new System.Data.DataSet();
 
-            ODa.Fill(odsReturnDataSet);
-            OCn.Close();
+            try
+            {
+                ODa.Fill(odsReturnDataSet);
+            }
+            finally
+            {
+                OCn.Close();
+            }
             if (ODa != null)
                 ODa.Dispose();
             if (OCmd != null)
