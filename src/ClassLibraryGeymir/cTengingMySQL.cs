@@ -239,7 +239,7 @@ namespace ClassLibraryGeymir
         public System.Data.Odbc.OdbcParameter CreateParameter(System.Data.Odbc.OdbcCommand command, string strName, object oValue, System.Data.Odbc.OdbcType type)
         {
 
-            System.Data.Odbc.OdbcParameter oParam = command.Parameters.AddWithValue("@" + strName, type);
+            System.Data.Odbc.OdbcParameter oParam = command.Parameters.Add("@" + strName, type);
             oParam.SourceColumn = strName;
             oParam.Value = oValue;
             oParam.SourceVersion = System.Data.DataRowVersion.Current;
