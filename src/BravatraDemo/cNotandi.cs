@@ -173,7 +173,10 @@ namespace ClassLibraryGeymir
             {
                 int tmpVörslustofnunID = Convert.ToInt32(MySqlHelper.ExecuteScalar(cTenging.sækjaTengiStrengYtri(), "select id from `vörslustofnanir` where opinbert_heiti=@heiti", new MySqlParameter("@heiti", value)));
                 if (tmpVörslustofnunID != 0)
+                {
                     m_VörslustofnunID = tmpVörslustofnunID;
+                    m_Vörslustofnun = value;
+                }
                 else
                 {
                     m_VörslustofnunID = 0;
