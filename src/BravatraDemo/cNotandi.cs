@@ -487,7 +487,7 @@ namespace ClassLibraryGeymir
         {
             #region FIX FOR WRONG INFO
             string strSQL = "";
-            MySqlConnection varExtCn = new MySqlConnection(ClassLibraryGeymir.Properties.Settings.Default.connStrVef);
+            using MySqlConnection varExtCn = new MySqlConnection(ClassLibraryGeymir.Properties.Settings.Default.connStrVef);
             DataTable slstat;
             if (VirkurNotandi.Notendanafn != "admin")
             {
