@@ -728,7 +728,7 @@ namespace ClassLibraryGeymir
                                 strKassi = strHlutir[0];
                             }
 
-                            if (strKassi != strHlutir[0] || count == strGeymslubrot.Length)
+                            if (strKassi != strHlutir[0])
                             {
                                 strBraedaGeymsla = strBraedaGeymsla + strKassi.Replace("#Kassi", "") + " (" + iFjoldi + ")\r\n";
                                 iFjoldi = 0;
@@ -752,6 +752,8 @@ namespace ClassLibraryGeymir
                             strBraedaGeymsla = strBraedaGeymsla + strHlutir[0] + " [" + strSkjalaflokkur[0] + " " + strSkjalaflokkur[1] + "]" + "\r\n";
                         }
                     }
+                    if (iFjoldi > 0)
+                        strBraedaGeymsla = strBraedaGeymsla + strKassi.Replace("#Kassi", "") + " (" + iFjoldi + ")\r\n";
                     strBraedaGeymsla = strBraedaGeymsla.TrimEnd('\r', '\n');
                     drRadur["geymsla"] = strBraedaGeymsla;
                 }
@@ -885,7 +887,7 @@ namespace ClassLibraryGeymir
                                 strKassi = strHlutir[0];
                             }
 
-                            if (strKassi != strHlutir[0] || count == strGeymslubrot.Length)
+                            if (strKassi != strHlutir[0])
                             {
                                 strBraedaGeymsla = strBraedaGeymsla + strKassi.Replace("#Kassi", "") + " (" + iFjoldi + ")\r\n";
                                 iFjoldi = 0;
@@ -909,6 +911,8 @@ namespace ClassLibraryGeymir
                             strBraedaGeymsla = strBraedaGeymsla + strHlutir[0] + " [" + strSkjalaflokkur[0] + " " + strSkjalaflokkur[1] + "]" + "\r\n";
                         }
                     }
+                    if (iFjoldi > 0)
+                        strBraedaGeymsla = strBraedaGeymsla + strKassi.Replace("#Kassi", "") + " (" + iFjoldi + ")\r\n";
                     strBraedaGeymsla = strBraedaGeymsla.TrimEnd('\r', '\n');
                     drRadur["geymsla"] = strBraedaGeymsla;
                 }

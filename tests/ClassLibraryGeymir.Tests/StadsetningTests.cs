@@ -85,7 +85,7 @@ namespace ClassLibraryGeymir.Tests
         {
             string strHús = NýttHús();
             cStaðsetning s = NýHilla(strHús, "5", "1", "1", "120");
-            NýHilla(strHús, "5", "2", "1", "80");
+            cStaðsetning s2 = NýHilla(strHús, "5", "2", "1", "80");
             cStaðsetning sVinna = NýHilla(strHús, "6", "", "", "");
             sVinna.Tegund = "vinnusvæði";
             sVinna.Vista("próf");
@@ -102,6 +102,11 @@ namespace ClassLibraryGeymir.Tests
             Assert.Equal((1L, 1L), (dr["geymsla_virk"], dr["afhendinga_virk"]));
             Assert.Equal("Hreppur " + strHús + " 1990-001 (1)\r\nSýsla " + strHús + " 1990/7\r\nKort [Vantar]", dr["sofn"]);
             Assert.Equal("Hreppur " + strHús + " 1990-001 (1)\r\nSýsla " + strHús + " 1990/7\r\nKort [VANTAR Í SKRÁR]", cStaðsetning.sækjaStaðsetningar(strHús, "5", "1").Rows.Cast<DataRow>().Single()["sofn"]);
+            // tveir kassar úr ólíkum söfnum á hillu: bæði söfnin talin
+            foreach (string strSafn in new[] { "Hreppur ", "Bær " })
+                s2.Skráning_Add(Grunnur.Setja("INSERT INTO skráningar SET upplýsingastig='Kassi', heiti='Kassi 1', heiti_skjalamyndara=@p0, afhendingar_tilfærslur='1991-002'", strSafn + strHús));
+            foreach (DataRow r in new[] { cStaðsetning.sækjaStaðsetningar(strHús, "5").Rows[1], cStaðsetning.sækjaStaðsetningar(strHús, "5", "2").Rows[0] })
+                Assert.Equal(new[] { "Bær " + strHús + " 1991-002 (1)", "Hreppur " + strHús + " 1991-002 (1)" }, r["sofn"].ToString().Split("\r\n").OrderBy(l => l));
             Assert.Equal(2, cStaðsetning.sækjaStaðsetningarHusHerbergi(strHús, "5").Rows.Count);
             Assert.Equal(2, cStaðsetning.sækjaStaðsetningar(strHús, "5", "", "").Rows.Count);
             Assert.Equal(s.ID, cStaðsetning.sækjaStaðsetningar(strHús, "5", "1", "1").Rows.Cast<DataRow>().Single()["id"]);
