@@ -71,6 +71,10 @@ namespace ClassLibraryGeymir.Tests
 
             cAfhendingaskra vefur = new cAfhendingaskra(id, notandi);
             Assert.Equal(new object[] { "Safn " + e, "Geymsluskrá " + e }, new[] { vefur.Heiti, vefur.Geymsluskrár.Rows[0]["heiti"] });
+
+            // afhendingar vistaðar samtímis: hver fær id sinnar eigin færslu
+            cAfhendingaskra[] samtímis = Enumerable.Range(2, 40).AsParallel().WithDegreeOfParallelism(8).Select(n => Ný(n)).ToArray();
+            Assert.Equal(samtímis.Select(n => n.Afhendinganúmer.ToString()), samtímis.Select(n => cAfhendingaskra.sækjaEinindi(n.ID, "afhendinganr")));
         }
 
         [Fact]
@@ -82,6 +86,8 @@ namespace ClassLibraryGeymir.Tests
             Assert.Equal(2, cAfhendingaskra.sækjaHæstaAfhnrAr(ár));
             Assert.False(cAfhendingaskra.geymsluSkraTil(a.ID, notandi));
 
+            Grunnur.Q("UPDATE afhendingaskrá SET dags_skrað = '2001-02-03' WHERE ID = @p0", a.ID);   // skráð fyrir löngu
+            a = new cAfhendingaskra(a.ID);
             a.Innihald = "Breytt " + e;
             a.Vista(notandi);
             cAfhendingaskra.merkjaYfirlesid(1, a.ID);
@@ -90,6 +96,7 @@ namespace ClassLibraryGeymir.Tests
             cAfhendingaskra b = new cAfhendingaskra();
             b.sækjaAfhendingu(a.ID);
             Assert.Equal(new object[] { "Breytt " + e, "Nýtt heiti " + e, true, "1" }, new object[] { b.Innihald, b.Heiti, b.Yfirlesid, cAfhendingaskra.sækjaEinindi(a.ID, "skraext") });
+            Assert.Equal((new DateTime(2001, 2, 3), notandi, true), (b.Dags_skráð, b.Hver_breytti, b.Dags_breytt > b.Dags_skráð));
             Assert.True(cAfhendingaskra.geymsluSkraTil(a.ID, notandi));
 
             cAfhendingaskra.merkjaEnginSkra(a.ID);

@@ -423,7 +423,7 @@ namespace ClassLibraryGeymir
             
             if (m_iID > 0)
                 objSQLCmd.CommandText =
-                    @"UPDATE `afhendingaskrá` SET  `vorslustofnun`=@vörslustofnun, `afhendingaar`=@afhendingar_ar, `afhendingaradili`=@afhendingaradili, `heiti`=@heiti, `innihald`=@innihald, `geymsla`=@geymsla, `skra`=@skra, `athugasemdir`=@ath, `svaedi`=@svaedi, `rannsoknarsvid`=@rannsoknarsvid, `afhent_annad`=@afhent_annad, `afhendinganr`=@afhendinga_nr, `til_ar`=@til_ar, `fra_ar`=@fra_ar, `tegund`=@tegund, `motttakandi`=@motttakandi, `flutningsadili`=@flutningsadili, `gerd`=@gerð, `stada`=@stada, `skrad_af`=@hver_skráði, `dags_skrað`=NOW(), `dags_mott`= @dags_mott,  `hillumetrar`= @hillumetrar,  `vorslunumer`= @vorslunumer,  `gagnastaerd`= @gagnastaerd,  `heimilisfang`= @heimilisfang,  `tengilidur`= @tengilidur,  `vorslugerd`= @vorslugerd,  `adgangur`= @adgangur where ID=" + m_iID;
+                    @"UPDATE `afhendingaskrá` SET  `vorslustofnun`=@vörslustofnun, `afhendingaar`=@afhendingar_ar, `afhendingaradili`=@afhendingaradili, `heiti`=@heiti, `innihald`=@innihald, `geymsla`=@geymsla, `skra`=@skra, `athugasemdir`=@ath, `svaedi`=@svaedi, `rannsoknarsvid`=@rannsoknarsvid, `afhent_annad`=@afhent_annad, `afhendinganr`=@afhendinga_nr, `til_ar`=@til_ar, `fra_ar`=@fra_ar, `tegund`=@tegund, `motttakandi`=@motttakandi, `flutningsadili`=@flutningsadili, `gerd`=@gerð, `stada`=@stada, `skrad_af`=@hver_skráði, `dags_skrað`=@dags_skráð, `breytt_af`=@hver_breytti, `dags_breytt`=NOW(), `dags_mott`= @dags_mott,  `hillumetrar`= @hillumetrar,  `vorslunumer`= @vorslunumer,  `gagnastaerd`= @gagnastaerd,  `heimilisfang`= @heimilisfang,  `tengilidur`= @tengilidur,  `vorslugerd`= @vorslugerd,  `adgangur`= @adgangur where ID=" + m_iID;
             else
                 objSQLCmd.CommandText =
                     @"INSERT INTO `afhendingaskrá` SET  `vorslustofnun`=@vörslustofnun, `afhendingaar`=@afhendingar_ar, `afhendingaradili`=@afhendingaradili, `heiti`=@heiti, `innihald`=@innihald, `geymsla`=@geymsla, `skra`=@skra, `athugasemdir`=@ath, `svaedi`=@svaedi, `rannsoknarsvid`=@rannsoknarsvid, `afhent_annad`=@afhent_annad, `afhendinganr`=@afhendinga_nr, `til_ar`=@til_ar, `fra_ar`=@fra_ar, `tegund`=@tegund, `motttakandi`=@motttakandi, `flutningsadili`=@flutningsadili, `gerd`=@gerð, `stada`=@stada, `skrad_af`=@hver_skráði, `dags_skrað`=NOW(), `dags_mott`= @dags_mott,  `hillumetrar`= @hillumetrar,  `vorslunumer`= @vorslunumer,  `gagnastaerd`= @gagnastaerd,  `heimilisfang`= @heimilisfang,  `tengilidur`= @tengilidur, `vorslugerd`=   @vorslugerd,  `adgangur`= @adgangur";
@@ -431,7 +431,7 @@ namespace ClassLibraryGeymir
             objSQLCmd.ExecuteNonQuery();
             
             if (m_iID <= 0)
-                m_iID = Convert.ToInt32(MySqlHelper.ExecuteScalar(cTenging.sækjaTengiStreng(), @"SELECT max(ID) FROM `afhendingaskrá` a;"));
+                m_iID = Convert.ToInt32(MySqlHelper.ExecuteScalar(objConn, @"SELECT LAST_INSERT_ID();"));
 
             if (Afhendingaár != 0 && Afhendinganúmer != 0 )
             {
