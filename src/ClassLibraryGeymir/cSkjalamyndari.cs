@@ -975,7 +975,7 @@ namespace ClassLibraryGeymir
             if (strSQL.Contains("(gerð")) {
                 strSQL += ") order by sk.heiti;";
             } else {
-                strSQL += " order by sk.heiti;";
+                strSQL += " 1 = 1 order by sk.heiti;";
             }
             ds = MySqlHelper.ExecuteDataset(cTenging.sækjaTengiStrengYtri(), strSQL);
             dt = ds.Tables[0].Copy();

@@ -146,6 +146,7 @@ namespace ClassLibraryGeymir.Tests
             Assert.False(Í(cSkjalamyndari.sækjaSkjalamyndaralistaAfhendingarEftirTegund(false, false, false, false, false, true, false, true, true), einka));
             dt = cSkjalamyndari.sækjaSkjalamyndaralistaAfhendingarEftirTegundInnriVefur(false, false, false, false, false, false, true, true, false);
             Assert.True(Í(dt, fjolsk) && !Í(dt, einka));
+            Assert.True(Í(cSkjalamyndari.sækjaSkjalamyndaralistaAfhendingarEftirTegundInnriVefur(false, false, false, false, false, false, false, false, false), einka));
             dt = cSkjalamyndari.sækjaSkjalamyndaralistaAfhendingarEinka();
             Assert.True(Í(dt, einka) && !Í(dt, ánAfhendingar));
             dt = cSkjalamyndari.sækjaSkjalamyndaralistaAfhendingarEkkiTilbuid();
