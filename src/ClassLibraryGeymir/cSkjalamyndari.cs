@@ -1087,10 +1087,11 @@ namespace ClassLibraryGeymir
 
         public static void vistaTilvistAfhendingSkjalamyndara(string strAfhending, int iSkjalamyndari, int iVorslustofnun, string strNotandi, DateTime dtNow) {
             string sqlQuery = "";
-            MySqlConnection connection = new MySqlConnection(cTenging.sækjaTengiStrengYtri());
+            using MySqlConnection connection = new MySqlConnection(cTenging.sækjaTengiStrengYtri());
             connection.Open();
-            MySqlCommand command = new MySqlCommand(sqlQuery, connection);
+            using MySqlCommand command = new MySqlCommand(sqlQuery, connection);
 
+            command.Parameters.AddWithValue("@id", null);
             command.Parameters.AddWithValue("@afhending", strAfhending);
             command.Parameters.AddWithValue("@skjalamyndari", iSkjalamyndari);
             command.Parameters.AddWithValue("@vorslustofnun", iVorslustofnun);
