@@ -487,7 +487,7 @@ namespace ClassLibraryGeymir
             } else {
                 command.CommandText = "INSERT INTO `skjalamyndarar` SET `id`=@id, `auðkenni`=@auðkenni,`opinbert_auðkenni`=@opinbert_auðkenni, `gerð`=@gerð,`heiti`=@heiti,`erlent_heiti`=@erlent_heiti,`annað_heiti_aðlagað`=@annað_heiti_aðlagað,`annað_heiti`=@annað_heiti,`tímabil`=@tímabil,`saga`=@saga,`staðsetning`=@staðsetning,`lagaleg_staða`=@lagaleg_staða,`hlutverk`=@hlutverk,`tilheyrandi_lög`=@tilheyrandi_lög,`innri_stjórnun`=@innri_stjórnun,`almennt_samhengi`=@almennt_samhengi,`auðkenni_lands`=@auðkenni_lands,`auðkenni_vörslustofnunar`=@auðkenni_vörslustofnunar,`reglur_staðlar`=@reglur_staðlar,`skráningarstaða`=@skráningarstaða,`skráningarstig`=@skráningarstig,`dagsetningar`=@dagsetningar,`tungumál`=@tungumál,`heimildir`=@heimildir,`athugasemdir`=@athugasemdir, `hver_skráði`=@hver_skráði, `dags_skráð`=NOW(), hver_breytti=@hver_breytti";
                 command.ExecuteNonQuery();
-                m_iID = Convert.ToInt32(MySqlHelper.ExecuteScalar(cTenging.sækjaTengiStrengYtri(), "SELECT MAX(id) FROM `skjalamyndarar` WHERE `hver_skráði`=@notandi", new MySqlParameter("@notandi", strNotandi)));
+                m_iID = Convert.ToInt32(MySqlHelper.ExecuteScalar(connection, "SELECT LAST_INSERT_ID()"));
             }
 
             command.Dispose(); connection.Dispose();

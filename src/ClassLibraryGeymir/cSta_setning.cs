@@ -265,7 +265,7 @@ namespace ClassLibraryGeymir
                             cmd.ExecuteNonQuery();
                         }
                         // Sækja ID nýstofnaðrar færslu
-                        m_iID = Convert.ToInt32(MySqlHelper.ExecuteScalar(cTenging.sækjaTengiStreng(), "SELECT MAX(id) FROM `staðsetningar` WHERE `hver_skráði`=@hver_skráði", new MySqlParameter("@hver_skráði", strNotandi)));
+                        m_iID = Convert.ToInt32(MySqlHelper.ExecuteScalar(conn, "SELECT LAST_INSERT_ID()"));
                     }
                 }
             }
