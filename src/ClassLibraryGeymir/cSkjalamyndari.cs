@@ -417,9 +417,9 @@ namespace ClassLibraryGeymir
         public void Vista(string strNotandi)
         {
             string sqlQuery = "";
-            MySqlConnection connection = new MySqlConnection(cTenging.sækjaTengiStrengYtri());
+            using MySqlConnection connection = new MySqlConnection(cTenging.sækjaTengiStrengYtri());
             connection.Open();
-            MySqlCommand command = new MySqlCommand(sqlQuery, connection);
+            using MySqlCommand command = new MySqlCommand(sqlQuery, connection);
 
             if (Auðkenni == "") {
                 DataTable queryTable = sækjaSkjalamyndaralista();
@@ -595,10 +595,10 @@ namespace ClassLibraryGeymir
         /// </summary>
         /// <param name="id">Innsláttarbreyta: id auðkenni skjalamyndara til að eyða tengslum við</param>
         public void eydaTengslum(int id) {
-            MySqlConnection conn = new MySqlConnection(cTenging.sækjaTengiStrengYtri());
+            using MySqlConnection conn = new MySqlConnection(cTenging.sækjaTengiStrengYtri());
             conn.Open();
 
-            MySqlCommand svar = new MySqlCommand("", conn);
+            using MySqlCommand svar = new MySqlCommand("", conn);
             svar.CommandText = "DELETE FROM skjalamyndari_tengs WHERE skjalamyndari=" + id;
             svar.ExecuteNonQuery();
         }

@@ -209,8 +209,7 @@ namespace ClassLibraryGeymir
        // Merkir hvort yfirlestri sé lokið
        public static void merkjaYfirlesid(int iYfirlesid, int ID)
        {
-           MySqlConnection objConn = null;
-           objConn = new MySqlConnection(cTenging.sækjaTengiStreng());
+           using MySqlConnection objConn = new MySqlConnection(cTenging.sækjaTengiStreng());
            objConn.Open();
            MySqlCommand objSQLCmd = new MySqlCommand("", objConn);
            objSQLCmd.CommandText = string.Format(@"UPDATE `afhendingaskrá` SET  `yfirlestur`={0} where ID={1}", iYfirlesid, ID);
@@ -221,8 +220,7 @@ namespace ClassLibraryGeymir
 
        public static void VistaTengsl(int iAdal, int iVidbot, string strHeiti, string strHeiti_adal)
        {
-            MySqlConnection objConn = null;
-            objConn = new MySqlConnection(cTenging.sækjaTengiStreng());
+            using MySqlConnection objConn = new MySqlConnection(cTenging.sækjaTengiStreng());
             objConn.Open();
             MySqlCommand objSQLCmd = new MySqlCommand("", objConn);
             objSQLCmd.Parameters.AddWithValue("@heiti", strHeiti);
@@ -251,8 +249,7 @@ namespace ClassLibraryGeymir
 
        public static void uppfæraAfhendinguVegnaBrettaNumers(int iD, string strBrettanumer, string strStaður)
        {
-           MySqlConnection objConn = null;
-           objConn = new MySqlConnection(cTenging.sækjaTengiStreng());
+           using MySqlConnection objConn = new MySqlConnection(cTenging.sækjaTengiStreng());
            objConn.Open();
 
            string strBrettanumerDB = sækjaBrettaNumer(strStaður, iD);
@@ -285,8 +282,7 @@ namespace ClassLibraryGeymir
        public static void uppfæraAfhendingVegnaGeymsluskráar(int iAfhendingaár, int iAfhendingaNr, string strAuðkenni)
        {
             int iID = sækjaIDfraAriNr(iAfhendingaár, iAfhendingaNr);
-           MySqlConnection objConn = null;
-           objConn = new MySqlConnection(cTenging.sækjaTengiStreng());
+           using MySqlConnection objConn = new MySqlConnection(cTenging.sækjaTengiStreng());
            objConn.Open();
            MySqlCommand objSQLCmd = new MySqlCommand("", objConn);
            objSQLCmd.CommandText = string.Format(@"UPDATE `afhendingaskrá` SET  `skraext`=1 where ID={0}", iID);
@@ -301,8 +297,7 @@ namespace ClassLibraryGeymir
 
        public static void uppfæraHeitiAfhendingar(int id, string strNyttHeiti)
        {
-           MySqlConnection objConn = null;
-           objConn = new MySqlConnection(cTenging.sækjaTengiStreng());
+           using MySqlConnection objConn = new MySqlConnection(cTenging.sækjaTengiStreng());
            objConn.Open();
            MySqlCommand objSQLCmd = new MySqlCommand("", objConn);
            objSQLCmd.Parameters.AddWithValue("@heiti", strNyttHeiti);
@@ -316,8 +311,7 @@ namespace ClassLibraryGeymir
         {
             if (iAfhending != 0)
             {
-                MySqlConnection objConn = null;
-                objConn = new MySqlConnection(cTenging.sækjaTengiStreng());
+                using MySqlConnection objConn = new MySqlConnection(cTenging.sækjaTengiStreng());
                 objConn.Open();
                 MySqlCommand objSQLCmd = new MySqlCommand("", objConn);
                 objSQLCmd.Parameters.AddWithValue("@afhending", iAfhending);
@@ -334,8 +328,7 @@ namespace ClassLibraryGeymir
 
         public void VistaFylgiskjol(string strNotandi, string strSkra, string strSlod)
         {
-            MySqlConnection objConn = null;
-            objConn = new MySqlConnection(cTenging.sækjaTengiStreng());
+            using MySqlConnection objConn = new MySqlConnection(cTenging.sækjaTengiStreng());
             objConn.Open();
             MySqlCommand objSQLCmd = new MySqlCommand("", objConn);
             if (m_iID == 0)
@@ -367,8 +360,7 @@ namespace ClassLibraryGeymir
         /// </summary>
         public void Vista(string strNotandi)
         {
-            MySqlConnection objConn = null;
-            objConn = new MySqlConnection(cTenging.sækjaTengiStreng());
+            using MySqlConnection objConn = new MySqlConnection(cTenging.sækjaTengiStreng());
             objConn.Open();
             MySqlCommand objSQLCmd = new MySqlCommand("", objConn);
             if (m_iID == 0)
@@ -1434,8 +1426,7 @@ namespace ClassLibraryGeymir
 
         public static void skraAfhendingVantar(string strNotandi, string strHeiti, string strHilla, int hilluID, string strAthugssemdir, string strStaða)
         {
-            MySqlConnection objConn = null;
-            objConn = new MySqlConnection(cTenging.sækjaTengiStreng());
+            using MySqlConnection objConn = new MySqlConnection(cTenging.sækjaTengiStreng());
             objConn.Open();
             MySqlCommand objSQLCmd = new MySqlCommand("", objConn);
             objSQLCmd.Parameters.AddWithValue("@heiti", strHeiti);
