@@ -434,7 +434,7 @@ namespace ClassLibraryGeymir
                 if (System.Text.RegularExpressions.Regex.IsMatch(Dagsetningar, "Stofnað:|Innflutt:") == false)
                     Dagsetningar = string.Format("Stofnað: {0} - {1}\n", DateTime.Now.ToString("dd.MM.yyyy HH:mm:ss"), strNotendanafn) + Dagsetningar;
             } else {   // Verið er að breyta færslu
-                if (System.Text.RegularExpressions.Regex.IsMatch(Dagsetningar, "^Breytt: " + DateTime.Now.ToString("dd.MM.yyyy") + "( [^ ]+)? - " + strNotendanafn))
+                if (System.Text.RegularExpressions.Regex.IsMatch(Dagsetningar, "^Breytt: " + DateTime.Now.ToString("dd.MM.yyyy") + "( [^ ]+)? - " + System.Text.RegularExpressions.Regex.Escape(strNotendanafn)))
                     Dagsetningar = System.Text.RegularExpressions.Regex.Replace(Dagsetningar, "^.*?\n", "");  // Fjarlægi fyrstu línuna
                 Dagsetningar = String.Format("Breytt: {0} - {1}\n", DateTime.Now.ToString("dd.MM.yyyy HH:mm:ss"), strNotendanafn, 3) + Dagsetningar;
             }

@@ -104,6 +104,9 @@ namespace ClassLibraryGeymir
             Hillumetrar = "";
             Athugasemdir = "";
             Strikamerki = 0;
+            Tegund = "";
+            Sofn = "";
+            PlassLaust = 0;
             m_strHverSkráði = "";
             m_dtmDagsSkráð = null;
             m_strHverBreytti = "";

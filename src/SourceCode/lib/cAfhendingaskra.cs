@@ -1296,6 +1296,7 @@ namespace ClassLibraryGeymir
             foreach (DataRow drRow in dtVantar.Rows)
             {
                 string[] strarrSofn = drRow["hilla"].ToString().Split(' ');
+                Array.Resize(ref strarrSofn, Math.Max(strarrSofn.Length, 4));
                 drRow["hús"] = strarrSofn[0];
                 drRow["herbergi"] = strarrSofn[1];
                 drRow["stæða"] = strarrSofn[2];
