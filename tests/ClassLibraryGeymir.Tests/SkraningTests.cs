@@ -99,6 +99,11 @@ namespace ClassLibraryGeymir.Tests
             S y = new S();
             y.Nýskrá(0, 0, t.s[0].ID);   // heiti ekki komið: "?" í stað upphafsstafs
             Assert.Equal(t.A + "-?", y.Auðkenni);
+            // vörslustofnun og skjalamyndari án auðkennis: "??" og "????", óbreytt í barni
+            S ó = Afhending(new Tré { iV = Grunnur.NýVörslustofnun(""), iS = Grunnur.Setja("INSERT INTO skjalamyndarar (auðkenni, heiti) VALUES ('', 'Óþekktur')"), N = t.N }, "2024-007", 0);
+            Assert.Equal("IS-??-????-2024-007", ó.Auðkenni);
+            y.Nýskrá(0, 0, ó.ID);
+            Assert.Equal(ó.Auðkenni + "-?", y.Auðkenni);
 
             // AuðkenniOK prófar sniðið ár/nr
             t.s[0].Auðkenni = "IS-ÞÍ-0001-1990/01";

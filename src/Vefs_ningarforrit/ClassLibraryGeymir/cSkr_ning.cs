@@ -385,8 +385,6 @@ namespace ClassLibraryGeymir
 
             String sKóði = "IS-";
 
-            OldAuðkenni = Regex.Replace(OldAuðkenni, "\\?", @"\?");
-
             //fyrst skoðum við vörslustofnunina
             sVörslustofnun = cVörslustofnun.sækjaEinindi(Vörslustofnun, "auðkenni");
 
@@ -461,7 +459,7 @@ namespace ClassLibraryGeymir
                 }
 
                 String sReturn= MySqlHelper.ExecuteScalar(cTenging.sækjaTengiStreng(),
-                    String.Format("SELECT COALESCE(MAX(CAST(substring(`auðkenni`,locate('/',`auðkenni`)+1) AS signed)),0) FROM `skráningar` WHERE `auðkenni` regexp '^{0}'", MySqlHelper.EscapeString(sKóði))).ToString();
+                    String.Format("SELECT COALESCE(MAX(CAST(substring(`auðkenni`,locate('/',`auðkenni`)+1) AS signed)),0) FROM `skráningar` WHERE `auðkenni` regexp '^{0}'", MySqlHelper.EscapeString(Regex.Replace(sKóði, "\\?", @"[?]")))).ToString();
                 if (sReturn== "" || sReturn == "0")
                     iAfhending = iNumberOfSubjects;
                 else
