@@ -463,7 +463,7 @@ namespace ClassLibraryGeymir
                 if (sReturn== "" || sReturn == "0")
                     iAfhending = iNumberOfSubjects;
                 else
-                    iAfhending = Convert.ToInt32(Regex.Match(sReturn, @"(\d+)$").Groups[1].Value);
+                    iAfhending = Convert.ToInt32(Regex.Match(sReturn, @"(\d+)$").Groups[1].Value) + 1;
 
                 if (iTilfærslur != 0)
                 {
