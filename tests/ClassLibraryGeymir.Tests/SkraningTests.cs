@@ -150,6 +150,15 @@ namespace ClassLibraryGeymir.Tests
             w.VistaVefurSpeglun(t.N);
             Assert.Equal("Örk: 2 (bréf)", S.sækjaEinindiVefur(w.ID, "heiti"));
             Assert.Equal("Speglað", S.sækjaEinindiVefur(w.Auðkenni, "athugasemdir"));
+
+            // afrit kassans á vef, vistað af öðrum en skráði hann: id nýju línunnar
+            S r = new S(k.ID);
+            r.Vista("n" + Grunnur.Einkvæmt(), "ritskoðað");
+            Assert.Equal("ritskoðað", Ein(r.ID, "ritskoðun"));
+            r = new S(k.ID) { m_iID = 0 };
+            r.VistaVefur("n" + Grunnur.Einkvæmt());
+            Assert.NotEqual(k.ID, r.ID);
+            Assert.Equal(k.Auðkenni, S.sækjaEinindiVefur(r.ID, "auðkenni"));
         }
 
         [Fact]

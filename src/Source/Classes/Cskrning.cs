@@ -147,14 +147,8 @@ namespace ClassLibraryGeymir
             {
                 mycmd.CommandText = "INSERT INTO `skráningar` SET `id`=@id, `vörslustofnun`=@vörslustofnun, `heiti`=@heiti, `tilheyrir_skráningu`=@tilheyrir_skráningu, `ritskoðun`=@ritskoðun, `auðkenni`=@auðkenni, `skjalamyndari`=@skjalamyndari, `tímabil`=@tímabil, `upplýsingastig`=@upplýsingastig, `magn_lýsing`=@magn_lýsing, `heiti_skjalamyndara`=@heiti_skjalamyndara, `saga_skjalamyndara`=@saga_skjalamyndara, `saga_skjalanna`=@saga_skjalanna, `afhendingar_tilfærslur`=@afhendingar_tilfærslur, `yfirlit_innihald`=@yfirlit_innihald, `tímaáætlanir`=@tímaáætlanir, `fyrirsjáanlegar_viðbætur`=@fyrirsjáanlegar_viðbætur, `innri_skipan`=@innri_skipan, `skilyrði_aðgengi`=@skilyrði_aðgengi, `skilyrði_endurprentun`=@skilyrði_endurprentun, `tungumál`=@tungumál, `ytri_einkenni`=@ytri_einkenni, `hjálpargögn`=@hjálpargögn, `tilvist_frumrita`=@tilvist_frumrita, `tilvist_afrita`=@tilvist_afrita, `skyld_skjöl`=@skyld_skjöl, `útgáfuupplýsingar`=@útgáfuupplýsingar, `athugasemdir`=@athugasemdir, `athugasemdir_skjalavarðar`=@athugasemdir_skjalavarðar, `reglur_venjur`=@reglur_venjur, `dagsetningar`=@dagsetningar, `hver_skráði`=@hver_skráði, `dags_skráð`=NOW(), hver_breytti=@hver_breytti, tilbuin=@tilbuin";
                 mycmd.ExecuteNonQuery();
-                if (strAdgengi != "ritskoðað")
-                {
-                    m_iID = Convert.ToInt32(MySqlHelper.ExecuteScalar(cTenging.sækjaTengiStreng(), "SELECT MAX(id) FROM `skráningar` WHERE `hver_skráði`=@notandi", new MySqlParameter("@notandi", strNotandi)));
-                }
-                else
-                {
-                    m_iID = Convert.ToInt32(MySqlHelper.ExecuteScalar(Properties.Settings.Default.connStrVef, "SELECT MAX(id) FROM `skráningar` WHERE `hver_skráði`=@notandi", new MySqlParameter("@notandi", strNotandi)));
-                }
+                mycmd.CommandText = "SELECT LAST_INSERT_ID()";
+                m_iID = Convert.ToInt32(mycmd.ExecuteScalar());
             }
 
             if (SkilyrðiFyrirAðgengi != string.Empty)
@@ -351,7 +345,8 @@ namespace ClassLibraryGeymir
                 mycmd.CommandText = "INSERT INTO `skráningar` SET " +
                 "`vörslustofnun`=@vörslustofnun, `heiti`=@heiti, `tilheyrir_skráningu`=@tilheyrir_skráningu, `ritskoðun`=@ritskoðun, `auðkenni`=@auðkenni, `skjalamyndari`=@skjalamyndari, `tímabil`=@tímabil, `upplýsingastig`=@upplýsingastig, `magn_lýsing`=@magn_lýsing, `heiti_skjalamyndara`=@heiti_skjalamyndara, `saga_skjalamyndara`=@saga_skjalamyndara, `saga_skjalanna`=@saga_skjalanna, `afhendingar_tilfærslur`=@afhendingar_tilfærslur, `yfirlit_innihald`=@yfirlit_innihald, `tímaáætlanir`=@tímaáætlanir, `fyrirsjáanlegar_viðbætur`=@fyrirsjáanlegar_viðbætur, `innri_skipan`=@innri_skipan, `skilyrði_aðgengi`=@skilyrði_aðgengi, `skilyrði_endurprentun`=@skilyrði_endurprentun, `tungumál`=@tungumál, `ytri_einkenni`=@ytri_einkenni, `hjálpargögn`=@hjálpargögn, `tilvist_frumrita`=@tilvist_frumrita, `tilvist_afrita`=@tilvist_afrita, `skyld_skjöl`=@skyld_skjöl, `útgáfuupplýsingar`=@útgáfuupplýsingar, `athugasemdir`=@athugasemdir, `athugasemdir_skjalavarðar`=@athugasemdir_skjalavarðar, `reglur_venjur`=@reglur_venjur, `dagsetningar`=@dagsetningar, `hver_skráði`=@hver_skráði, `dags_skráð`=NOW(), hver_breytti=@hver_breytti";
                 mycmd.ExecuteNonQuery();
-                    m_iID = Convert.ToInt32(MySqlHelper.ExecuteScalar(Properties.Settings.Default.connStrVef, "SELECT MAX(id) FROM `skráningar` WHERE `hver_skráði`=@notandi", new MySqlParameter("@notandi", strNotandi)));
+                mycmd.CommandText = "SELECT LAST_INSERT_ID()";
+                m_iID = Convert.ToInt32(mycmd.ExecuteScalar());
                 
             }
 
