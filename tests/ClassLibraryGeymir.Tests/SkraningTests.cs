@@ -132,6 +132,8 @@ namespace ClassLibraryGeymir.Tests
             a.SkilyrðiFyrirAðgengi = "Lokað til 2050";   // fer á allt undir afhendingunni
             a.Vista(t.N, "");
             Assert.Equal("Lokað til 2050", Ein(t.s[5].ID, "skilyrði_aðgengi"));
+            k.VistaVefurSpeglun(t.N);   // tómt skilyrði kassans fer ekki á það sem undir honum er
+            Assert.Equal("Lokað til 2050", Ein(t.s[5].ID, "skilyrði_aðgengi"));
 
             S.uppfæraStærðKassa(k.ID, "0,12");
             Assert.Equal("0,12", Ein(k.ID, "magn_lýsing"));

@@ -250,8 +250,11 @@ namespace ClassLibraryGeymir
             {
             }
             
+            if (SkilyrðiFyrirAðgengi != string.Empty)
+            {
                 mycmd.CommandText = "update skráningar set skilyrði_aðgengi = @skilyrði_aðgengi where auðkenni like concat(@auðkenni, '%')";
                 mycmd.ExecuteNonQuery();
+            }
 
             connMySQL.Dispose();
             mycmd.Dispose();
