@@ -139,6 +139,7 @@ namespace ClassLibraryGeymir.Tests
             Assert.Equal("0,12", Ein(k.ID, "magn_lýsing"));
             S.uppFaeraYfirlit_innihald(k.Auðkenni, "Fundargerðir", "opið", "yfirlit_innihald");
             Assert.Equal("Fundargerðir", Ein(k.ID, "yfirlit_innihald"));
+            Assert.All(new[] { new S(k.ID), new S(k.Auðkenni, t.N) }, x => Assert.NotEqual(DateTime.MinValue, x.Dags_breytt));
 
             S w = new S();
             w.Nýskrá(0, 0, k.ID);

@@ -73,6 +73,7 @@ namespace ClassLibraryGeymir
 				m_strHverSkráði = Convert.ToString(drGögn["hver_skráði"]);
 				m_dtmDagsSkráð = drGögn["dags_skráð"] is DBNull ? DateTime.MinValue : Convert.ToDateTime(drGögn["dags_skráð"]);
 				m_strHverBreytti = Convert.ToString(drGögn["hver_breytti"]);
+				m_dtmDagsBreytt = drGögn["dags_breytt"] is DBNull ? DateTime.MinValue : Convert.ToDateTime(drGögn["dags_breytt"]);
 				Tilbuin = Convert.ToInt32(drGögn["tilbuin"]);
 
 				m_bTekkad = Convert.ToBoolean(drGögn["tekkad"]);
@@ -144,6 +145,7 @@ namespace ClassLibraryGeymir
 				m_strHverSkráði = Convert.ToString(drGögn["hver_skráði"]);
 				m_dtmDagsSkráð = drGögn["dags_skráð"] is DBNull ? DateTime.MinValue : Convert.ToDateTime(drGögn["dags_skráð"]);
 				m_strHverBreytti = Convert.ToString(drGögn["hver_breytti"]);
+				m_dtmDagsBreytt = drGögn["dags_breytt"] is DBNull ? DateTime.MinValue : Convert.ToDateTime(drGögn["dags_breytt"]);
 			}
 			else
 			{
