@@ -560,7 +560,7 @@ namespace ClassLibraryGeymir
                 m_dtmDagsSkráð = (r["dags_skráð"] is DBNull) ? DateTime.MinValue : Convert.ToDateTime(r["dags_skráð"]);
                 m_strHverBreytti = Convert.ToString(r["hver_breytti"]);
                 m_dtmDagsBreytt = (r["dags_breytt"] is DBNull) ? DateTime.MinValue : Convert.ToDateTime(r["dags_breytt"]);
-                this.Tilbuin = Convert.ToInt32(r["tilbuin"]);
+                this.Tilbuin = (r["tilbuin"] is DBNull) ? 0 : Convert.ToInt32(r["tilbuin"]);
             }
             else
             {

@@ -74,7 +74,7 @@ namespace ClassLibraryGeymir
 				m_dtmDagsSkráð = drGögn["dags_skráð"] is DBNull ? DateTime.MinValue : Convert.ToDateTime(drGögn["dags_skráð"]);
 				m_strHverBreytti = Convert.ToString(drGögn["hver_breytti"]);
 				m_dtmDagsBreytt = drGögn["dags_breytt"] is DBNull ? DateTime.MinValue : Convert.ToDateTime(drGögn["dags_breytt"]);
-				Tilbuin = Convert.ToInt32(drGögn["tilbuin"]);
+				Tilbuin = drGögn["tilbuin"] is DBNull ? 0 : Convert.ToInt32(drGögn["tilbuin"]);
 
 				m_bTekkad = Convert.ToBoolean(drGögn["tekkad"]);
 
