@@ -232,6 +232,7 @@ namespace ClassLibraryGeymir.Tests
                 Assert.Equal(a.Auðkenni, Okkar(dt, v));
             Assert.Equal(b.Auðkenni, Okkar(S.sækjaAfhendingarSkjalamyndaraVorslu(t.iS, t.iV), v));
             Assert.Equal(b.Auðkenni, Okkar(S.sækjaAfhendingarlistaVörslustofnunarOsamthykkt(t.iV), v));
+            Assert.Equal(7L, Convert.ToInt64(S.sækjaAfhendingarlistaVörslustofnunarOsamthykktVefur(t.iV).Rows[0]["fjoldi"]));   // skráningar skjalamyndarans
             Assert.Equal(a.Auðkenni + "," + b.Auðkenni, Okkar(S.sækjaAfhendingarSkjalamyndaraAlltInnra(t.iS, n), v));
 
             // börn skráningar, með hillu (Örk erfir hillu kassans)

@@ -96,7 +96,7 @@ namespace ClassLibraryGeymir
             }
             else
             {
-                dstSkránigalisti = MySqlHelper.ExecuteDataset(cTenging.sækjaTengiStreng(), String.Format("SELECT  distinct(s.id),  s.`auðkenni`,  s.heiti,  s.skjalamyndari, s.`tímabil`, SF_finnaStadsetninguSkraningar(s.id) as staðsetning, s.`upplýsingastig`,(select count(*) from skráningar where skjalamyndari= s.id) as fjoldi  FROM `skráningar` s WHERE s.`upplýsingastig`='Afhending' AND s.`vörslustofnun`= {0}  and (s.`tilbuin` = 0 or s.tilbuin = '' or s.tilbuin is null) ORDER BY s.`heiti`, s.auðkenni", iID));
+                dstSkránigalisti = MySqlHelper.ExecuteDataset(cTenging.sækjaTengiStreng(), String.Format("SELECT  distinct(s.id),  s.`auðkenni`,  s.heiti,  s.skjalamyndari, s.`tímabil`, SF_finnaStadsetninguSkraningar(s.id) as staðsetning, s.`upplýsingastig`,(select count(*) from skráningar where skjalamyndari= s.skjalamyndari) as fjoldi  FROM `skráningar` s WHERE s.`upplýsingastig`='Afhending' AND s.`vörslustofnun`= {0}  and (s.`tilbuin` = 0 or s.tilbuin = '' or s.tilbuin is null) ORDER BY s.`heiti`, s.auðkenni", iID));
             }
             // Hefði ekki þurft að gera þetta ....
             DataTable dtbSkránigalisti = dstSkránigalisti.Tables[0].Copy();
@@ -114,7 +114,7 @@ namespace ClassLibraryGeymir
             }
             else
             {
-                dstSkránigalisti = MySqlHelper.ExecuteDataset(cTenging.sækjaTengiStrengInnra(strNotandi), String.Format("SELECT  distinct(s.id),  s.`auðkenni`,  s.heiti,  s.skjalamyndari, s.`tímabil`, SF_finnaStadsetninguSkraningar(s.id) as staðsetning, s.`upplýsingastig`,(select count(*) from skráningar where skjalamyndari= s.id) as fjoldi  FROM `skráningar` s WHERE s.`upplýsingastig`='Afhending' AND s.`vörslustofnun`= {0}  and (s.`tilbuin` = 0 or s.tilbuin = '' or s.tilbuin is null) ORDER BY s.`heiti`, s.auðkenni", iID));
+                dstSkránigalisti = MySqlHelper.ExecuteDataset(cTenging.sækjaTengiStrengInnra(strNotandi), String.Format("SELECT  distinct(s.id),  s.`auðkenni`,  s.heiti,  s.skjalamyndari, s.`tímabil`, SF_finnaStadsetninguSkraningar(s.id) as staðsetning, s.`upplýsingastig`,(select count(*) from skráningar where skjalamyndari= s.skjalamyndari) as fjoldi  FROM `skráningar` s WHERE s.`upplýsingastig`='Afhending' AND s.`vörslustofnun`= {0}  and (s.`tilbuin` = 0 or s.tilbuin = '' or s.tilbuin is null) ORDER BY s.`heiti`, s.auðkenni", iID));
             }
             // Hefði ekki þurft að gera þetta ....
             DataTable dtbSkránigalisti = dstSkránigalisti.Tables[0].Copy();
@@ -126,7 +126,7 @@ namespace ClassLibraryGeymir
         public static DataTable sækjaAfhendingarlistaVörslustofnunarOsamthykktVefur(int iID)
         {
             DataSet dstSkránigalisti = new DataSet();
-            dstSkránigalisti = MySqlHelper.ExecuteDataset(Properties.Settings.Default.connStrVef, String.Format("SELECT  distinct(s.id),  s.`auðkenni`,  s.heiti,  s.skjalamyndari, s.`tímabil`, '' as staðsetning, s.`upplýsingastig`,(select count(*) from skráningar where skjalamyndari= s.id) as fjoldi  FROM `skráningar` s WHERE s.`upplýsingastig`='Afhending' AND s.`vörslustofnun`= {0}  and (s.`tilbuin` = 0 or s.tilbuin = '' or s.tilbuin is null) ORDER BY s.`heiti`, s.auðkenni", iID));
+            dstSkránigalisti = MySqlHelper.ExecuteDataset(Properties.Settings.Default.connStrVef, String.Format("SELECT  distinct(s.id),  s.`auðkenni`,  s.heiti,  s.skjalamyndari, s.`tímabil`, '' as staðsetning, s.`upplýsingastig`,(select count(*) from skráningar where skjalamyndari= s.skjalamyndari) as fjoldi  FROM `skráningar` s WHERE s.`upplýsingastig`='Afhending' AND s.`vörslustofnun`= {0}  and (s.`tilbuin` = 0 or s.tilbuin = '' or s.tilbuin is null) ORDER BY s.`heiti`, s.auðkenni", iID));
             // Hefði ekki þurft að gera þetta ....
             DataTable dtbSkránigalisti = dstSkránigalisti.Tables[0].Copy();
             dtbSkránigalisti.TableName = "Skráningar";
@@ -163,11 +163,11 @@ namespace ClassLibraryGeymir
             {
                 if (pagenum != 0)
                 {
-                    dstSkránigalisti = MySqlHelper.ExecuteDataset(cTenging.sækjaTengiStreng(), String.Format("SELECT  distinct(s.id),  s.`auðkenni`, s.heiti , s.skjalamyndari, s.`tímabil`, SF_finnaStadsetninguSkraningar(s.id) as staðsetning, s.`upplýsingastig`,(select count(*) from skráningar where skjalamyndari= s.id) as fjoldi  FROM `skráningar` s WHERE s.`upplýsingastig`='Afhending' AND s.`vörslustofnun`= {0}  and s.`tilbuin` = 1  ORDER BY s.`heiti`, s.auðkenni limit {1}, {2}", iID, page, pagenum));
+                    dstSkránigalisti = MySqlHelper.ExecuteDataset(cTenging.sækjaTengiStreng(), String.Format("SELECT  distinct(s.id),  s.`auðkenni`, s.heiti , s.skjalamyndari, s.`tímabil`, SF_finnaStadsetninguSkraningar(s.id) as staðsetning, s.`upplýsingastig`,(select count(*) from skráningar where skjalamyndari= s.skjalamyndari) as fjoldi  FROM `skráningar` s WHERE s.`upplýsingastig`='Afhending' AND s.`vörslustofnun`= {0}  and s.`tilbuin` = 1  ORDER BY s.`heiti`, s.auðkenni limit {1}, {2}", iID, page, pagenum));
                 }
                 else
                 {
-                    dstSkránigalisti = MySqlHelper.ExecuteDataset(cTenging.sækjaTengiStreng(), String.Format("SELECT  distinct(s.id),  s.`auðkenni`, s.heiti , s.skjalamyndari, s.`tímabil`, SF_finnaStadsetninguSkraningar(s.id) as staðsetning, s.`upplýsingastig`,(select count(*) from skráningar where skjalamyndari= s.id) as fjoldi  FROM `skráningar` s WHERE s.`upplýsingastig`='Afhending' AND s.`vörslustofnun`= {0}  and s.`tilbuin` = 1  ORDER BY s.`heiti`, s.auðkenni", iID));
+                    dstSkránigalisti = MySqlHelper.ExecuteDataset(cTenging.sækjaTengiStreng(), String.Format("SELECT  distinct(s.id),  s.`auðkenni`, s.heiti , s.skjalamyndari, s.`tímabil`, SF_finnaStadsetninguSkraningar(s.id) as staðsetning, s.`upplýsingastig`,(select count(*) from skráningar where skjalamyndari= s.skjalamyndari) as fjoldi  FROM `skráningar` s WHERE s.`upplýsingastig`='Afhending' AND s.`vörslustofnun`= {0}  and s.`tilbuin` = 1  ORDER BY s.`heiti`, s.auðkenni", iID));
                 }                
             }
             // Hefði ekki þurft að gera þetta ....
@@ -196,11 +196,11 @@ namespace ClassLibraryGeymir
             {
                 if (pagenum != 0)
                 {
-                    dstSkránigalisti = MySqlHelper.ExecuteDataset(cTenging.sækjaTengiStrengInnra(strNotandi), String.Format("SELECT  distinct(s.id),  s.`auðkenni`, s.heiti , s.skjalamyndari, s.`tímabil`, SF_finnaStadsetninguSkraningar(s.id) as staðsetning, s.`upplýsingastig`,(select count(*) from skráningar where skjalamyndari= s.id) as fjoldi  FROM `skráningar` s WHERE s.`upplýsingastig`='Afhending' AND s.`vörslustofnun`= {0}  and s.`tilbuin` = 1  ORDER BY s.`heiti`, s.auðkenni limit {1}, {2}", iID, page, pagenum));
+                    dstSkránigalisti = MySqlHelper.ExecuteDataset(cTenging.sækjaTengiStrengInnra(strNotandi), String.Format("SELECT  distinct(s.id),  s.`auðkenni`, s.heiti , s.skjalamyndari, s.`tímabil`, SF_finnaStadsetninguSkraningar(s.id) as staðsetning, s.`upplýsingastig`,(select count(*) from skráningar where skjalamyndari= s.skjalamyndari) as fjoldi  FROM `skráningar` s WHERE s.`upplýsingastig`='Afhending' AND s.`vörslustofnun`= {0}  and s.`tilbuin` = 1  ORDER BY s.`heiti`, s.auðkenni limit {1}, {2}", iID, page, pagenum));
                 }
                 else
                 {
-                    dstSkránigalisti = MySqlHelper.ExecuteDataset(cTenging.sækjaTengiStrengInnra(strNotandi), String.Format("SELECT  distinct(s.id),  s.`auðkenni`, s.heiti , s.skjalamyndari, s.`tímabil`, SF_finnaStadsetninguSkraningar(s.id) as staðsetning, s.`upplýsingastig`,(select count(*) from skráningar where skjalamyndari= s.id) as fjoldi  FROM `skráningar` s WHERE s.`upplýsingastig`='Afhending' AND s.`vörslustofnun`= {0}  and s.`tilbuin` = 1  ORDER BY s.`heiti`, s.auðkenni", iID));
+                    dstSkránigalisti = MySqlHelper.ExecuteDataset(cTenging.sækjaTengiStrengInnra(strNotandi), String.Format("SELECT  distinct(s.id),  s.`auðkenni`, s.heiti , s.skjalamyndari, s.`tímabil`, SF_finnaStadsetninguSkraningar(s.id) as staðsetning, s.`upplýsingastig`,(select count(*) from skráningar where skjalamyndari= s.skjalamyndari) as fjoldi  FROM `skráningar` s WHERE s.`upplýsingastig`='Afhending' AND s.`vörslustofnun`= {0}  and s.`tilbuin` = 1  ORDER BY s.`heiti`, s.auðkenni", iID));
                 }
             }
             // Hefði ekki þurft að gera þetta ....
@@ -364,7 +364,7 @@ namespace ClassLibraryGeymir
             }
             else
             {
-                dstSkránigalisti = MySqlHelper.ExecuteDataset(cTenging.sækjaTengiStreng(), String.Format("SELECT  distinct(s.id),  s.`auðkenni`, s.heiti , 0 as skjalamyndari, s.`tímabil`, SF_finnaStadsetninguSkraningar(s.id) as staðsetning, s.`upplýsingastig`,(select count(*) from skráningar where skjalamyndari= s.id) as fjoldi  FROM `skráningar` s WHERE s.`upplýsingastig`='Afhending' AND s.`vörslustofnun`= {0}  and s.`tilbuin` = 1  ORDER BY s.`heiti`", iID));
+                dstSkránigalisti = MySqlHelper.ExecuteDataset(cTenging.sækjaTengiStreng(), String.Format("SELECT  distinct(s.id),  s.`auðkenni`, s.heiti , 0 as skjalamyndari, s.`tímabil`, SF_finnaStadsetninguSkraningar(s.id) as staðsetning, s.`upplýsingastig`,(select count(*) from skráningar where skjalamyndari= s.skjalamyndari) as fjoldi  FROM `skráningar` s WHERE s.`upplýsingastig`='Afhending' AND s.`vörslustofnun`= {0}  and s.`tilbuin` = 1  ORDER BY s.`heiti`", iID));
             }
             // Hefði ekki þurft að gera þetta ....
             DataTable dtbSkránigalisti = dstSkránigalisti.Tables[0].Copy();
