@@ -79,6 +79,8 @@ namespace ClassLibraryGeymir.Tests
             Assert.Equal(t.A, Ein(a.ID, "auðkenni"));
             Assert.Equal(t.N, Ein(a.ID, "hver_skráði"));
             Assert.StartsWith("Stofnað: ", Ein(a.ID, "dagsetningar"));
+            a.AfhendingarOgTilfærslur = "Afhent: 2024-007";   // ár afhendingar sem texti
+            Assert.Equal(t.A, a.AuðkenniBúaTil(""));
             Q("INSERT INTO skráningar (auðkenni) VALUES (@a)", 0, t.v + "0001-2024/05");   // eldra snið: næsta númer ársins er 6
             a.AfhendingarOgTilfærslur = "2024";
             Assert.Equal(t.v + "0001-2024-006", a.AuðkenniBúaTil(""));

@@ -414,7 +414,7 @@ namespace ClassLibraryGeymir
             {
                 if (bAfhendingar[0] != string.Empty)
                 {
-                    iAfhendingar = Convert.ToInt32(bAfhendingar[0]);
+                    int.TryParse(bAfhendingar[0], out iAfhendingar);
                 }
                 if (bAfhendingar.Length > 1 && bAfhendingar[1] != string.Empty)
                 {
