@@ -10,13 +10,10 @@ namespace ClassLibraryGeymir
     {
         public static void AuðkenniBreytaÖllumÍDbYtri(string strRegExWhere, string strÚr, string strÍ)
         {
-            MySqlConnection connMySQL = null;
-            {
-                connMySQL = new MySqlConnection(cTenging.sækjaTengiStrengYtri());
-                connMySQL.Open();
-            }
+            using MySqlConnection connMySQL = new MySqlConnection(cTenging.sækjaTengiStrengYtri());
+            connMySQL.Open();
 
-            MySqlCommand mycmd = new MySqlCommand("", connMySQL);
+            using MySqlCommand mycmd = new MySqlCommand("", connMySQL);
             mycmd.CommandText = "update skráningar set auðkenni = concat( left(auðkenni,locate(@ur, auðkenni)-1), @i, substr(auðkenni, locate(@ur, auðkenni)+char_length(@ur))) where auðkenni regexp @where";
             mycmd.Parameters.AddWithValue("@where", strRegExWhere);
             mycmd.Parameters.AddWithValue("@ur", strÚr);
@@ -80,7 +77,7 @@ namespace ClassLibraryGeymir
             }
             else
             {
-                if (Regex.IsMatch(Dagsetningar, string.Format("^Breytt: {0}( [^ ]+)? - {1}", DateTime.Now.ToString("dd.MM.yyyy"), strNafn)))
+                if (Regex.IsMatch(Dagsetningar, string.Format("^Breytt: {0}( [^ ]+)? - {1}", DateTime.Now.ToString("dd.MM.yyyy"), Regex.Escape(strNafn ?? ""))))
                     Dagsetningar = Regex.Replace(Dagsetningar, @"^.*?\n", "");
                 Dagsetningar = string.Format("Breytt: {0} - {1}\n", DateTime.Now.ToString("dd.MM.yyyy HH:mm:ss"), strNafn) + Dagsetningar;
             }
@@ -163,11 +160,10 @@ namespace ClassLibraryGeymir
         }
         public void VistaVefurSpeglun(string strNotandi)
         {
-            MySqlConnection connMySQL = null;
-            connMySQL = new MySqlConnection(Properties.Settings.Default.connStrVef);
+            using MySqlConnection connMySQL = new MySqlConnection(Properties.Settings.Default.connStrVef);
             
             connMySQL.Open();
-            MySqlCommand mycmd = new MySqlCommand("", connMySQL);
+            using MySqlCommand mycmd = new MySqlCommand("", connMySQL);
 
             //Add 'to' if Tímabil is only one year (if it already has form: 1900-1910, don't do anything)
             if (Regex.IsMatch(Tímabil, @"^\d{4}$"))
@@ -183,7 +179,7 @@ namespace ClassLibraryGeymir
             }
             else
             {
-                if (Regex.IsMatch(Dagsetningar, string.Format("^Breytt: {0}( [^ ]+)? - {1}", DateTime.Now.ToString("dd.MM.yyyy"), strNafn)))
+                if (Regex.IsMatch(Dagsetningar, string.Format("^Breytt: {0}( [^ ]+)? - {1}", DateTime.Now.ToString("dd.MM.yyyy"), Regex.Escape(strNafn ?? ""))))
                     Dagsetningar = Regex.Replace(Dagsetningar, @"^.*?\n", "");
                 Dagsetningar = string.Format("Breytt: {0} - {1}\n", DateTime.Now.ToString("dd.MM.yyyy HH:mm:ss"), strNafn) + Dagsetningar;
             }
@@ -261,11 +257,10 @@ namespace ClassLibraryGeymir
         }
         public void VistaVefur(string strNotandi)
         {
-            MySqlConnection connMySQL = null;
-            connMySQL = new MySqlConnection(Properties.Settings.Default.connStrVef);
+            using MySqlConnection connMySQL = new MySqlConnection(Properties.Settings.Default.connStrVef);
             
             connMySQL.Open();
-            MySqlCommand mycmd = new MySqlCommand("", connMySQL);
+            using MySqlCommand mycmd = new MySqlCommand("", connMySQL);
 
             //Add 'to' if Tímabil is only one year (if it already has form: 1900-1910, don't do anything)
             if (Regex.IsMatch(Tímabil, @"^\d{4}$"))
@@ -281,7 +276,7 @@ namespace ClassLibraryGeymir
             }
             else
             {
-                if (Regex.IsMatch(Dagsetningar, string.Format("^Breytt: {0}( [^ ]+)? - {1}", DateTime.Now.ToString("dd.MM.yyyy"), strNafn)))
+                if (Regex.IsMatch(Dagsetningar, string.Format("^Breytt: {0}( [^ ]+)? - {1}", DateTime.Now.ToString("dd.MM.yyyy"), Regex.Escape(strNafn ?? ""))))
                     Dagsetningar = Regex.Replace(Dagsetningar, @"^.*?\n", "");
                 Dagsetningar = string.Format("Breytt: {0} - {1}\n", DateTime.Now.ToString("dd.MM.yyyy HH:mm:ss"), strNafn) + Dagsetningar;
             }
