@@ -11,12 +11,12 @@ namespace ClassLibraryGeymir
         /// </summary>
         public static void uppFaeraYfirlit_innihald(string strAuðkenni, string strEfni, string strRitskoðun, string strDalkur)
         {
-            MySqlConnection conn = new MySqlConnection(ClassLibraryGeymir.Properties.Settings.Default.connStrVef);
-            MySqlConnection conn_2 = new MySqlConnection(cTenging.sækjaTengiStreng());
+            using MySqlConnection conn = new MySqlConnection(ClassLibraryGeymir.Properties.Settings.Default.connStrVef);
+            using MySqlConnection conn_2 = new MySqlConnection(cTenging.sækjaTengiStreng());
             conn.Open();
             conn_2.Open();
-            MySqlCommand cmd = new MySqlCommand("", conn);
-            MySqlCommand cmd_2 = new MySqlCommand("", conn_2);
+            using MySqlCommand cmd = new MySqlCommand("", conn);
+            using MySqlCommand cmd_2 = new MySqlCommand("", conn_2);
             cmd.Parameters.AddWithValue("@auðkenni", strAuðkenni);
             cmd.Parameters.AddWithValue("@yfirlit_innihald", strEfni);
             cmd.Parameters.AddWithValue("@hver_breytti", cNotandi.VirkurNotandi.ID);

@@ -563,12 +563,11 @@ namespace ClassLibraryGeymir
 
         public static void AuðkenniBreytaÖllumÍDb(string strRegExWhere, string strÚr, string strÍ)
         {
-            MySqlConnection tengi = null;
-            tengi = new MySqlConnection(cTenging.sækjaTengiStreng());
+            using MySqlConnection tengi = new MySqlConnection(cTenging.sækjaTengiStreng());
 
 
             tengi.Open();
-            MySqlCommand command = new MySqlCommand("", tengi);
+            using MySqlCommand command = new MySqlCommand("", tengi);
             command.CommandText = String.Format(@"update skráningar set auðkenni = concat( left(auðkenni,locate('{1}', auðkenni)-1), '{2}', substr(auðkenni, locate('{1}', auðkenni)+char_length('{1}'))) where auðkenni regexp '{0}'", MySqlHelper.EscapeString(strRegExWhere), MySqlHelper.EscapeString(strÚr), MySqlHelper.EscapeString(strÍ));
             command.ExecuteNonQuery();
 
