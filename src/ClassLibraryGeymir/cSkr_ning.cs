@@ -226,6 +226,7 @@ namespace ClassLibraryGeymir
         public void hreinsaHlut()
         {
             m_iID = 0;
+            this.Vörslustofnun = 0;
             this.Skjalamyndari = 0;
             this.TilheyrirSkráningu = 0;
             this.Ritskoðun = "læst";
@@ -259,6 +260,7 @@ namespace ClassLibraryGeymir
             m_dtmDagsSkráð = DateTime.MinValue;
             m_strHverBreytti = "";
             m_dtmDagsBreytt = DateTime.MinValue;
+            this.Tilbuin = 0;
         }
 
         private static string dálkaheiti(string strHeiti)
@@ -461,7 +463,7 @@ namespace ClassLibraryGeymir
         }
         public static string sækjaFjöldaFærslnaAfhending(bool erBirt)
         {
-            string strReturnStr = string.Format("SELECT  count(*) FROM `skráningar` s where  tilbuin = {0} ;", erBirt);
+            string strReturnStr = string.Format("SELECT  count(*) FROM `skráningar` s where  IFNULL(tilbuin, 0) = {0} ;", erBirt);
             string strResult = Convert.ToString(MySqlHelper.ExecuteScalar(cTenging.sækjaTengiStreng(), strReturnStr));
             return strResult;
         }
@@ -489,7 +491,7 @@ namespace ClassLibraryGeymir
 
         public static string sækjaFjöldaArknaAfhending(bool erBirt)
         {
-            string strReturnStr = string.Format("SELECT count(*) FROM `skráningar` s where upplýsingastig = 'Örk' and  tilbuin = {0};", erBirt);
+            string strReturnStr = string.Format("SELECT count(*) FROM `skráningar` s where upplýsingastig = 'Örk' and  IFNULL(tilbuin, 0) = {0};", erBirt);
             string strResult = Convert.ToString(MySqlHelper.ExecuteScalar(cTenging.sækjaTengiStreng(), strReturnStr));
             return strResult;
         }
