@@ -318,7 +318,7 @@ namespace ClassLibraryGeymir
 			if (Athugasemdir != "") lstRes.Add(string.Format("instr(s.`athugasemdir`, '{0}')>0", MySqlHelper.EscapeString(Athugasemdir)));
 
 			return Convert.ToInt32(MySqlHelper.ExecuteScalar(cTenging.sækjaTengiStreng(),
-					"SELECT id FROM `skráningar` s WHERE " + string.Join(" AND ", lstRes.ToArray())));
+					"SELECT id FROM `skráningar` s WHERE " + (lstRes.Count > 0 ? string.Join(" AND ", lstRes.ToArray()) : "FALSE")));
 		}
 
 		public int finnaSkráninguVefur()
@@ -341,7 +341,7 @@ namespace ClassLibraryGeymir
 			if (Athugasemdir != "") lstRes.Add(string.Format("instr(s.`athugasemdir`, '{0}')>0", MySqlHelper.EscapeString(Athugasemdir)));
 
 			return Convert.ToInt32(MySqlHelper.ExecuteScalar(Settings.Default.connStrVef,
-					"SELECT id FROM `skráningar` s WHERE " + string.Join(" AND ", lstRes.ToArray())));
+					"SELECT id FROM `skráningar` s WHERE " + (lstRes.Count > 0 ? string.Join(" AND ", lstRes.ToArray()) : "FALSE")));
 		}
 
 		/*
@@ -372,7 +372,7 @@ namespace ClassLibraryGeymir
 			if (pHeiti != "") leitarskilyrði.Add(string.Format("s.`heiti`='{0}'", öruggurStrengur(pHeiti)));
 
 			int iID = Convert.ToInt32(MySqlHelper.ExecuteScalar(cTenging.sækjaTengiStreng(),
-					"SELECT id FROM `skráningar` s WHERE " + string.Join(" AND ", leitarskilyrði.ToArray())));
+					"SELECT id FROM `skráningar` s WHERE " + (leitarskilyrði.Count > 0 ? string.Join(" AND ", leitarskilyrði.ToArray()) : "FALSE")));
 
 			if (iID != 0)
 			{
