@@ -194,6 +194,19 @@ namespace ClassLibraryGeymir.Tests
             cSkráning.merkjaOafgreittAfgreittAthugasemdInnraAfhendingar(iAfh, iVilla2, "Afgreitt", h.strNotandi);
             Assert.Equal($"Vantar skrá. Villanr: #{iVilla2} leyst", cAfhendingaskra.sækjaEinindi(iAfh, "athugasemdir"));
 
+            // skjalaverðir skrá samtímis: hver færsla fær númer sinnar eigin athugasemdar
+            int[] afh = Enumerable.Range(0, 6).Select(i => Grunnur.Setja("INSERT INTO afhendingaskrá (heiti) VALUES ('Afhending')")).ToArray();
+            var þræðir = Enumerable.Range(0, 12).Select(i => new System.Threading.Thread(() => { if (i < 6) cSkráning.skráAthugasemdInnra(h.Stig[i].Auðkenni, "Villanr: # ", h.strNotandi, "", "", "", "", "", false, false);
+                else cSkráning.skráAthugasemdInnraAfhendingar(afh[i - 6], "Villanr: # ", h.strNotandi, "", "", "", "", "", false); })).ToList();
+            þræðir.ForEach(t => t.Start());
+            þræðir.ForEach(t => t.Join());
+            Func<string, object> Nr = a => Grunnur.Scalar("SELECT max(id) FROM athugasemdir_skjalavarða WHERE auðkenni = @a", new MySqlParameter("@a", a));
+            for (int i = 0; i < 6; i++)
+            {
+                Assert.Equal($"Villanr: #{Nr(h.Stig[i].Auðkenni)} óleyst", h.Einindi(i, "athugasemdir_skjalavarðar"));
+                Assert.Equal($"Villanr: #{Nr(afh[i].ToString())} óleyst", cAfhendingaskra.sækjaEinindi(afh[i], "athugasemdir"));
+            }
+
             int iVantar = Convert.ToInt32(Grunnur.Scalar("INSERT INTO afhendingar_vantar (heiti, staða) VALUES ('Kassi', 'Óafgreitt'); SELECT LAST_INSERT_ID();"));
             cSkráning.merkjaOafgreittAfgreittAfhendingarVantar(iVantar, "Afgreitt", h.strNotandi);
             Assert.Equal("Afgreitt", Grunnur.Scalar("SELECT staða FROM afhendingar_vantar WHERE id = @i", new MySqlParameter("@i", iVantar)));

@@ -48,7 +48,7 @@ namespace ClassLibraryGeymir
             mysqlComm1.Parameters.AddWithValue("@qr", iVantarQR);
             mysqlComm1.ExecuteNonQuery();
             //Normalt væri ég að kalla á SF og fá skalagildið út en svo er ekki hér
-            int iIDVilla = System.Convert.ToInt32(MySqlHelper.ExecuteScalar(cTenging.sækjaTengiStrengInnra(strNotandi), "SELECT max(id) FROM `athugasemdir_skjalavarða` a"));
+            int iIDVilla = System.Convert.ToInt32(MySqlHelper.ExecuteScalar(conn, "SELECT LAST_INSERT_ID()"));
             string strNýtStrengur = strAthugasemd.Replace("Villanr: # ", "Villanr: #" + iIDVilla + " óleyst");
             mysqlComm1.Parameters.Clear();
             mysqlComm1.CommandText = "update `skráningar` set athugasemdir_skjalavarðar = @athugasemd where `auðkenni` = @audkenni";
@@ -93,7 +93,7 @@ namespace ClassLibraryGeymir
             mysqlComm1.Parameters.AddWithValue("@tynt", iErTynt);
             mysqlComm1.ExecuteNonQuery();
             //Normalt væri ég að kalla á SF og fá skalagildið út en svo er ekki hér
-            int iIDVilla = System.Convert.ToInt32(MySqlHelper.ExecuteScalar(cTenging.sækjaTengiStrengInnra(strNotandi), "SELECT max(id) FROM `athugasemdir_skjalavarða` a"));
+            int iIDVilla = System.Convert.ToInt32(MySqlHelper.ExecuteScalar(conn, "SELECT LAST_INSERT_ID()"));
             string strNýtStrengur = strAthugasemd.Replace("Villanr: # ", "Villanr: #" + iIDVilla + " óleyst");
             mysqlComm1.Parameters.Clear();
             mysqlComm1.CommandText = "update `afhendingaskrá` set athugasemdir = @athugasemd where `id` = @id";
