@@ -143,6 +143,17 @@ namespace ClassLibraryGeymir.Tests
             Assert.Equal("Nýr skjalamyndari", h.Einindi(0, "heiti"));
             Assert.Equal("1 - Bréfasafn", h.Einindi(2, "heiti"));
             Assert.Equal(h.Einindi(0, "auðkenni"), Grunnur.Scalar("SELECT afhending FROM afhendingar_skjalamyndara WHERE skjalamyndari = @s", new MySqlParameter("@s", s2)));
+
+            // skjalaflokkar ...-A-1 og ...-A-3 fluttir einir: systurflokkarnir ...-A-12 og ...-A-34 fylgja ekki með
+            cSkráning y = new cSkráning(h.Stig[1].ID), þrír = h.NýttBarn(y, "3 - Skýrslur");
+            cSkráning[] systur = { h.NýttBarn(y, "12 - Bókhald"), h.NýttBarn(y, "34 - Teikningar") };
+            Func<cSkráning, string> Lýst = x => string.Join(" ", new[] { "auðkenni", "vörslustofnun", "skjalamyndari" }.Select(d => cSkráning.sækjaEinindi(x.ID, d)));
+            string strSystur = string.Join(",", systur.Select(Lýst));
+            cSkráning.breytaUmVörslustofnun(h.Stig[2].ID, h.V);
+            cSkráning.breytaUmSkjalamyndara(þrír.ID, h.S);
+            Assert.Equal(h.V.ToString(), h.Einindi(5, "vörslustofnun"));
+            Assert.Equal(h.S.ToString(), cSkráning.sækjaEinindi(þrír.ID, "skjalamyndari"));
+            Assert.Equal(strSystur, string.Join(",", systur.Select(Lýst)));
         }
 
         [Fact]

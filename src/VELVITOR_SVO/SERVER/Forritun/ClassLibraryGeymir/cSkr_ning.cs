@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Text.RegularExpressions;
 using MySql.Data.MySqlClient;
 using ClassLibraryGeymir.Properties;
 namespace ClassLibraryGeymir
@@ -353,13 +354,15 @@ namespace ClassLibraryGeymir
 
             //Næst sækjum við grunngögn um núverandi vörslustofnun færslunnar:
             cVörslustofnun bVörslustofnun = new cVörslustofnun(bSkráning.Vörslustofnun);
+            //Færslan sjálf og þær sem eru undir henni (auðkenni þeirra halda áfram með '-'):
+            string strRegex = "^" + Regex.Escape(bSkráning.Auðkenni) + "(-|$)";
 
             //Fyrst uppfærum við gildið á vörslustofnun í töflunni 'skráningar' fyrir valda færslu:
-            MySqlHelper.ExecuteNonQuery(cTenging.sækjaTengiStreng(), string.Format("update `skráningar` set `vörslustofnun`={0} where `auðkenni` regexp @audkenni", systurTafla_Vörslustofnun.ID), new MySqlParameter("@audkenni", bSkráning.Auðkenni));
+            MySqlHelper.ExecuteNonQuery(cTenging.sækjaTengiStreng(), string.Format("update `skráningar` set `vörslustofnun`={0} where `auðkenni` regexp @audkenni", systurTafla_Vörslustofnun.ID), new MySqlParameter("@audkenni", strRegex));
 
             //Næst uppfærum öll auðkenni innan valinnar færslu þar sem auðkenni gömlu vörslustofnunarinnar (bVörslustofnun.Auðkenni)
             //er skipt út fyrir auðkenni nýju vörslustofnunarinnar (systurTafla_Vörslustofnun.Auðkenni)
-            AuðkenniBreytaÖllumÍDb(bSkráning.Auðkenni, bVörslustofnun.Auðkenni, systurTafla_Vörslustofnun.Auðkenni);
+            AuðkenniBreytaÖllumÍDb(strRegex, bVörslustofnun.Auðkenni, systurTafla_Vörslustofnun.Auðkenni);
         }
 
         /// <summary>
@@ -383,23 +386,25 @@ namespace ClassLibraryGeymir
             string gamlaAuðkenni = bSkráning.Auðkenni;
             string[] stheAuðk = gamlaAuðkenni.Split('-');
             string strAuðkenniBreytt = stheAuðk[0] + "-" + stheAuðk[1] + "-" + systurTafla_Skjalamyndari.Auðkenni + "-" + stheAuðk[3] + "-" + stheAuðk[4];
+            //Færslan sjálf og þær sem eru undir henni (auðkenni þeirra halda áfram með '-'):
+            string strRegex = "^" + Regex.Escape(gamlaAuðkenni) + "(-|$)";
             //Fyrst uppfærum við gildið á skjalamyndara í töflunni 'skráningar' fyrir valda færslu:
-            MySqlHelper.ExecuteNonQuery(cTenging.sækjaTengiStreng(), string.Format("update `skráningar` set skjalamyndari={0} where `auðkenni` regexp @audkenni", systurTafla_Skjalamyndari.ID), new MySqlParameter("@audkenni", bSkráning.Auðkenni));
+            MySqlHelper.ExecuteNonQuery(cTenging.sækjaTengiStreng(), string.Format("update `skráningar` set skjalamyndari={0} where `auðkenni` regexp @audkenni", systurTafla_Skjalamyndari.ID), new MySqlParameter("@audkenni", strRegex));
 
             //pjalla um heitið á afhending
-            MySqlHelper.ExecuteNonQuery(cTenging.sækjaTengiStreng(), "update `skráningar` set heiti=@heiti where `auðkenni` regexp @audkenni and upplýsingastig = 'afhending'", new MySqlParameter("@heiti", systurTafla_Skjalamyndari.Heiti), new MySqlParameter("@audkenni", bSkráning.Auðkenni));
+            MySqlHelper.ExecuteNonQuery(cTenging.sækjaTengiStreng(), "update `skráningar` set heiti=@heiti where `auðkenni` regexp @audkenni and upplýsingastig = 'afhending'", new MySqlParameter("@heiti", systurTafla_Skjalamyndari.Heiti), new MySqlParameter("@audkenni", strRegex));
 
 
-            MySqlHelper.ExecuteNonQuery(cTenging.sækjaTengiStrengYtri(), string.Format("update `skráningar` set skjalamyndari={0} where `auðkenni` regexp @audkenni", systurTafla_Skjalamyndari.ID), new MySqlParameter("@audkenni", bSkráning.Auðkenni));
+            MySqlHelper.ExecuteNonQuery(cTenging.sækjaTengiStrengYtri(), string.Format("update `skráningar` set skjalamyndari={0} where `auðkenni` regexp @audkenni", systurTafla_Skjalamyndari.ID), new MySqlParameter("@audkenni", strRegex));
 
             //pjalla um heitið á afhending
-            MySqlHelper.ExecuteNonQuery(cTenging.sækjaTengiStrengYtri(), "update `skráningar` set heiti=@heiti where `auðkenni` regexp @audkenni and upplýsingastig = 'afhending'", new MySqlParameter("@heiti", systurTafla_Skjalamyndari.Heiti), new MySqlParameter("@audkenni", bSkráning.Auðkenni));
+            MySqlHelper.ExecuteNonQuery(cTenging.sækjaTengiStrengYtri(), "update `skráningar` set heiti=@heiti where `auðkenni` regexp @audkenni and upplýsingastig = 'afhending'", new MySqlParameter("@heiti", systurTafla_Skjalamyndari.Heiti), new MySqlParameter("@audkenni", strRegex));
 
 
             //Næst uppfærum öll auðkenni innan valinnar færslu þar sem auðkenni gamla skjalamyndarans (bSkjalamyndari.Auðkenni)
             //er skipt út fyrir auðkenni nýja skjalamyndarans (systurTafla_Skjalamyndari.Auðkenni)
-            AuðkenniBreytaÖllumÍDb(bSkráning.Auðkenni, bSkjalamyndari.Auðkenni, systurTafla_Skjalamyndari.Auðkenni);
-            AuðkenniBreytaÖllumÍDbYtri(bSkráning.Auðkenni, bSkjalamyndari.Auðkenni, systurTafla_Skjalamyndari.Auðkenni);
+            AuðkenniBreytaÖllumÍDb(strRegex, bSkjalamyndari.Auðkenni, systurTafla_Skjalamyndari.Auðkenni);
+            AuðkenniBreytaÖllumÍDbYtri(strRegex, bSkjalamyndari.Auðkenni, systurTafla_Skjalamyndari.Auðkenni);
 
             // Eyða færslu um tilvist þessarar afhendingar
             cSkjalamyndari.eydaTilvistAfhendingar(gamlaAuðkenni);
