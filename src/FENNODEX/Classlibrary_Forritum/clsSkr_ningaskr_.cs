@@ -24,9 +24,8 @@ namespace ClassLibraryGeymir
             {
                 iVantarQR = 1;
             }
-            MySqlConnection conn = null;
             // Skila á tengingu við gagnagrunn
-            conn = new MySqlConnection(cTenging.sækjaTengiStrengInnra(strNotandi));
+            using MySqlConnection conn = new MySqlConnection(cTenging.sækjaTengiStrengInnra(strNotandi));
             conn.Open();
             MySqlCommand mysqlComm1 = new MySqlCommand("", conn);
             //Fyrst verður að uppfæra skráningu
@@ -71,9 +70,8 @@ namespace ClassLibraryGeymir
             {
                 iErTynt = 1;
             }
-            MySqlConnection conn = null;
             // Skila á tengingu við gagnagrunn
-            conn = new MySqlConnection(cTenging.sækjaTengiStrengInnra(strNotandi));
+            using MySqlConnection conn = new MySqlConnection(cTenging.sækjaTengiStrengInnra(strNotandi));
             conn.Open();
             MySqlCommand mysqlComm1 = new MySqlCommand("", conn);
             //Fyrst verður að uppfæra skráningu
@@ -108,9 +106,8 @@ namespace ClassLibraryGeymir
 
         public static void merkjaOafgreittAfgreittAthugasemdInnraAfhendingar(int id, int iIDVilla, string strStada, string strNotandi)
         {
-            MySqlConnection conn = null;
             // Skila á tengingu við gagnagrunn
-            conn = new MySqlConnection(cTenging.sækjaTengiStrengInnra(strNotandi));
+            using MySqlConnection conn = new MySqlConnection(cTenging.sækjaTengiStrengInnra(strNotandi));
             conn.Open();
             MySqlCommand mysqlComm1 = new MySqlCommand("", conn);
             //Fyrst verður að merkja í töflunni
@@ -202,9 +199,8 @@ namespace ClassLibraryGeymir
             strTabilRegex = strTabilRegex + "\\-[0-9]{2}$";
             //SQL fyrirspurnin sem á að keyra
             string strSql = "UPDATE skráningar s, (SELECT CONCAT(min(left(s1.tímabil,4)),'-',max(right(s1.tímabil,4))) AS selected_value FROM skráningar s1 where s1.auðkenni REGEXP @regex and tímabil !='') as t2 SET s.tímabil = t2.selected_value where auðkenni = @audkenni ";
-            MySqlConnection conn = null;
             // Skila á tengingu við gagnagrunn
-            conn = new MySqlConnection(cTenging.sækjaTengiStreng());
+            using MySqlConnection conn = new MySqlConnection(cTenging.sækjaTengiStreng());
             conn.Open();
             MySqlCommand mysqlComm1 = new MySqlCommand(strSql, conn);
             mysqlComm1.Parameters.AddWithValue("@regex", "(" + strTabilRegex + ")");
@@ -223,9 +219,8 @@ namespace ClassLibraryGeymir
             strTabilRegex = strTabilRegex + "\\-[0-9]{2}$";
             //SQL fyrirspurnin sem á að keyra
             string strSql = "UPDATE skráningar s, (SELECT CONCAT(min(left(s1.tímabil,4)),'-',max(right(s1.tímabil,4))) AS selected_value FROM skráningar s1 where s1.auðkenni REGEXP @regex and tímabil !='') as t2 SET s.tímabil = t2.selected_value where auðkenni = @audkenni ";
-            MySqlConnection conn = null;
             // Skila á tengingu við gagnagrunn
-            conn = new MySqlConnection(cTenging.sækjaTengiStrengYtri());
+            using MySqlConnection conn = new MySqlConnection(cTenging.sækjaTengiStrengYtri());
             conn.Open();
             MySqlCommand mysqlComm1 = new MySqlCommand(strSql, conn);
             mysqlComm1.Parameters.AddWithValue("@regex", "(" + strTabilRegex + ")");
@@ -244,9 +239,8 @@ namespace ClassLibraryGeymir
             strTabilRegex = strTabilRegex + "\\-[0-9]{4}$";
             //SQL fyrirspurnin sem á að keyra
             string strSql = "UPDATE skráningar s, (SELECT CONCAT(min(left(s1.tímabil,4)),'-',max(right(s1.tímabil,4))) AS selected_value FROM skráningar s1 where s1.auðkenni REGEXP @regex and tímabil !='') as t2 SET s.tímabil = t2.selected_value where auðkenni = @audkenni ";
-            MySqlConnection conn = null;
             // Skila á tengingu við gagnagrunn
-            conn = new MySqlConnection(cTenging.sækjaTengiStreng());
+            using MySqlConnection conn = new MySqlConnection(cTenging.sækjaTengiStreng());
             conn.Open();
             MySqlCommand mysqlComm1 = new MySqlCommand(strSql, conn);
             mysqlComm1.Parameters.AddWithValue("@regex", "(" + strTabilRegex + ")");
@@ -265,9 +259,8 @@ namespace ClassLibraryGeymir
             strTabilRegex = strTabilRegex + "\\-[0-9]{4}$";
             //SQL fyrirspurnin sem á að keyra
             string strSql = "UPDATE skráningar s, (SELECT CONCAT(min(left(s1.tímabil,4)),'-',max(right(s1.tímabil,4))) AS selected_value FROM skráningar s1 where s1.auðkenni REGEXP @regex and tímabil !='') as t2 SET s.tímabil = t2.selected_value where auðkenni = @audkenni ";
-            MySqlConnection conn = null;
             // Skila á tengingu við gagnagrunn
-            conn = new MySqlConnection(cTenging.sækjaTengiStrengYtri());
+            using MySqlConnection conn = new MySqlConnection(cTenging.sækjaTengiStrengYtri());
             conn.Open();
             MySqlCommand mysqlComm1 = new MySqlCommand(strSql, conn);
             mysqlComm1.Parameters.AddWithValue("@regex", "(" + strTabilRegex + ")");
@@ -286,9 +279,8 @@ namespace ClassLibraryGeymir
             strTabilRegex = strTabilRegex + "\\-[A-Z0-9]{1,3}$";
             //SQL fyrirspurnin sem á að keyra
             string strSql = "UPDATE skráningar s, (SELECT CONCAT(min(left(s1.tímabil,4)),'-',max(right(s1.tímabil,4))) AS selected_value FROM skráningar s1 where s1.auðkenni REGEXP @regex and tímabil !='') as t2 SET s.tímabil = t2.selected_value where auðkenni = @audkenni ";
-            MySqlConnection conn = null;
             // Skila á tengingu við gagnagrunn
-            conn = new MySqlConnection(cTenging.sækjaTengiStreng());
+            using MySqlConnection conn = new MySqlConnection(cTenging.sækjaTengiStreng());
             conn.Open();
             MySqlCommand mysqlComm1 = new MySqlCommand(strSql, conn);
             mysqlComm1.Parameters.AddWithValue("@regex", "(" + strTabilRegex + ")");
@@ -307,9 +299,8 @@ namespace ClassLibraryGeymir
             strTabilRegex = strTabilRegex + "\\-[A-Z0-9]{1,3}$";
             //SQL fyrirspurnin sem á að keyra
             string strSql = "UPDATE skráningar s, (SELECT CONCAT(min(left(s1.tímabil,4)),'-',max(right(s1.tímabil,4))) AS selected_value FROM skráningar s1 where s1.auðkenni REGEXP @regex and tímabil !='') as t2 SET s.tímabil = t2.selected_value where auðkenni = @audkenni ";
-            MySqlConnection conn = null;
             // Skila á tengingu við gagnagrunn
-            conn = new MySqlConnection(cTenging.sækjaTengiStrengYtri());
+            using MySqlConnection conn = new MySqlConnection(cTenging.sækjaTengiStrengYtri());
             conn.Open();
             MySqlCommand mysqlComm1 = new MySqlCommand(strSql, conn);
             mysqlComm1.Parameters.AddWithValue("@regex", "(" + strTabilRegex + ")");
@@ -328,9 +319,8 @@ namespace ClassLibraryGeymir
             strTabilRegex = strTabilRegex + "\\-[A-Z0-9]{1,3}$";
             //SQL fyrirspurnin sem á að keyra
             string strSql = "UPDATE skráningar s, (SELECT CONCAT(min(left(s1.tímabil,4)),'-',max(right(s1.tímabil,4))) AS selected_value FROM skráningar s1 where s1.auðkenni REGEXP @regex and tímabil !='') as t2 SET s.tímabil = t2.selected_value where auðkenni = @audkenni ";
-            MySqlConnection conn = null;
             // Skila á tengingu við gagnagrunn
-            conn = new MySqlConnection(cTenging.sækjaTengiStreng());
+            using MySqlConnection conn = new MySqlConnection(cTenging.sækjaTengiStreng());
             conn.Open();
             MySqlCommand mysqlComm1 = new MySqlCommand(strSql, conn);
             mysqlComm1.Parameters.AddWithValue("@regex", "(" + strTabilRegex + ")");
@@ -349,9 +339,8 @@ namespace ClassLibraryGeymir
             strTabilRegex = strTabilRegex + "\\-[A-Z0-9]{1,3}$";
             //SQL fyrirspurnin sem á að keyra
             string strSql = "UPDATE skráningar s, (SELECT CONCAT(min(left(s1.tímabil,4)),'-',max(right(s1.tímabil,4))) AS selected_value FROM skráningar s1 where s1.auðkenni REGEXP @regex and tímabil !='') as t2 SET s.tímabil = t2.selected_value where auðkenni = @audkenni ";
-            MySqlConnection conn = null;
             // Skila á tengingu við gagnagrunn
-            conn = new MySqlConnection(cTenging.sækjaTengiStrengYtri());
+            using MySqlConnection conn = new MySqlConnection(cTenging.sækjaTengiStrengYtri());
             conn.Open();
             MySqlCommand mysqlComm1 = new MySqlCommand(strSql, conn);
             mysqlComm1.Parameters.AddWithValue("@regex", "(" + strTabilRegex + ")");
@@ -364,11 +353,9 @@ namespace ClassLibraryGeymir
 
         public static void breytaUmMyndServer(string strOld, string strNew)
         {
-            MySqlConnection conn = null;
-            MySqlConnection conn1 = null;
             // Skila á tengingu við gagnagrunn
-            conn = new MySqlConnection(cTenging.sækjaTengiStreng());
-            conn1 = new MySqlConnection(Properties.Settings.Default.connStrVef);
+            using MySqlConnection conn = new MySqlConnection(cTenging.sækjaTengiStreng());
+            using MySqlConnection conn1 = new MySqlConnection(Properties.Settings.Default.connStrVef);
             conn.Open();
             conn1.Open();
             MySqlCommand mysqlComm1 = new MySqlCommand("", conn);

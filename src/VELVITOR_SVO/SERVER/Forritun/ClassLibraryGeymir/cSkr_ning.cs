@@ -420,8 +420,7 @@ namespace ClassLibraryGeymir
         /// <param name="strStærð">Nýtt magn og lýsing</param>
         public static void uppfæraStærðKassa(int ID, string strStærð)
         {
-            MySqlConnection mySqlConnection = null;
-            mySqlConnection = new MySqlConnection(cTenging.sækjaTengiStreng());
+            using MySqlConnection mySqlConnection = new MySqlConnection(cTenging.sækjaTengiStreng());
             mySqlConnection.Open();
 
             MySqlCommand mySqlCommand = new MySqlCommand("", mySqlConnection);
@@ -444,8 +443,7 @@ namespace ClassLibraryGeymir
         {
             if (strAuðkenni != "")
             {
-                MySqlConnection mySqlConnection = null;
-                mySqlConnection = new MySqlConnection(cTenging.sækjaTengiStreng());
+                using MySqlConnection mySqlConnection = new MySqlConnection(cTenging.sækjaTengiStreng());
                 mySqlConnection.Open();
 
                 MySqlCommand mySqlCommand = new MySqlCommand("", mySqlConnection);
@@ -471,8 +469,7 @@ namespace ClassLibraryGeymir
         {
             if (strAuðkenni != "")
             {
-                MySqlConnection mySqlConnection = null;
-                mySqlConnection = new MySqlConnection(cTenging.sækjaTengiStrengInnra(strNotandi));
+                using MySqlConnection mySqlConnection = new MySqlConnection(cTenging.sækjaTengiStrengInnra(strNotandi));
                 mySqlConnection.Open();
 
                 MySqlCommand mySqlCommand = new MySqlCommand("", mySqlConnection);
@@ -512,8 +509,7 @@ namespace ClassLibraryGeymir
         {
             if (strAuðkenni != "")
             {
-                MySqlConnection mySqlConnection = null;
-                mySqlConnection = new MySqlConnection(Settings.Default.connStrVef);
+                using MySqlConnection mySqlConnection = new MySqlConnection(Settings.Default.connStrVef);
                 mySqlConnection.Open();
 
                 MySqlCommand mySqlCommand = new MySqlCommand("", mySqlConnection);
@@ -535,8 +531,7 @@ namespace ClassLibraryGeymir
         /// <param name="strTimabil">Nýtt tímabil afhendingar</param>
         public static void skráTímabilAfhendingar(string strAuðkenni, string strTimabil)
         {
-            MySqlConnection mySqlConnection = null;
-            mySqlConnection = new MySqlConnection(cTenging.sækjaTengiStreng());
+            using MySqlConnection mySqlConnection = new MySqlConnection(cTenging.sækjaTengiStreng());
             mySqlConnection.Open();
 
             MySqlCommand mySqlCommand = new MySqlCommand("", mySqlConnection);
@@ -557,9 +552,7 @@ namespace ClassLibraryGeymir
         /// <param name="strTimabil">Nýtt tímabil</param>
         public static void skráTímabil(string strAuðkenni, string strTimabil)
         {
-            MySqlConnection mySqlConnection = null;
-
-            mySqlConnection = new MySqlConnection(cTenging.sækjaTengiStreng());
+            using MySqlConnection mySqlConnection = new MySqlConnection(cTenging.sækjaTengiStreng());
             mySqlConnection.Open();
 
             MySqlCommand mySqlCommand = new MySqlCommand("", mySqlConnection);
