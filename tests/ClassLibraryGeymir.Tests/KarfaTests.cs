@@ -24,9 +24,9 @@ namespace ClassLibraryGeymir.Tests
             int afh = Skrá(aAfh, "Afhending", 0, skj);
             kassi = Skrá(aKassi, "Kassi", afh, skj);
             Skrá(aÖrk, "Örk", kassi, skj);
-            Grunnur.Q("INSERT INTO skráningar_staðsetningar (skráning, staðsetning, heiti) VALUES (@p0, 1, @p1)", afh, "Hilla " + e);
+            Grunnur.Q("INSERT INTO skráningar_staðsetningar (skráning, staðsetning, heiti) VALUES (@p0, 0, @p1)", afh, "Hilla " + e);
             afhId = I("INSERT INTO afhendingaskrá (heiti, innihald, fra_ar, til_ar, adgangur) VALUES (@p0, @p1, '1990', '1995', 'Takmarkaður'); SELECT LAST_INSERT_ID()", "Afhending " + e, "Bréf " + e);
-            Grunnur.Q("INSERT INTO afhendingar_staðsetningar (afhending, staðsetning, heiti) VALUES (@p0, 1, @p1)", afhId, "Bretti " + e);
+            Grunnur.Q("INSERT INTO afhendingar_staðsetningar (afhending, staðsetning, heiti) VALUES (@p0, 0, @p1)", afhId, "Bretti " + e);
             aÓskráð = "IS-ÞÍ-" + sA + "-2001-" + afhId;
         }
 
