@@ -140,9 +140,8 @@ namespace ClassLibraryGeymir
 
         public static void merkjaOafgreittAfgreittAthugasemdInnraSkráningar(string strAuðkenni, int iIDVilla, string strStada, string strNotandi)
         {
-            MySqlConnection conn = null;
             // Skila á tengingu við gagnagrunn
-            conn = new MySqlConnection(cTenging.sækjaTengiStrengInnra(strNotandi));
+            using MySqlConnection conn = new MySqlConnection(cTenging.sækjaTengiStrengInnra(strNotandi));
             conn.Open();
             MySqlCommand mysqlComm1 = new MySqlCommand("", conn);
             //Fyrst verður að merkja í töflunni
@@ -176,9 +175,8 @@ namespace ClassLibraryGeymir
 
         public static void merkjaOafgreittAfgreittAfhendingarVantar(int iIDVilla, string strStada, string strNotandi)
         {
-            MySqlConnection conn = null;
             // Skila á tengingu við gagnagrunn
-            conn = new MySqlConnection(cTenging.sækjaTengiStrengInnra(strNotandi));
+            using MySqlConnection conn = new MySqlConnection(cTenging.sækjaTengiStrengInnra(strNotandi));
             conn.Open();
             MySqlCommand mysqlComm1 = new MySqlCommand("", conn);
             //Fyrst verður að merkja í töflunni
@@ -378,9 +376,8 @@ namespace ClassLibraryGeymir
 
         public static void skráTímabilAfhendingarSkjalaflokkur(string strAuðkenni, string strTimabil)
         {
-            MySqlConnection conn = null;
             // Skila á tengingu við gagnagrunn
-            conn = new MySqlConnection(cTenging.sækjaTengiStreng());
+            using MySqlConnection conn = new MySqlConnection(cTenging.sækjaTengiStreng());
             conn.Open();
             MySqlCommand mysqlComm1 = new MySqlCommand("", conn);
             mysqlComm1.CommandText = "update `skráningar` set tímabil = @timabil where `auðkenni` = @audkenni";
