@@ -719,7 +719,6 @@ namespace ClassLibraryGeymir
 
                     string strKassi = string.Empty;
                     int iFjoldi = 0;
-                    int count = 1;
                     foreach (string strNuverandiBrot in strGeymslubrot)
                     {
                         if (strNuverandiBrot.Contains("$Kassi"))
@@ -739,7 +738,6 @@ namespace ClassLibraryGeymir
                                 iFjoldi++;
                             }
                         }
-                        count++;
                         if (strNuverandiBrot.Contains("Afhending"))
                         {
                             String[] strHlutir = strNuverandiBrot.Split('#');
@@ -878,7 +876,6 @@ namespace ClassLibraryGeymir
 
                     string strKassi = string.Empty;
                     int iFjoldi = 0;
-                    int count = 1;
                     foreach (string strNuverandiBrot in strGeymslubrot)
                     {
                         if (strNuverandiBrot.Contains("$Kassi"))
@@ -898,7 +895,6 @@ namespace ClassLibraryGeymir
                                 iFjoldi++;
                             }
                         }
-                        count++;
                         if (strNuverandiBrot.Contains("Afhending"))
                         {
                             String[] strHlutir = strNuverandiBrot.Split('#');
