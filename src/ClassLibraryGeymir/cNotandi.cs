@@ -50,15 +50,13 @@ namespace ClassLibraryGeymir
             sækjaNotanda(strID);
         }
 
-        #region FIX FOR WRONG INFO
         public string ID
         {
             get { return m_strID; }
         }
-        #endregion
 
 
-        #region FIX FOR WRONG INFO
+        #region Þjóðskrá
 
         public static DataTable thodSkraEinstaklingur(string strKennitala)
         {
@@ -66,9 +64,9 @@ namespace ClassLibraryGeymir
             cn.Open();
             SqlCommand sql = new SqlCommand("Select ATNAFN as nafn, ATKENN as kennitala, ATHEIM as heimilisfang, ATPONR as pstnr, po.APPOST as stadur from [AMFIL2].[dbo].[AM0005P] po, [AMFIL2].[dbo].[TJODARSYN] th WHERE  po.APPONR = th.ATPONR and ATKENN = @kennitala and ATEINK = 'E'", cn);
             sql.Parameters.AddWithValue("@kennitala", strKennitala ?? "");
-            DataTable var = new DataTable();
-            var.Load(sql.ExecuteReader());
-            return var;
+            DataTable dt = new DataTable();
+            dt.Load(sql.ExecuteReader());
+            return dt;
         }
 
         public static DataTable thodSkraFyrirTaeki(string strKennitala)
@@ -77,9 +75,9 @@ namespace ClassLibraryGeymir
             cn.Open();
             SqlCommand sql = new SqlCommand("Select ATNAFN as nafn, ATKENN as kennitala, ATHEIM as heimilisfang, ATPONR as pstnr, po.APPOST as stadur from [AMFIL2].[dbo].[AM0005P] po, [AMFIL2].[dbo].[TJODARSYN] th WHERE  po.APPONR = th.ATPONR and ATKENN = @kennitala and ATEINK = 'F'", cn);
             sql.Parameters.AddWithValue("@kennitala", strKennitala ?? "");
-            DataTable var = new DataTable();
-            var.Load(sql.ExecuteReader());
-            return var;
+            DataTable dt = new DataTable();
+            dt.Load(sql.ExecuteReader());
+            return dt;
         }
 
         public static DataTable thodskraOllFyrirtaeki()
@@ -87,9 +85,9 @@ namespace ClassLibraryGeymir
             using SqlConnection cn = new SqlConnection(ClassLibraryGeymir.Properties.Settings.Default.connStrThjodskra);
             cn.Open();
             SqlCommand sql = new SqlCommand("Select ATNAFN as nafn, ATKENN as kennitala, ATHEIM as heimilisfang, ATPONR as pstnr, po.APPOST as stadur from [AMFIL2].[dbo].[AM0005P] po, [AMFIL2].[dbo].[TJODARSYN] th WHERE  po.APPONR = th.ATPONR and ATEINK = 'F' order by ATNAFN", cn);
-            DataTable var = new DataTable();
-            var.Load(sql.ExecuteReader());
-            return var;
+            DataTable dt = new DataTable();
+            dt.Load(sql.ExecuteReader());
+            return dt;
         }
 
         public static DataTable thodskraAllaEinstaklinga()
@@ -97,9 +95,9 @@ namespace ClassLibraryGeymir
             using SqlConnection cn = new SqlConnection(ClassLibraryGeymir.Properties.Settings.Default.connStrThjodskra);
             cn.Open();
             SqlCommand sql = new SqlCommand("Select ATNAFN as nafn, ATKENN as kennitala, ATHEIM as heimilisfang from AMFIL2.dbo.TJODARSYN where ATEINK = 'E' order by ATNAFN", cn);
-            DataTable var = new DataTable();
-            var.Load(sql.ExecuteReader());
-            return var;
+            DataTable dt = new DataTable();
+            dt.Load(sql.ExecuteReader());
+            return dt;
         }
 
         public static DataTable thodskraAllaEinstaklinga(string strStaf)
@@ -109,28 +107,28 @@ namespace ClassLibraryGeymir
             string sqlString = "Select ATNAFN as nafn, ATKENN as kennitala, ATHEIM as heimilisfang, ATPONR as pstnr, po.APPOST as stadur from [AMFIL2].[dbo].[AM0005P] po, [AMFIL2].[dbo].[TJODARSYN] th WHERE  po.APPONR = th.ATPONR and ATEINK = 'E' and ATNAFN like @staf + '%' order by ATNAFN";
             SqlCommand sql = new SqlCommand(sqlString, cn);
             sql.Parameters.AddWithValue("@staf", strStaf ?? "");
-            DataTable var = new DataTable();
-            var.Load(sql.ExecuteReader());
-            return var;
+            DataTable dt = new DataTable();
+            dt.Load(sql.ExecuteReader());
+            return dt;
         }
 
         public static DataTable EkkiIthodskraAllaEinstaklinga(string strStaf)
         {
             string sqlString = "SELECT nafn, kennitala, heimilisfang, 'pstnr', 'stadur' FROM `geymsluskrá`.notendur n where nafn like CONCAT(@staf, '%');";
-            DataSet DS_2 = MySqlHelper.ExecuteDataset(cTenging.sækjaTengiStrengYtri(), sqlString, new MySqlParameter("@staf", strStaf ?? ""));
-            DataTable DT_2 = DS_2.Tables[0].Copy();
-            DT_2.TableName = "Notendur";
-            return DT_2;
+            DataSet ds = MySqlHelper.ExecuteDataset(cTenging.sækjaTengiStrengYtri(), sqlString, new MySqlParameter("@staf", strStaf ?? ""));
+            DataTable dt = ds.Tables[0].Copy();
+            dt.TableName = "Notendur";
+            return dt;
         }
 
 
         public static DataTable EkkiIthodskraAllirTengiliðir(string strStaf)
         {
             string sqlString = "SELECT fyrirtæki as nafn, kt_fyrirtæki as kennitala, heimilisfang, 'pstnr', 'stadur' FROM `geymsluskrá`.notendur n where fyrirtæki like CONCAT(@staf, '%');";
-            DataSet DS_2 = MySqlHelper.ExecuteDataset(cTenging.sækjaTengiStrengYtri(), sqlString, new MySqlParameter("@staf", strStaf ?? ""));
-            DataTable DT_2 = DS_2.Tables[0].Copy();
-            DT_2.TableName = "Notendur";
-            return DT_2;
+            DataSet ds = MySqlHelper.ExecuteDataset(cTenging.sækjaTengiStrengYtri(), sqlString, new MySqlParameter("@staf", strStaf ?? ""));
+            DataTable dt = ds.Tables[0].Copy();
+            dt.TableName = "Notendur";
+            return dt;
         }
 
         public static DataTable thodskraOllFyrirTaeki(string strStaf)
@@ -141,12 +139,12 @@ namespace ClassLibraryGeymir
 
             SqlCommand sql = new SqlCommand(sqlString, cn);
             sql.Parameters.AddWithValue("@staf", strStaf ?? "");
-            DataTable var = new DataTable();
-            var.Load(sql.ExecuteReader());
-            return var;
+            DataTable dt = new DataTable();
+            dt.Load(sql.ExecuteReader());
+            return dt;
         }
 
-        #endregion FIX FOR WRONG INFO
+        #endregion Þjóðskrá
 
         public int VörslustofnunID
         {
@@ -485,7 +483,6 @@ namespace ClassLibraryGeymir
 
         public void Vista(string strNotandi)
         {
-            #region FIX FOR WRONG INFO
             string strSQL = "";
             using MySqlConnection varExtCn = new MySqlConnection(ClassLibraryGeymir.Properties.Settings.Default.connStrVef);
             DataTable slstat;
@@ -512,7 +509,6 @@ namespace ClassLibraryGeymir
 
             varExtCn.Open();
             MySqlCommand externalcmd = new MySqlCommand(strSQL, varExtCn);
-            #endregion FIX FOR WRONG INFO
 
             if (Regex.IsMatch(Kennitala, @"^\d{6}-?\d{4}$"))
                 Kennitala = Regex.Replace(Kennitala, "-", "");
@@ -520,7 +516,6 @@ namespace ClassLibraryGeymir
             if (Regex.IsMatch(kt_fyrirtaeki, @"^\d{6}-?\d{4}$"))
                 kt_fyrirtaeki = Regex.Replace(kt_fyrirtaeki, "-", "");
         
-            #region FIX FOR WRONG INFO
             externalcmd.Parameters.AddWithValue("@id", m_strID);
             externalcmd.Parameters.AddWithValue("@notendanafn", Notendanafn);
             externalcmd.Parameters.AddWithValue("@lykilorð", Lykilord == sækjaEinindi(m_strID, "lykilorð") ? Lykilord : base64Encode(Lykilord));
@@ -547,7 +542,6 @@ namespace ClassLibraryGeymir
             externalcmd.Parameters.AddWithValue("@dags_skráð", m_dtmDagsSkráð);
             m_strHverBreytti = strNotandi;
             externalcmd.Parameters.AddWithValue("@hver_breytti", m_strHverBreytti);
-            #endregion FIX FOR WRONG INFO
 
             cNotandi tmpNotandi = new cNotandi(ID);
 
@@ -556,7 +550,6 @@ namespace ClassLibraryGeymir
                 string strNotendanafn = MySqlHelper.EscapeString(this.Notendanafn ?? "");
                 if (tmpNotandi.ID == string.Empty)
                 {
-                    #region FIX FOR WRONG INFO
                     externalcmd.CommandText = string.Format("CREATE USER '{0}'@'%' IDENTIFIED BY '{1}'", strNotendanafn, base64Encode(this.Lykilord));
                     externalcmd.ExecuteNonQuery();
                         if (servercmd != null)
@@ -564,11 +557,9 @@ namespace ClassLibraryGeymir
                         servercmd.CommandText = string.Format("CREATE USER '{0}'@'%' IDENTIFIED BY '{1}'", strNotendanafn, base64Encode(this.Lykilord));
                         servercmd.ExecuteNonQuery();
                         }
-                    #endregion FIX FOR WRONG INFO
                 }
                 else if(tmpNotandi.Lykilord != base64Encode(this.Lykilord))
                 {
-                    #region FIX FOR WRONG INFO
                     externalcmd.CommandText = string.Format("ALTER USER '{1}'@'%' IDENTIFIED BY '{0}'", this.base64Encode(this.Lykilord), strNotendanafn);
                     externalcmd.ExecuteNonQuery();
                         if (servercmd != null)
@@ -576,9 +567,7 @@ namespace ClassLibraryGeymir
                         servercmd.CommandText = string.Format("ALTER USER '{1}'@'%' IDENTIFIED BY '{0}'", this.base64Encode(this.Lykilord), strNotendanafn);
                         servercmd.ExecuteNonQuery();
                         }
-                    #endregion FIX FOR WRONG INFO
                 }
-                #region FIX FOR WRONG INFO
                 externalcmd.CommandText = string.Format("GRANT ALL PRIVILEGES ON geymsluskrá.* TO '{0}'@'%' IDENTIFIED BY '{1}';", strNotendanafn, this.base64Encode(this.Lykilord));
                 externalcmd.ExecuteNonQuery();
                     if (servercmd != null)
@@ -586,24 +575,18 @@ namespace ClassLibraryGeymir
                     servercmd.CommandText = string.Format("GRANT ALL PRIVILEGES ON geymsluskrá.* TO '{0}'@'%' IDENTIFIED BY '{1}';", strNotendanafn, this.base64Encode(this.Lykilord));
                     servercmd.ExecuteNonQuery();
                     }
-                #endregion FIX FOR WRONG INFO
 
             }
 
             if (tmpNotandi.ID == string.Empty)//INSERT
             {
-                #region FIX FOR WRONG INFO
                 externalcmd.CommandText = "INSERT INTO notendur SET id=@id, notendanafn=@notendanafn, `lykilorð`=@lykilorð, `vörslustofnun`=@vörslustofnun, hlutverk=@hlutverk, `réttindi`=@réttindi, `uppsetningar`=@uppsetningar, `nafn`=@nafn, `kennitala`=@kennitala, `virkur`=@virkur, `athugasemdir`=@athugasemdir, `síðasta_innskráning`=@síðasta_innskráning, `hver_skráði`=@hver_skráði, `dags_skráð`=NOW(), hver_breytti=@hver_breytti, `email`=@email, `fyrirtæki`=@fyrirtæki, `kt_fyrirtæki`=@kt_fyrirtæki, `heimilisfang`=@heimilisfang, `simi`=@simi";
-                #endregion FIX FOR WRONG INFO
             }
             else//UPDATE
             {
-                #region FIX FOR WRONG INFO
                 externalcmd.CommandText = "UPDATE notendur set `lykilorð`=@lykilorð, `vörslustofnun`=@vörslustofnun, hlutverk=@hlutverk, `réttindi`=@réttindi, `uppsetningar`=@uppsetningar, `nafn`=@nafn, `kennitala`=@kennitala, `virkur`=@virkur, `athugasemdir`=@athugasemdir,  `hver_breytti`=@hver_breytti, `dags_breytt`=NOW(),  `email`=@email, `fyrirtæki`=@fyrirtæki, `heimilisfang`=@heimilisfang, `simi`=@simi,`kt_fyrirtæki`=@kt_fyrirtæki where id = @id ;";
-                #endregion FIX FOR WRONG INFO
             }
 
-            #region FIX FOR WRONG INFO
             externalcmd.ExecuteNonQuery();
             varExtCn.Dispose();
             externalcmd.Dispose();
@@ -612,7 +595,6 @@ namespace ClassLibraryGeymir
                 ConExtServ.Dispose();
                 servercmd.Dispose();
             }
-            #endregion FIX FOR WRONG INFO
         }
 
 
@@ -748,10 +730,10 @@ namespace ClassLibraryGeymir
             if (iVörslustofnun > 0)
                 sqlString += string.Format("WHERE `vörslustofnun` = {0}\n", iVörslustofnun);
             sqlString += "ORDER BY `nafn`";
-            DataSet DS_2 = MySqlHelper.ExecuteDataset(cTenging.sækjaTengiStrengYtri(), sqlString);
-            DataTable DT_2 = DS_2.Tables[0].Copy();
-            DT_2.TableName = "Notendur";
-            return DT_2;
+            DataSet ds = MySqlHelper.ExecuteDataset(cTenging.sækjaTengiStrengYtri(), sqlString);
+            DataTable dt = ds.Tables[0].Copy();
+            dt.TableName = "Notendur";
+            return dt;
         }
 
         public static DataTable sækjaNotendalistaAllt()
@@ -759,10 +741,10 @@ namespace ClassLibraryGeymir
             string sqlString;
             sqlString = string.Format("SELECT id, (select `opinbert_heiti` from `vörslustofnanir` where id=n.`vörslustofnun`) as `vörslustofnun`, notendanafn, nafn, kennitala, hlutverk, if(virkur=1, 'Já', 'Nei') as virkur, `síðasta_innskráning`, `dags_skráð`, email, heimilisfang, simi FROM `notendur` n\n");
             sqlString += "ORDER BY `nafn`";
-            DataSet DS_2 = MySqlHelper.ExecuteDataset(cTenging.sækjaTengiStrengYtri(), sqlString);
-            DataTable DT_2 = DS_2.Tables[0].Copy();
-            DT_2.TableName = "Notendur";
-            return DT_2;
+            DataSet ds = MySqlHelper.ExecuteDataset(cTenging.sækjaTengiStrengYtri(), sqlString);
+            DataTable dt = ds.Tables[0].Copy();
+            dt.TableName = "Notendur";
+            return dt;
         }
 
         public static DataTable sækjaTengiliðsLista()
@@ -770,20 +752,20 @@ namespace ClassLibraryGeymir
             string sqlString;
             sqlString = string.Format("SELECT distinct nafn, kennitala, heimilisfang FROM `geymsluskrá`.notendur n where hlutverk = 'Skjalamyndari' ");
             sqlString += "ORDER BY `nafn`";
-            DataSet DS_2 = MySqlHelper.ExecuteDataset(cTenging.sækjaTengiStrengYtri(), sqlString);
-            DataTable DT_2 = DS_2.Tables[0].Copy();
-            DT_2.TableName = "Notendur";
-            return DT_2;
+            DataSet ds = MySqlHelper.ExecuteDataset(cTenging.sækjaTengiStrengYtri(), sqlString);
+            DataTable dt = ds.Tables[0].Copy();
+            dt.TableName = "Notendur";
+            return dt;
         }
 
         public static DataTable sækjaPostnumer()
         {
             string sqlString;
             sqlString = string.Format("SELECT * FROM `geymsluskrá`.postnumer p");
-            DataSet DS_2 = MySqlHelper.ExecuteDataset(cTenging.sækjaTengiStrengYtri(), sqlString);
-            DataTable DT_2 = DS_2.Tables[0].Copy();
-            DT_2.TableName = "Notendur";
-            return DT_2;
+            DataSet ds = MySqlHelper.ExecuteDataset(cTenging.sækjaTengiStrengYtri(), sqlString);
+            DataTable dt = ds.Tables[0].Copy();
+            dt.TableName = "Notendur";
+            return dt;
         }
 
         public static DataTable sækjaNotendalistaVirkaAlltFyrirPontun(string strHlutverk)
@@ -829,10 +811,10 @@ namespace ClassLibraryGeymir
                 sqlString += ")";
             }
             sqlString += " ORDER BY `nafn`";
-            DataSet DS_2 = MySqlHelper.ExecuteDataset(cTenging.sækjaTengiStrengYtri(), sqlString);
-            DataTable DT_2 = DS_2.Tables[0].Copy();
-            DT_2.TableName = "Notendur";
-            return DT_2;
+            DataSet ds = MySqlHelper.ExecuteDataset(cTenging.sækjaTengiStrengYtri(), sqlString);
+            DataTable dt = ds.Tables[0].Copy();
+            dt.TableName = "Notendur";
+            return dt;
         }
 
         public static DataTable sækjaNotendalistaPantadInnraAllt()
@@ -840,10 +822,10 @@ namespace ClassLibraryGeymir
 
             string sqlString;
             sqlString = string.Format("SELECT distinct nafn, notandi as id FROM karfa k order by nafn;");
-            DataSet DS_2 = MySqlHelper.ExecuteDataset(cTenging.sækjaTengiStrengInnra("0101302989"), sqlString);
-            DataTable DT_2 = DS_2.Tables[0].Copy();
-            DT_2.TableName = "Notendur";
-            return DT_2;
+            DataSet ds = MySqlHelper.ExecuteDataset(cTenging.sækjaTengiStrengInnra("0101302989"), sqlString);
+            DataTable dt = ds.Tables[0].Copy();
+            dt.TableName = "Notendur";
+            return dt;
         }
 
         /// <summary>
@@ -868,15 +850,15 @@ namespace ClassLibraryGeymir
             {
                 geymsluStreng = ClassLibraryGeymir.Properties.Settings.Default.connStrYtri;
             }
-            DataSet DS_2 = new DataSet();
+            DataSet ds = new DataSet();
 
             if(geymsluStreng == string.Empty)
-            { DS_2 = MySqlHelper.ExecuteDataset(Settings.Default.connStrVef, "select COLUMN_NAME as `dálkur`, COLUMN_COMMENT as athugasemdir from information_schema.COLUMNS where TABLE_SCHEMA='geymsluskrá' and TABLE_NAME=@tafla", new MySqlParameter("@tafla", strTöfluheiti)); ; }
+            { ds = MySqlHelper.ExecuteDataset(Settings.Default.connStrVef, "select COLUMN_NAME as `dálkur`, COLUMN_COMMENT as athugasemdir from information_schema.COLUMNS where TABLE_SCHEMA='geymsluskrá' and TABLE_NAME=@tafla", new MySqlParameter("@tafla", strTöfluheiti)); }
             else
-            { DS_2 = MySqlHelper.ExecuteDataset(geymsluStreng, "select COLUMN_NAME as `dálkur`, COLUMN_COMMENT as athugasemdir from information_schema.COLUMNS where TABLE_SCHEMA='geymsluskrá' and TABLE_NAME=@tafla", new MySqlParameter("@tafla", strTöfluheiti)); }
-            DS_2.Tables[0].TableName = "Athugasemdir";
-            DS_2.Tables[0].PrimaryKey = new DataColumn[] { DS_2.Tables[0].Columns["dálkur"] };
-            return DS_2.Tables[0].Copy();
+            { ds = MySqlHelper.ExecuteDataset(geymsluStreng, "select COLUMN_NAME as `dálkur`, COLUMN_COMMENT as athugasemdir from information_schema.COLUMNS where TABLE_SCHEMA='geymsluskrá' and TABLE_NAME=@tafla", new MySqlParameter("@tafla", strTöfluheiti)); }
+            ds.Tables[0].TableName = "Athugasemdir";
+            ds.Tables[0].PrimaryKey = new DataColumn[] { ds.Tables[0].Columns["dálkur"] };
+            return ds.Tables[0].Copy();
         }
 
         public string skilaAthugasemdumDálks(string strDálkur)
@@ -889,14 +871,14 @@ namespace ClassLibraryGeymir
 
         public static DataTable sækjaIdListaFyrirVörslustofnun(int iVörslustofnun)
         {
-            DataSet DS_2 = MySqlHelper.ExecuteDataset(cTenging.sækjaTengiStrengYtri(), string.Format("SELECT id FROM `notendur` WHERE `vörslustofnun`={0}", iVörslustofnun));
-            return DS_2.Tables[0].Copy();
+            DataSet ds = MySqlHelper.ExecuteDataset(cTenging.sækjaTengiStrengYtri(), string.Format("SELECT id FROM `notendur` WHERE `vörslustofnun`={0}", iVörslustofnun));
+            return ds.Tables[0].Copy();
         }
 
         public static DataTable sækjaNafnListaFyrirVörslustofnun(int iVörslustofnun)
         {
-            DataSet DS_2 = MySqlHelper.ExecuteDataset(cTenging.sækjaTengiStrengYtri(), string.Format("SELECT nafn FROM `notendur` WHERE `vörslustofnun`={0} order by nafn", iVörslustofnun));
-            return DS_2.Tables[0].Copy();
+            DataSet ds = MySqlHelper.ExecuteDataset(cTenging.sækjaTengiStrengYtri(), string.Format("SELECT nafn FROM `notendur` WHERE `vörslustofnun`={0} order by nafn", iVörslustofnun));
+            return ds.Tables[0].Copy();
         }
 
         public static string sækjaStillingarDalkaPöntun(string strNotandi)
