@@ -174,7 +174,7 @@ namespace ClassLibraryGeymir
         }
 #endregion
 
-#region Static Methods
+#region Methods
 
       private DataTable sækjaEnum(string strTafla, string strDálkur)
         {
@@ -1421,8 +1421,8 @@ namespace ClassLibraryGeymir
         public static string sækjaEinindi(int pID, string pEinindi)
         {
             string sql = string.Format(@"SELECT `{0}` FROM `afhendingaskrá` WHERE id={1}", (pEinindi ?? string.Empty).Replace("`", "``"), pID);
-            string sveinindi = Convert.ToString(MySqlHelper.ExecuteScalar(cTenging.sækjaTengiStreng(), sql));
-            return sveinindi;
+            string strEinindi = Convert.ToString(MySqlHelper.ExecuteScalar(cTenging.sækjaTengiStreng(), sql));
+            return strEinindi;
         }
 
         public static void skraAfhendingVantar(string strNotandi, string strHeiti, string strHilla, int hilluID, string strAthugssemdir, string strStaða)
