@@ -649,7 +649,7 @@ namespace ClassLibraryGeymir
             DataTable dt = new DataTable(strTafla);
             dt.Columns.Add("heiti", System.Type.GetType("System.String"));
             dt.PrimaryKey = new DataColumn[] { dt.Columns["heiti"] };
-            foreach (Match match in Regex.Matches((string)(Convert.ToString(ds.Tables[0].Rows[0]["Type"])), "'(.*?)'"))
+            foreach (Match match in Regex.Matches(Convert.ToString(ds.Tables[0].Rows[0]["Type"]), "'(.*?)'"))
             {
                 dt.Rows.Add(Regex.Replace(match.Groups[0].Value, "'", ""));
             }

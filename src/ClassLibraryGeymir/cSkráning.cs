@@ -523,7 +523,7 @@ namespace ClassLibraryGeymir
         public void sækjaSkráningu(int iSkráningarID)
         {
             string strReturnStr = string.Format("SELECT * FROM `skráningar` WHERE id='{0}'", iSkráningarID);
-            DataRow r = MySqlHelper.ExecuteDataRow(cTenging.sækjaTengiStreng(), strReturnStr, new MySqlParameter[0]);
+            DataRow r = MySqlHelper.ExecuteDataRow(cTenging.sækjaTengiStreng(), strReturnStr);
 
             if (r != null)
             {

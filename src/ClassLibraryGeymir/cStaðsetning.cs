@@ -247,7 +247,7 @@ namespace ClassLibraryGeymir
                     cmd.CommandText = "UPDATE `staðsetningar` SET "
                         + " `vörslustofnun`=@vörslustofnun, `staðsetning`=@staðsetning, `hús`=@hús, herbergi=@herbergi, stæða_svæði=@stæða_svæði, hilla=@hilla, hillumetrar=@hillumetrar, athugasemdir=@athugasemdir, tegund=@tegund, strikamerki=@strikamerki, `hver_breytti`=@hver_breytti, `dags_breytt`=NOW() WHERE id = @id";
 
-                    int iNiðurstöðuTalaBreytingar = Convert.ToInt32(cmd.ExecuteNonQuery());
+                    int iNiðurstöðuTalaBreytingar = cmd.ExecuteNonQuery();
 
                     if (iNiðurstöðuTalaBreytingar == 0)
                     {
@@ -612,8 +612,7 @@ namespace ClassLibraryGeymir
                  + ", (SELECT count(*) FROM `afhendingar_staðsetningar` ss where ss.staðsetning = st.id and ss.virk=1) as afhendinga_virk"
                  + ", (SELECT count(*) FROM `afhendingar_staðsetningar` ss where ss.staðsetning = st.id and ss.virk= 0) as afhendingar_ovirk, sofn"
                 + " FROM `staðsetningar` st"
-                + " ORDER BY st.staðsetning"
-                , new object[0]);
+                + " ORDER BY st.staðsetning");
 
             DataSet dsDataSet = MySqlHelper.ExecuteDataset(cTenging.sækjaTengiStreng(), preStatement);
 
@@ -622,7 +621,7 @@ namespace ClassLibraryGeymir
 
         public static DataTable sækjaStaðsetningarVinnsustöðva()
         {
-            string preStatement = string.Format("SELECT id, staðsetning, tegund FROM `staðsetningar` s where tegund = 'vinnusvæði';", new object[0]);
+            string preStatement = string.Format("SELECT id, staðsetning, tegund FROM `staðsetningar` s where tegund = 'vinnusvæði';");
             DataSet dsDataSet = MySqlHelper.ExecuteDataset(cTenging.sækjaTengiStreng(), preStatement);
 
             return dsDataSet.Tables[0].Copy();
@@ -632,7 +631,7 @@ namespace ClassLibraryGeymir
         {
             double fjöldi = 0;
 
-            string preStatement = string.Format("SELECT sum(hillumetrar)/100 FROM `staðsetningar`", new object[0]);
+            string preStatement = string.Format("SELECT sum(hillumetrar)/100 FROM `staðsetningar`");
 
             fjöldi = Convert.ToDouble(MySqlHelper.ExecuteScalar(cTenging.sækjaTengiStreng(), preStatement));
 
@@ -971,7 +970,7 @@ namespace ClassLibraryGeymir
 
             if (strHus == "" && strHerbergi == "" && StrStæða == "" && strHilla == "")
             {
-                string preStatement = string.Format("SELECT id, vörslustofnun, staðsetning, hús, herbergi, stæða_svæði, hilla, hillumetrar, tegund, athugasemdir FROM `staðsetningar` st ORDER BY st.staðsetning", new object[0]);
+                string preStatement = string.Format("SELECT id, vörslustofnun, staðsetning, hús, herbergi, stæða_svæði, hilla, hillumetrar, tegund, athugasemdir FROM `staðsetningar` st ORDER BY st.staðsetning");
 
                 dsDataSet = MySqlHelper.ExecuteDataset(cTenging.sækjaTengiStreng(), preStatement);
             }
