@@ -263,9 +263,9 @@ namespace ClassLibraryGeymir
         /// </summary>
         public static string sækjaIdEftirNafni(string strNafn) {
             string sqlQuery = "SELECT id FROM skjalamyndarar where heiti = @nafn";
-            string poeint = Convert.ToString(MySqlHelper.ExecuteScalar(cTenging.sækjaTengiStrengYtri(), sqlQuery, new MySqlParameter("@nafn", strNafn)));
+            string strID = Convert.ToString(MySqlHelper.ExecuteScalar(cTenging.sækjaTengiStrengYtri(), sqlQuery, new MySqlParameter("@nafn", strNafn)));
 
-            return poeint;
+            return strID;
         }
 
         /// <summary>
@@ -279,9 +279,9 @@ namespace ClassLibraryGeymir
         public static string sækjaIdEftirÖllumNöfnum(string strNafn)
         {
             string sqlQuery = "SELECT id FROM skjalamyndarar where heiti  = @nafn or erlent_heiti = @nafn or annað_heiti_aðlagað = @nafn or annað_heiti = @nafn";
-            string poeint = Convert.ToString(MySqlHelper.ExecuteScalar(cTenging.sækjaTengiStrengYtri(), sqlQuery, new MySqlParameter("@nafn", strNafn)));
+            string strID = Convert.ToString(MySqlHelper.ExecuteScalar(cTenging.sækjaTengiStrengYtri(), sqlQuery, new MySqlParameter("@nafn", strNafn)));
 
-            return poeint;
+            return strID;
         }
 
         /// <summary>
@@ -294,9 +294,9 @@ namespace ClassLibraryGeymir
         /// </summary>
         public static string sækjaIdEftirOllumNofnum(string strNafn) {
             string sqlQuery = "SELECT id FROM skjalamyndarar where heiti = @nafn or erlent_heiti = @nafn or annað_heiti_aðlagað = @nafn or annað_heiti  = @nafn";
-            string poeint = Convert.ToString(MySqlHelper.ExecuteScalar(cTenging.sækjaTengiStrengYtri(), sqlQuery, new MySqlParameter("@nafn", strNafn)));
+            string strID = Convert.ToString(MySqlHelper.ExecuteScalar(cTenging.sækjaTengiStrengYtri(), sqlQuery, new MySqlParameter("@nafn", strNafn)));
 
-            return poeint;
+            return strID;
         }
         /// <summary>
         /// Þessi fall sækir auðkenndan skjalamyndara sem ber auðkennið strAuðkenni og skilar id hans. 
@@ -308,9 +308,9 @@ namespace ClassLibraryGeymir
         /// </summary>
         public static string sækjaIdEftirAuðkenni(string strAuðkenni) {
             string sqlQuery = "SELECT id FROM skjalamyndarar where auðkenni = @audkenni";
-            string poeint = Convert.ToString(MySqlHelper.ExecuteScalar(cTenging.sækjaTengiStrengYtri(), sqlQuery, new MySqlParameter("@audkenni", strAuðkenni)));
+            string strID = Convert.ToString(MySqlHelper.ExecuteScalar(cTenging.sækjaTengiStrengYtri(), sqlQuery, new MySqlParameter("@audkenni", strAuðkenni)));
 
-            return poeint;
+            return strID;
         }
         /// <summary>
         /// Þessi fall sækir heiti auðkennds skjalamyndara sem ber auðkennið strAuðkenni
@@ -547,8 +547,8 @@ namespace ClassLibraryGeymir
             DataTable enumTable = new DataTable(strTafla);
             enumTable.Columns.Add("heiti", typeof(string));
             enumTable.PrimaryKey = new DataColumn[] { enumTable.Columns["heiti"] };
-            foreach (Match clsTekstabútur in Regex.Matches(Convert.ToString(queryDataset.Tables[0].Rows[0]["Type"]), "'(.*?)'")) {
-                enumTable.Rows.Add(new string[] { Regex.Replace(clsTekstabútur.Groups[0].Value, "'", "") });
+            foreach (Match clsTextabútur in Regex.Matches(Convert.ToString(queryDataset.Tables[0].Rows[0]["Type"]), "'(.*?)'")) {
+                enumTable.Rows.Add(new string[] { Regex.Replace(clsTextabútur.Groups[0].Value, "'", "") });
             } // for each
             return enumTable;
         }  // sækjaEnum
@@ -658,7 +658,6 @@ namespace ClassLibraryGeymir
         /// <returns></returns>
         private DataTable sækjaDálkaComments(string strTöfluheiti) {
             bool bVefur = cMisc.tengingYtri();  // hvort að ég sé inni gegnum vefþjónustu með ytri tengingu eða ekki. 
-            System.Net.NetworkInformation.Ping pingVefur = new System.Net.NetworkInformation.Ping();
             string strConntStringVefur = string.Empty;
             if (!bVefur) {
                 strConntStringVefur = ClassLibraryGeymir.Properties.Settings.Default.connStrLocal;
@@ -813,13 +812,12 @@ namespace ClassLibraryGeymir
 
         public static string sækjaSkjalamyndaralistaAfhendingarInnra(string strNotandi) {
             string strSQL = string.Empty;
-            string intFjoldi = string.Empty;
-            DataTable dt = new DataTable();
+            string strFjoldi = string.Empty;
 
             strSQL = String.Format("SELECT count(distinct(skjalamyndari)) FROM `skráningar` s where upplýsingastig = 'afhending' and tilbuin = 1; ");
-            intFjoldi = MySqlHelper.ExecuteScalar(cTenging.sækjaTengiStrengInnra(strNotandi), strSQL).ToString();
+            strFjoldi = MySqlHelper.ExecuteScalar(cTenging.sækjaTengiStrengInnra(strNotandi), strSQL).ToString();
 
-            return intFjoldi;
+            return strFjoldi;
         }
 
         public static DataTable sækjaSkjalamyndaralistaAfhendingarEftirTegund(bool bOpinbertAdiliRiki, bool bOpinbertAdiliSveit, bool bOpinbertFyrirRiki, bool bOpinbertFyrirSveit, bool bEinkaFyrirtæki, bool bEinstaklingur, bool bFjolskylda, bool bFelagasamtok, bool bOskilgreint) {
@@ -1011,13 +1009,12 @@ namespace ClassLibraryGeymir
 
         public static string sækjaSkjalamyndaralistaAfhendingarEkkiTilbuidInnra(string strNotandi) {
             string strSQL = string.Empty;
-            string intFjoldi = string.Empty;
-            DataTable dt = new DataTable();
+            string strFjoldi = string.Empty;
 
             strSQL = String.Format("SELECT count(distinct(skjalamyndari)) FROM `skráningar` s where upplýsingastig = 'afhending' and (tilbuin = 0 or tilbuin is null); ");
-            intFjoldi = MySqlHelper.ExecuteScalar(cTenging.sækjaTengiStrengInnra(strNotandi), strSQL).ToString();
+            strFjoldi = MySqlHelper.ExecuteScalar(cTenging.sækjaTengiStrengInnra(strNotandi), strSQL).ToString();
 
-            return intFjoldi;
+            return strFjoldi;
         }
 
         public static DataTable sækjaSkjalamyndaralistaVörsluStofnunar(string strAuðkenni) {

@@ -8,10 +8,7 @@ namespace ClassLibraryGeymir
         public static string sækjaTengiStreng()
         {
             bool b = cMisc.tenging();
-            cTenging ts = new cTenging();
 
-            string strTiltekinn = string.Empty;
-            
             if (!b)
             {
                 return ClassLibraryGeymir.Properties.Settings.Default.connStrYtri;
@@ -98,7 +95,6 @@ namespace ClassLibraryGeymir
         /// </summary>
         public static System.Data.SqlClient.SqlConnection tengingThjodskra()
         {
-            var connTh = string.Empty;
             System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(ClassLibraryGeymir.Properties.Settings.Default.connStrThjodskra);
             return conn;
         }
