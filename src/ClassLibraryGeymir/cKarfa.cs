@@ -146,27 +146,20 @@ namespace ClassLibraryGeymir
         public void setjaIkorfuInnra(int sid, string auðkenni, int iKarfa, string strNotandi)
         {
             cSkráning que = new cSkráning(auðkenni, strNotandi);
-            int m_bTekkad = 0;
-
-            if (que.Tekkad)
-            {
-                m_bTekkad = 1;
-            }
-
             using MySqlConnection dbCon = new MySqlConnection(cTenging.sækjaTengiStrengInnra(strNotandi));
             dbCon.Open();
 
             using MySqlCommand dbCmd = new MySqlCommand("", dbCon);
 
             // Setur upp breytur fyrir skipanir
-            string bbb = que.HeitiSkjalamyndara + " " + que.AfhendingarOgTilfærslur;
+            string strSkjalamyndari = que.HeitiSkjalamyndara + " " + que.AfhendingarOgTilfærslur;
 
             dbCmd.Parameters.AddWithValue("@karfa", iKarfa);
             dbCmd.Parameters.AddWithValue("@auðkenni", auðkenni);
             dbCmd.Parameters.AddWithValue("@sid", sid);
             if (que.Upplýsingastig == "Kassi")
             {
-                dbCmd.Parameters.AddWithValue("@skjalamyndari", bbb);
+                dbCmd.Parameters.AddWithValue("@skjalamyndari", strSkjalamyndari);
             }
             else
             {
@@ -1325,7 +1318,6 @@ namespace ClassLibraryGeymir
 
         public static bool erHluturUti(string audkenni)
         {
-            bool uti = false;
             string sql = 
                 "SELECT p.audkenni FROM pontun p, karfa k WHERE k.karfa = p.karfa AND p.audkenni like concat(@audkenni, '%') AND k.stada = 'Virk';";
             DataRow dr = MySqlHelper.ExecuteDataRow(Properties.Settings.Default.connStrVef, sql, new MySqlParameter("@audkenni", audkenni));
@@ -1395,10 +1387,7 @@ namespace ClassLibraryGeymir
             string numeri = string.Empty;
             string noudur = strVísun.Replace(itemið[0], "");
             string askja = string.Empty;
-            string filma = string.Empty;
             string bindi = string.Empty;
-            string skjalmyn = string.Empty;
-            string syrlaust = string.Empty;
             int teljari = 0;
 
             foreach (string e in itemið)
@@ -1409,8 +1398,6 @@ namespace ClassLibraryGeymir
                 if (teljari == 3 && e != string.Empty)
                 {
 
-
-                    syrlaust = e;
                     teljari++;
                 }
 
@@ -1535,7 +1522,6 @@ namespace ClassLibraryGeymir
             string heiti = cNotandi.sækjaEinindi(Eigandi, "nafn");
             string netfang = cNotandi.sækjaEinindi(Eigandi, "email"); //Fyrir hvern er verið að senda þessa "pöntun"
             DataTable gognin = saekjaKorfu(iKarfa);
-            string pantanir = dtToString(gognin);
 
             MailAddress from = new MailAddress(string.Format("{0} <{1}>", "Geymir pöntun", netfang)); // Hver er verið að senda
             MailAddress to = new MailAddress(string.Format("{0} <{1}>", "hey dút", strEmailVarlsa)); // Hvert er verið að senda
@@ -1551,7 +1537,6 @@ namespace ClassLibraryGeymir
             {
                 string id = k["audkenni"].ToString(); //sækja eitthvað útfrá honum
 
-                string netfang2 = System.Environment.UserDomainName; //Hvað er staðsetningin á vélinni
                 cSkráning skrá = new cSkráning();
 
                 int skráID = cSkráning.sækjaIDEftirAuðkenniVefur(id);
