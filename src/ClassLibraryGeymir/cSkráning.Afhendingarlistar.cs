@@ -11,7 +11,7 @@ namespace ClassLibraryGeymir
 {
     public partial class cSkráning
     {
-        #region Public eigindir
+        #region Enum og athugasemdir dálka
 
         private DataTable sækjaEnum(string strTafla, string strDálkur)
         {
@@ -350,9 +350,9 @@ namespace ClassLibraryGeymir
         public static string sækjaAthugsemdSkjalavarðar(string strID, string strGagn)
         {
             string strSkipun = "SELECT athugasemd FROM `athugasemdir_skjalavarða` a where auðkenni like CONCAT(@id, '%') and gagn = @gagn and afgreitt ='Óafgreitt' and tynt = 1 ";
-            string strPlacements = Convert.ToString(MySqlHelper.ExecuteScalar(cTenging.sækjaTengiStreng(), strSkipun, new MySqlParameter("@id", strID), new MySqlParameter("@gagn", strGagn)));
+            string strAthugasemd = Convert.ToString(MySqlHelper.ExecuteScalar(cTenging.sækjaTengiStreng(), strSkipun, new MySqlParameter("@id", strID), new MySqlParameter("@gagn", strGagn)));
             
-            return strPlacements;
+            return strAthugasemd;
         }
 
         public static DataTable sækjaAfhendingarlistaVörslustofnunarVefur(int iID)

@@ -11,7 +11,7 @@ namespace ClassLibraryGeymir
 {
     public partial class cSkráning
     {
-        #region Bekkir-útf
+        #region Leit á vef
 
         public static DataTable leitaVefurInnra(string strNotandi, string[] strVörslustofnanir, string[] strSkjalamyndarar,
             string[] strUpplýsingastig, string strLeitarorð, string strTímabil, string strAfhendingarár, string strRitskoðun, int page, int pagenum)
@@ -184,8 +184,8 @@ namespace ClassLibraryGeymir
             if (strSQL.EndsWith("AND "))
                 strSQL = strSQL.Remove(strSQL.Length - 4);
 
-            int i2 = Convert.ToInt32(MySqlHelper.ExecuteScalar(Settings.Default.connStrVef, strSQL));
-            return i2;
+            int iCount = Convert.ToInt32(MySqlHelper.ExecuteScalar(Settings.Default.connStrVef, strSQL));
+            return iCount;
         }
 
          public static int leitaVefurInnriCount(string strNotandi,
@@ -262,8 +262,8 @@ namespace ClassLibraryGeymir
             if (strSQL.EndsWith("AND "))
                 strSQL = strSQL.Remove(strSQL.Length - 4);
 
-            int i2 = Convert.ToInt32(MySqlHelper.ExecuteScalar(cTenging.sækjaTengiStrengInnra(strNotandi), strSQL));
-            return i2;
+            int iCount = Convert.ToInt32(MySqlHelper.ExecuteScalar(cTenging.sækjaTengiStrengInnra(strNotandi), strSQL));
+            return iCount;
         }
 
         public static DataTable leitaVefurReport(string[] strVörslustofnanir, string[] strSkjalamyndarar,
@@ -451,7 +451,7 @@ namespace ClassLibraryGeymir
                 int iNumberOfSubjects = 0;
                 if (Upplýsingastig == "Afhending")
                 {
-                    iNumberOfSubjects = sækjaFjöldaAfhendingPrÁR(Convert.ToInt32(iSkráningarár.ToString("0000"))) + 1;
+                    iNumberOfSubjects = sækjaFjöldaAfhendingPrÁR(iSkráningarár) + 1;
                 }
                 else
                 {

@@ -7,7 +7,7 @@ namespace ClassLibraryGeymir
 {
     public partial class cSkráning
     {
-        #region Bregður
+        #region Breytur
         
         public int m_iID = 0;
         public int Vörslustofnun = 0;
