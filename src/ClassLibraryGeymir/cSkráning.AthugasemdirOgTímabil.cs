@@ -60,13 +60,13 @@ namespace ClassLibraryGeymir
             mysqlComm1.Dispose();
         }
 
-        public static void skráAthugasemdInnraAfhendingar(int id, string strAthugasemd, string strNotandi, string strHeiti, string strAfh_ar, string strNafn, string strGagn, string strNýAthugasemd, bool bBool)
+        public static void skráAthugasemdInnraAfhendingar(int id, string strAthugasemd, string strNotandi, string strHeiti, string strAfh_ar, string strNafn, string strGagn, string strNýAthugasemd, bool bErTynt)
         {
             //Varðandi gagn, samanber gömlu forrit, segja hvaða vandamál er til staðar
             //Varðandi skránna verður að skrifa allar athugasemdir í gegnum hana
 
             int iErTynt = 0;
-            if (bBool)
+            if (bErTynt)
             {
                 iErTynt = 1;
             }

@@ -248,8 +248,8 @@ namespace ClassLibraryGeymir
             else if (strUpplýsingastigFærslu == "Skjal") strCommand += string.Format("select s1.id from skráningar s1, skráningar s2, skráningar s3, skráningar s4 where s4.tilheyrir_skráningu=s3.id and s3.tilheyrir_skráningu=s2.id and s2.tilheyrir_skráningu=s1.id and s4.id={0} AND s1.upplýsingastig='Skjalaflokkur'", iFærsluID);
             else strCommand += string.Format("select id from skráningar WHERE id=-1");
 
-            DataTable dsKassar = MySqlHelper.ExecuteDataset(cTenging.sækjaTengiStreng(), strCommand).Tables[0].Copy();
-            return dsKassar;
+            DataTable dsSkjalaflokkar = MySqlHelper.ExecuteDataset(cTenging.sækjaTengiStreng(), strCommand).Tables[0].Copy();
+            return dsSkjalaflokkar;
         }
 
         /// <summary>
@@ -270,8 +270,8 @@ namespace ClassLibraryGeymir
             else if (strUpplýsingastigFærslu == "Skjal") strCommand += string.Format("select s1.id from skráningar s1, skráningar s2, skráningar s3, skráningar s4, skráningar s5 where s5.tilheyrir_skráningu=s4.id and s4.tilheyrir_skráningu=s3.id and s3.tilheyrir_skráningu=s2.id and s2.tilheyrir_skráningu=s1.id and s5.id={0} AND s1.upplýsingastig='Yfirskjalaflokkur'", iFærsluID);
             else strCommand += string.Format("select id from skráningar WHERE id=-1");
 
-            DataTable dsKassar = MySqlHelper.ExecuteDataset(cTenging.sækjaTengiStreng(), strCommand).Tables[0].Copy();
-            return dsKassar;
+            DataTable dsYfirskjalaflokkar = MySqlHelper.ExecuteDataset(cTenging.sækjaTengiStreng(), strCommand).Tables[0].Copy();
+            return dsYfirskjalaflokkar;
         }
 
         /// <summary>
@@ -384,8 +384,8 @@ namespace ClassLibraryGeymir
             // Næst þurfum við að setja nýtt auðkenni í feril þessarar afhendingar
             // breyta þannig þriðja hluta auðkennisins
             string gamlaAuðkenni = bSkráning.Auðkenni;
-            string[] stheAuðk = gamlaAuðkenni.Split('-');
-            string strAuðkenniBreytt = stheAuðk[0] + "-" + stheAuðk[1] + "-" + systurTafla_Skjalamyndari.Auðkenni + "-" + stheAuðk[3] + "-" + stheAuðk[4];
+            string[] strAuðkenniHlutar = gamlaAuðkenni.Split('-');
+            string strAuðkenniBreytt = strAuðkenniHlutar[0] + "-" + strAuðkenniHlutar[1] + "-" + systurTafla_Skjalamyndari.Auðkenni + "-" + strAuðkenniHlutar[3] + "-" + strAuðkenniHlutar[4];
             //Færslan sjálf og þær sem eru undir henni (auðkenni þeirra halda áfram með '-'):
             string strRegex = "^" + Regex.Escape(gamlaAuðkenni) + "(-|$)";
             //Fyrst uppfærum við gildið á skjalamyndara í töflunni 'skráningar' fyrir valda færslu:

@@ -150,17 +150,17 @@ namespace ClassLibraryGeymir
             dt.TableName = "Skráningar";
             return dt;
         }
-        public static DataTable sækjaSkráningarUndirYtriVefur( int iID, int iVarlsa)
+        public static DataTable sækjaSkráningarUndirYtriVefur( int iID, int iVarsla)
         {
 
             string strQuery;
             DataSet ds;
             if (iID == 0)
             {
-                if (iVarlsa == 0)
+                if (iVarsla == 0)
                     strQuery = "SELECT s.id, s.`auðkenni`, s.heiti, s.`tímabil`, SF_finnaStadsetninguSkraningar(s.id) as staðsetning, v.opinbert_heiti, `upplýsingastig`, `ritskoðun` FROM `skráningar` s, vörslustofnanir v WHERE s.vörslustofnun= v.id and `upplýsingastig` = 'Afhending'   ORDER BY `auðkenni`, id";
                 else
-                    strQuery = "SELECT id, `auðkenni`, heiti, `tímabil`, SF_finnaStadsetninguSkraningar(s.id) as staðsetning, `upplýsingastig`, `ritskoðun` FROM `skráningar` s WHERE `upplýsingastig` = 'Afhending' AND tilbuin = 1 AND vörslustofnun='" + iVarlsa + "' ORDER BY `auðkenni`, id";
+                    strQuery = "SELECT id, `auðkenni`, heiti, `tímabil`, SF_finnaStadsetninguSkraningar(s.id) as staðsetning, `upplýsingastig`, `ritskoðun` FROM `skráningar` s WHERE `upplýsingastig` = 'Afhending' AND tilbuin = 1 AND vörslustofnun='" + iVarsla + "' ORDER BY `auðkenni`, id";
             }
             else
             {
@@ -172,17 +172,17 @@ namespace ClassLibraryGeymir
             return dt;
         }
        
-        public static DataTable sækjaSkráningarUndirInnriVefur( int iID, int iVarlsa)
+        public static DataTable sækjaSkráningarUndirInnriVefur( int iID, int iVarsla)
         {
 
             string strQuery;
             DataSet ds;
             if (iID == 0)
             {
-                if (iVarlsa == 0)
+                if (iVarsla == 0)
                     strQuery = "SELECT s.id, s.`auðkenni`, s.heiti, s.`tímabil`, SF_finnaStadsetninguSkraningar(s.id) as staðsetning, v.opinbert_heiti, `upplýsingastig`, `ritskoðun` FROM `skráningar` s, vörslustofnanir v WHERE s.vörslustofnun= v.id and `upplýsingastig` = 'Afhending'   ORDER BY `auðkenni`, id";
                 else
-                    strQuery = "SELECT id, `auðkenni`, heiti, `tímabil`, SF_finnaStadsetninguSkraningar(s.id) as staðsetning, `upplýsingastig`, `ritskoðun` FROM `skráningar` s WHERE `upplýsingastig` = 'Afhending' AND tilbuin = 1 AND vörslustofnun='" + iVarlsa + "' ORDER BY `auðkenni`, id";
+                    strQuery = "SELECT id, `auðkenni`, heiti, `tímabil`, SF_finnaStadsetninguSkraningar(s.id) as staðsetning, `upplýsingastig`, `ritskoðun` FROM `skráningar` s WHERE `upplýsingastig` = 'Afhending' AND tilbuin = 1 AND vörslustofnun='" + iVarsla + "' ORDER BY `auðkenni`, id";
             }
             else
             {
@@ -283,7 +283,6 @@ namespace ClassLibraryGeymir
         {
             if (strAuðkenni != string.Empty)
             {
-                DataTable dt = new DataTable();
                 string strQuery;
                 strQuery = "delete from skráningar where auðkenni like CONCAT(@audkenni, '%') order by auðkenni";
                 MySqlHelper.ExecuteNonQuery(ClassLibraryGeymir.Properties.Settings.Default.connStrVef, strQuery, new MySqlParameter("@audkenni", strAuðkenni));
@@ -293,7 +292,6 @@ namespace ClassLibraryGeymir
         {
             if (strAuðkenni != string.Empty)
             {
-                DataTable dt = new DataTable();
                 string strQuery;
                 strQuery = "delete from skráningar where auðkenni like CONCAT(@audkenni, '%') order by auðkenni";
                 MySqlHelper.ExecuteNonQuery(cTenging.sækjaTengiStrengInnra("0000000000"), strQuery, new MySqlParameter("@audkenni", strAuðkenni));
@@ -303,7 +301,6 @@ namespace ClassLibraryGeymir
         {
             if (strAuðkenni != string.Empty)
             {
-                DataTable dt = new DataTable();
                 string strQuery;
                 strQuery = "delete from skráningar where auðkenni like CONCAT(@audkenni, '%')";
                 MySqlHelper.ExecuteNonQuery(cTenging.sækjaTengiStreng(), strQuery, new MySqlParameter("@audkenni", strAuðkenni));
@@ -375,30 +372,30 @@ namespace ClassLibraryGeymir
         public static DataTable sækjaIdListaMeðÖllumUndirfærslum( int iFærsluID)
         {
            
-            string strTjeda = sækjaEinindi(iFærsluID, "upplýsingastig");
+            string strUpplýsingastigFærslu = sækjaEinindi(iFærsluID, "upplýsingastig");
             string strQuery;
             strQuery = string.Format("select id from skráningar where id={0}\n", iFærsluID);
             // Sjá hvort fara eigi niður á eitt stig enn eða ekki
-            if (strTjeda == "Skjal")
+            if (strUpplýsingastigFærslu == "Skjal")
             {
 
             }
             else
             {
                 strQuery += string.Format("union\nselect s2.id from skráningar s1, skráningar s2 where s2.tilheyrir_skráningu=s1.id and s1.id={0}\n", iFærsluID);
-                if (strTjeda == "Örk")
+                if (strUpplýsingastigFærslu == "Örk")
                     goto Lendir;
                 strQuery += string.Format("union\nselect s3.id from skráningar s1, skráningar s2, skráningar s3 where s3.tilheyrir_skráningu=s2.id and s2.tilheyrir_skráningu=s1.id and s1.id={0}\n", iFærsluID);
-                if (strTjeda == "Kassi")
+                if (strUpplýsingastigFærslu == "Kassi")
                     goto Lendir;
                 strQuery += string.Format("union\nselect s4.id from skráningar s1, skráningar s2, skráningar s3, skráningar s4 where s4.tilheyrir_skráningu=s3.id and s3.tilheyrir_skráningu=s2.id and s2.tilheyrir_skráningu=s1.id and s1.id={0}\n", iFærsluID);
-                if (strTjeda == "Skjalaflokkur")
+                if (strUpplýsingastigFærslu == "Skjalaflokkur")
                     goto Lendir;
                 strQuery += string.Format("union\nselect s5.id from skráningar s1, skráningar s2, skráningar s3, skráningar s4, skráningar s5 where s5.tilheyrir_skráningu=s4.id and s4.tilheyrir_skráningu=s3.id and s3.tilheyrir_skráningu=s2.id and s2.tilheyrir_skráningu=s1.id and s1.id={0}\n", iFærsluID);
-                if (strTjeda == "Yfirskjalaflokkur")
+                if (strUpplýsingastigFærslu == "Yfirskjalaflokkur")
                     goto Lendir;
                 strQuery += string.Format("union\nselect s6.id from skráningar s1, skráningar s2, skráningar s3, skráningar s4, skráningar s5, skráningar s6 where s6.tilheyrir_skráningu=s5.id and s5.tilheyrir_skráningu=s4.id and s4.tilheyrir_skráningu=s3.id and s3.tilheyrir_skráningu=s2.id and s2.tilheyrir_skráningu=s1.id and s1.id={0}\n", iFærsluID);
-                if (strTjeda == "Afhending")
+                if (strUpplýsingastigFærslu == "Afhending")
                     goto Lendir;
                 strQuery += string.Format("union\nselect s7.id from skráningar s1, skráningar s2, skráningar s3, skráningar s4, skráningar s5, skráningar s6, skráningar s7 where s7.tilheyrir_skráningu=s6.id and s6.tilheyrir_skráningu=s5.id and s5.tilheyrir_skráningu=s4.id and s4.tilheyrir_skráningu=s3.id and s3.tilheyrir_skráningu=s2.id and s2.tilheyrir_skráningu=s1.id and s1.id={0}\n", iFærsluID);
             }
@@ -414,30 +411,30 @@ namespace ClassLibraryGeymir
         public static DataTable sækjaIdListaMeðÖllumUndirfærslumVefur(int iFærsluID)
         {
 
-            string strTjeda = sækjaEinindi(iFærsluID, "upplýsingastig");
+            string strUpplýsingastigFærslu = sækjaEinindi(iFærsluID, "upplýsingastig");
             string strQuery;
             strQuery = string.Format("select id from skráningar where id={0}\n", iFærsluID);
             // Sjá hvort fara eigi niður á eitt stig enn eða ekki
-            if (strTjeda == "Skjal")
+            if (strUpplýsingastigFærslu == "Skjal")
             {
 
             }
             else
             {
                 strQuery += string.Format("union\nselect s2.id from skráningar s1, skráningar s2 where s2.tilheyrir_skráningu=s1.id and s1.id={0}\n", iFærsluID);
-                if (strTjeda == "Örk")
+                if (strUpplýsingastigFærslu == "Örk")
                     goto Lendir;
                 strQuery += string.Format("union\nselect s3.id from skráningar s1, skráningar s2, skráningar s3 where s3.tilheyrir_skráningu=s2.id and s2.tilheyrir_skráningu=s1.id and s1.id={0}\n", iFærsluID);
-                if (strTjeda == "Kassi")
+                if (strUpplýsingastigFærslu == "Kassi")
                     goto Lendir;
                 strQuery += string.Format("union\nselect s4.id from skráningar s1, skráningar s2, skráningar s3, skráningar s4 where s4.tilheyrir_skráningu=s3.id and s3.tilheyrir_skráningu=s2.id and s2.tilheyrir_skráningu=s1.id and s1.id={0}\n", iFærsluID);
-                if (strTjeda == "Skjalaflokkur")
+                if (strUpplýsingastigFærslu == "Skjalaflokkur")
                     goto Lendir;
                 strQuery += string.Format("union\nselect s5.id from skráningar s1, skráningar s2, skráningar s3, skráningar s4, skráningar s5 where s5.tilheyrir_skráningu=s4.id and s4.tilheyrir_skráningu=s3.id and s3.tilheyrir_skráningu=s2.id and s2.tilheyrir_skráningu=s1.id and s1.id={0}\n", iFærsluID);
-                if (strTjeda == "Yfirskjalaflokkur")
+                if (strUpplýsingastigFærslu == "Yfirskjalaflokkur")
                     goto Lendir;
                 strQuery += string.Format("union\nselect s6.id from skráningar s1, skráningar s2, skráningar s3, skráningar s4, skráningar s5, skráningar s6 where s6.tilheyrir_skráningu=s5.id and s5.tilheyrir_skráningu=s4.id and s4.tilheyrir_skráningu=s3.id and s3.tilheyrir_skráningu=s2.id and s2.tilheyrir_skráningu=s1.id and s1.id={0}\n", iFærsluID);
-                if (strTjeda == "Afhending")
+                if (strUpplýsingastigFærslu == "Afhending")
                     goto Lendir;
                 strQuery += string.Format("union\nselect s7.id from skráningar s1, skráningar s2, skráningar s3, skráningar s4, skráningar s5, skráningar s6, skráningar s7 where s7.tilheyrir_skráningu=s6.id and s6.tilheyrir_skráningu=s5.id and s5.tilheyrir_skráningu=s4.id and s4.tilheyrir_skráningu=s3.id and s3.tilheyrir_skráningu=s2.id and s2.tilheyrir_skráningu=s1.id and s1.id={0}\n", iFærsluID);
             }

@@ -81,7 +81,7 @@ namespace ClassLibraryGeymir
             return MySqlHelper.ExecuteDataset(cTenging.sækjaTengiStreng(), sql).Tables[0].Copy();
         }
 
-        public static DataTable sækjaSkjalamyndaraSemTöflu(int iVörslustofnun)
+        public static DataTable sækjaSkjalamyndaraSemTöflu(int iSkjalamyndari)
         {
             string sql = string.Format("SELECT s.id, auðkenni, gerð, s.heiti, erlent_heiti, annað_heiti_aðlagað, annað_heiti, s.tímabil, saga, staðsetning, lagaleg_staða, hlutverk, tilheyrandi_lög, innri_stjórnun, almennt_samhengi,"+
 "st.heiti as heiti_tengdra, st.gerð_tengsla, st.lýsing_tengsla, st.tímabil as tímasetning_tengsla,"+
@@ -89,7 +89,7 @@ namespace ClassLibraryGeymir
 "(select nafn from notendur where id=s.hver_skráði) as hver_skráði, s.dags_skráð, "+
 "(select nafn from notendur where id=s.hver_breytti) as hver_breytti, s.dags_breytt "+
 "FROM skjalamyndarar s LEFT JOIN skjalamyndari_tengs st on (s.id=st.skjalamyndari) "+
-"WHERE s.id={0} LIMIT 1", iVörslustofnun);
+"WHERE s.id={0} LIMIT 1", iSkjalamyndari);
 
             return MySqlHelper.ExecuteDataset(ClassLibraryGeymir.Properties.Settings.Default.connStrVef, sql).Tables[0].Copy();
         }
