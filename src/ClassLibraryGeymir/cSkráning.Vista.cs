@@ -73,7 +73,7 @@ namespace ClassLibraryGeymir
             if (m_iID == 0)
             {
                 if (!Regex.IsMatch(Dagsetningar, "Stofnað:|Innflutt:"))
-                    Dagsetningar = string.Format("Stofnað: {0} - {1}\n", DateTime.Now.ToString("dd.MM.yyyy HH:mm:ss"), strNafn, 3) + Dagsetningar;
+                    Dagsetningar = string.Format("Stofnað: {0} - {1}\n", DateTime.Now.ToString("dd.MM.yyyy HH:mm:ss"), strNafn) + Dagsetningar;
             }
             else
             {
@@ -175,7 +175,7 @@ namespace ClassLibraryGeymir
             if (m_iID == 0)
             {
                 if (!Regex.IsMatch(Dagsetningar, "Stofnað:|Innflutt:"))
-                    Dagsetningar = string.Format("Stofnað: {0} - {1}\n", DateTime.Now.ToString("dd.MM.yyyy HH:mm:ss"), strNafn, 3) + Dagsetningar;
+                    Dagsetningar = string.Format("Stofnað: {0} - {1}\n", DateTime.Now.ToString("dd.MM.yyyy HH:mm:ss"), strNafn) + Dagsetningar;
             }
             else
             {
@@ -242,9 +242,6 @@ namespace ClassLibraryGeymir
              " `yfirlit_innihald`=@yfirlit_innihald, `tímaáætlanir`=@tímaáætlanir, `fyrirsjáanlegar_viðbætur`=@fyrirsjáanlegar_viðbætur, `innri_skipan`=@innri_skipan, `skilyrði_aðgengi`=@skilyrði_aðgengi, `skilyrði_endurprentun`=@skilyrði_endurprentun, `tungumál`=@tungumál, `ytri_einkenni`=@ytri_einkenni, `hjálpargögn`=@hjálpargögn, `tilvist_frumrita`=@tilvist_frumrita, `tilvist_afrita`=@tilvist_afrita, `skyld_skjöl`=@skyld_skjöl, `útgáfuupplýsingar`=@útgáfuupplýsingar, `athugasemdir`=@athugasemdir, `athugasemdir_skjalavarðar`=@athugasemdir_skjalavarðar, `reglur_venjur`=@reglur_venjur, `dagsetningar`=@dagsetningar, `hver_skráði`=@hver_skráði, `dags_skráð`=@dags_skráð, hver_breytti=@hver_breytti WHERE auðkenni = @auðkenni";
                 mycmd.ExecuteNonQuery();
             }
-            else
-            {
-            }
             
             if (SkilyrðiFyrirAðgengi != string.Empty)
             {
@@ -272,7 +269,7 @@ namespace ClassLibraryGeymir
             if (m_iID == 0)
             {
                 if (!Regex.IsMatch(Dagsetningar, "Stofnað:|Innflutt:"))
-                    Dagsetningar = string.Format("Stofnað: {0} - {1}\n", DateTime.Now.ToString("dd.MM.yyyy HH:mm:ss"), strNafn, 3) + Dagsetningar;
+                    Dagsetningar = string.Format("Stofnað: {0} - {1}\n", DateTime.Now.ToString("dd.MM.yyyy HH:mm:ss"), strNafn) + Dagsetningar;
             }
             else
             {
