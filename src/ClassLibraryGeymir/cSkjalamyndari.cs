@@ -515,15 +515,15 @@ namespace ClassLibraryGeymir
         /// </summary>
         /// <returns>Ef ekki má eyða þá er skilað frá aðgerðinni lýsingu á því af hverju</returns>
         public string Eyða() {
-            string strYvirlit = "";
+            string strYfirlit = "";
             int iTengd_sh = Convert.ToInt32(MySqlHelper.ExecuteScalar(cTenging.sækjaTengiStrengYtri(), string.Format("SELECT COUNT(*) FROM `skráningar` WHERE `skjalamyndari` = '{0}'", m_iID)));
             int iTengd_n = Convert.ToInt32(MySqlHelper.ExecuteScalar(cTenging.sækjaTengiStrengYtri(), string.Format("SELECT COUNT(*) FROM `notendur` WHERE `hver_skráði` = '{0}' OR `hver_breytti` = '{0}'", m_iID)));
             int iTengd_tn = Convert.ToInt32(MySqlHelper.ExecuteScalar(cTenging.sækjaTengiStrengYtri(), string.Format("SELECT COUNT(*) FROM `skjalamyndari_tengs` WHERE `skjalamyndari` = {0}", m_iID)));
             if ((iTengd_sh > 0) || (iTengd_n > 0)) {
-                strYvirlit = "Til þess að gera '" + Heiti + "' óvirkan þarf að eyða færslum úr eftirfarandi töflum :\n";
-                strYvirlit += (iTengd_sh > 0 ? "Skráningar : í " + iTengd_sh + " færslum. Halda áfram?\n" : "");
-                strYvirlit += (iTengd_n > 0 ? "Notendur : í " + iTengd_n + " færslum. Halda áfram?\n" : "");
-                strYvirlit = Regex.Replace(strYvirlit, @"\n$", "");
+                strYfirlit = "Til þess að gera '" + Heiti + "' óvirkan þarf að eyða færslum úr eftirfarandi töflum :\n";
+                strYfirlit += (iTengd_sh > 0 ? "Skráningar : í " + iTengd_sh + " færslum. Halda áfram?\n" : "");
+                strYfirlit += (iTengd_n > 0 ? "Notendur : í " + iTengd_n + " færslum. Halda áfram?\n" : "");
+                strYfirlit = Regex.Replace(strYfirlit, @"\n$", "");
             } else if (m_iID != 0) {
                 if (iTengd_tn > 0) {
                     MySqlHelper.ExecuteNonQuery(cTenging.sækjaTengiStrengYtri(), string.Format("DELETE FROM skjalamyndari_tengs where skjalamyndari ={0}", m_iID));
@@ -531,7 +531,7 @@ namespace ClassLibraryGeymir
                 MySqlHelper.ExecuteNonQuery(cTenging.sækjaTengiStrengYtri(), string.Format("DELETE FROM skjalamyndarar where id='{0}'", m_iID));
                 hreinsaHlut();
             } // ifE
-            return strYvirlit;
+            return strYfirlit;
         }   // Eyða
         /// <summary>
         /// Þessi aðgerð setur reitinn tilbuin á iStada í öllum skráningum þessa skjalamyndara.
