@@ -41,7 +41,7 @@ namespace ClassLibraryGeymir.Tests
         bool Óskráð(cKarfa k, string a, string staddur = "lestrarsalur", bool bBid = false) => k.setjaIkorfuInnraOskrad(0, a, k.idKarfa, st, "Óskráð " + e, "Óskráður myndari", "U" + e, "1990-1995", staddur, "", bBid);
 
         [Fact]
-        public void K1_KarfaOpnuðOgFundinSemVirkKarfaNotanda()
+        public void KarfaOpnuðOgFundinSemVirkKarfaNotanda()
         {
             Assert.Equal(0, cKarfa.saekjaVirkaKorfuInnra(notandi, vs, st));
             cKarfa k = new cKarfa(vs, notandi, "innra");
@@ -57,7 +57,7 @@ namespace ClassLibraryGeymir.Tests
         }
 
         [Fact]
-        public void K2_Óskalisti()
+        public void Óskalisti()
         {
             string safn = "Safn " + e;
             foreach (string a in new[] { aKassi, aKassi, aÖrk }) cKarfa.skraItem(a, notandi, safn); // ekki tvískráð
@@ -73,7 +73,7 @@ namespace ClassLibraryGeymir.Tests
         }
 
         [Fact]
-        public void K3_HlutirSettirÍKörfuFærðirOgFjarlægðir()
+        public void HlutirSettirÍKörfuFærðirOgFjarlægðir()
         {
             cKarfa k = new cKarfa(vs, notandi, "innra");
             int id = k.idKarfa;
@@ -102,7 +102,7 @@ namespace ClassLibraryGeymir.Tests
         }
 
         [Fact]
-        public void K4_VerkferliHlutarOgLokunKörfu()
+        public void VerkferliHlutarOgLokunKörfu()
         {
             cKarfa k = new cKarfa(vs, notandi, "innra");
             int id = k.idKarfa;
@@ -134,7 +134,7 @@ namespace ClassLibraryGeymir.Tests
         }
 
         [Fact]
-        public void K5_HausgögnKörfu()
+        public void HausgögnKörfu()
         {
             cKarfa k = new cKarfa(vs, notandi, "innra");
             int id = k.idKarfa;
@@ -155,7 +155,7 @@ namespace ClassLibraryGeymir.Tests
         }
 
         [Fact]
-        public void K6_InnihaldKörfu()
+        public void InnihaldKörfu()
         {
             cKarfa k = new cKarfa(vs, notandi, "innra");
             int id = k.idKarfa;
@@ -186,7 +186,7 @@ namespace ClassLibraryGeymir.Tests
         }
 
         [Fact]
-        public void K7_BiðraðirEftirStöðuOgKörfurNotanda()
+        public void BiðraðirEftirStöðuOgKörfurNotanda()
         {
             cKarfa k = new cKarfa(vs, notandi, "innra");
             int id = k.idKarfa;
@@ -221,7 +221,7 @@ namespace ClassLibraryGeymir.Tests
         }
 
         [Fact]
-        public void K8_ErHluturÚtiOgSagaHans()
+        public void ErHluturÚtiOgSagaHans()
         {
             cKarfa k = new cKarfa(vs, notandi, "innra");
             int id = k.idKarfa;
@@ -241,7 +241,7 @@ namespace ClassLibraryGeymir.Tests
         }
 
         [Fact]
-        public void K9_LeitAðPöntunum()
+        public void LeitAðPöntunum()
         {
             cKarfa k = new cKarfa(vs, notandi, "innra");
             k.setjaIkorfuInnra(kassi, aKassi, k.idKarfa, st);
@@ -253,7 +253,7 @@ namespace ClassLibraryGeymir.Tests
         }
 
         [Fact]
-        public void K11_KarfaSemXml()
+        public void KarfaSemXml()
         {
             cKarfa k = new cKarfa(vs, notandi, "innra");
             Assert.Equal("", k.buaTilXml(k.idKarfa, new cSkráning()));
@@ -267,7 +267,7 @@ namespace ClassLibraryGeymir.Tests
         }
 
         [Fact]
-        public void K12_AuðkenniÍTilvísunOgTilBaka()
+        public void AuðkenniÍTilvísunOgTilBaka()
         {
             cKarfa k = new cKarfa();
             string tilvísun = k.auðkenniTilvísun(aKassi);
@@ -276,7 +276,7 @@ namespace ClassLibraryGeymir.Tests
         }
 
         [Fact]
-        public void K13_KörfumNotandaEytt()
+        public void KörfumNotandaEytt()
         {
             cKarfa k = new cKarfa(vs, notandi, "innra");
             k.setjaIkorfu(aKassi, k.idKarfa);
@@ -286,7 +286,7 @@ namespace ClassLibraryGeymir.Tests
         }
 
         [Fact]
-        public void K14_GátsummaPantana()
+        public void GátsummaPantana()
         {
             DataTable dt = cKarfa.sækjaChecksumPontunar();
             Assert.Equal("geymsluskrá.pontun geymsluskrá.karfa", string.Join(" ", dt.Rows.Cast<DataRow>().Select(r => r["Table"])));
@@ -294,7 +294,7 @@ namespace ClassLibraryGeymir.Tests
         }
 
         [Fact]
-        public void K15_TölfræðiYfirTímabil()
+        public void TölfræðiYfirTímabil()
         {
             // Tvær lokaðar körfur (innri og af vef) á einkvæmum degi D; lánað D+2, skilað D+4 (kassi) eða D+6 (óskráð afhending).
             DateTime d = new DateTime(1990, 1, 1).AddDays(new Random().Next(7300)).AddHours(10);

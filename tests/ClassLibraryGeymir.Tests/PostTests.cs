@@ -12,7 +12,7 @@ namespace ClassLibraryGeymir.Tests
     {
 
         [Fact]
-        public void K10_PöntunSendÍTölvupósti()
+        public void PöntunSendÍTölvupósti()
         {
             // Notandi með netfang pantar tvo kassa úr afhendingu einkvæms skjalamyndara; pósturinn er lesinn úr möppu SMTP-staðgengilsins.
             string e = Grunnur.Einkvæmt(), notandi = "P" + e, nafn = "Jón Pétursson " + e, netfang = "p" + e + "@example.is", skjHeiti = "Skjalamyndari " + e;

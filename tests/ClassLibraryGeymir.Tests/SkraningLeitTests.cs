@@ -6,7 +6,7 @@ using Xunit;
 
 namespace ClassLibraryGeymir.Tests
 {
-    /// <summary>Leit, merkingar, flutningur, tímabil og athugasemdir skjalavarða í cSkráning (R8–R12, R15).</summary>
+    /// <summary>Leit, merkingar, flutningur, tímabil og athugasemdir skjalavarða í cSkráning.</summary>
     public class SkraningLeitTests
     {
         /// <summary>Ný vörslustofnun, nýr skjalamyndari og afhending með einni skráningu á hverju stigi, smíðuð eins og kallari gerir.</summary>

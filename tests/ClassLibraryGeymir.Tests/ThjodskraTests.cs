@@ -6,7 +6,7 @@ using Xunit;
 
 namespace ClassLibraryGeymir.Tests
 {
-    /// <summary>Uppflettingar í þjóðskrá (U9), í gegnum staðgengil SQL Server þjóðskrár (stubs/thjodskra).</summary>
+    /// <summary>Uppflettingar í þjóðskrá, í gegnum staðgengil SQL Server þjóðskrár (stubs/thjodskra).</summary>
     public class ThjodskraTests
     {
         static string NýKennitala() => new Random().Next(100000000, 999999999).ToString() + "9";
