@@ -16,8 +16,10 @@ namespace ClassLibraryGeymir.Tests
         /// <summary>Einkvæmur strengur, svo að prófanir rekist ekki á eldri gögn.</summary>
         public static string Einkvæmt() => Guid.NewGuid().ToString("N").Substring(0, 8);
 
-        /// <summary>Tölulegt auðkenni skjalamyndara úr einkvæmum streng (cSkjalamyndari.Vista reiknar næsta auðkenni sem max+1).</summary>
-        public static string AuðkenniSkjalamyndara(string u) => (Convert.ToInt32(u.Substring(0, 6), 16) % 90000 + 10000).ToString();
+        /// <summary>Tölulegt auðkenni skjalamyndara úr einkvæmum streng. cSkjalamyndari.Vista reiknar næsta auðkenni sem max+1 yfir textadálk;
+        /// "0000" fremst heldur þessum auðkennum neðan við þau sem Vista býr til, og sjö stafa talan langt neðan við 9999999,
+        /// þar sem max+1 yfir texta fer að skila sama auðkenni aftur (10000000 raðast á undan 9999999).</summary>
+        public static string AuðkenniSkjalamyndara(string u) => "0000" + (Convert.ToInt32(u.Substring(0, 6), 16) % 900000 + 1000000);
 
         /// <summary>TCP-tengingar þessa ferlis við MariaDB (3306) og þjóðskrá (14330) sem enn eru opnar þegar tengipottar eru tæmdir: tengingar sem var ekki lokað.</summary>
         public static int OpnarTengingar()

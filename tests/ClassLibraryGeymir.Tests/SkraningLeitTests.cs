@@ -48,7 +48,7 @@ namespace ClassLibraryGeymir.Tests
 
         static (int, string) NýrSkjalamyndari(string strHeiti)
         {
-            string strAuðkenni = new Random().Next(100000000, 999999999).ToString();
+            string strAuðkenni = Grunnur.AuðkenniSkjalamyndara(Grunnur.Einkvæmt());
             int id = Convert.ToInt32(Grunnur.Scalar("INSERT INTO skjalamyndarar (auðkenni, heiti) VALUES (@a, @h); SELECT LAST_INSERT_ID();",
                 new MySqlParameter("@a", strAuðkenni), new MySqlParameter("@h", strHeiti)));
             return (id, strAuðkenni);
