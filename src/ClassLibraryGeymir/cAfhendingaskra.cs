@@ -1425,13 +1425,13 @@ namespace ClassLibraryGeymir
             return strEinindi;
         }
 
-        public static void skraAfhendingVantar(string strNotandi, string strHeiti, string strHilla, int hilluID, string strAthugssemdir, string strStaða)
+        public static void skraAfhendingVantar(string strNotandi, string strHeiti, string strHilla, int hilluID, string strAthugasemdir, string strStaða)
         {
             using MySqlConnection objConn = new MySqlConnection(cTenging.sækjaTengiStreng());
             objConn.Open();
             MySqlCommand objSQLCmd = new MySqlCommand("", objConn);
             objSQLCmd.Parameters.AddWithValue("@heiti", strHeiti);
-            objSQLCmd.Parameters.AddWithValue("@athugasemdir", strAthugssemdir);
+            objSQLCmd.Parameters.AddWithValue("@athugasemdir", strAthugasemdir);
             objSQLCmd.Parameters.AddWithValue("@hilla", strHilla);
             objSQLCmd.Parameters.AddWithValue("@hillaID", hilluID);
             objSQLCmd.Parameters.AddWithValue("@hver_skráði", strNotandi);

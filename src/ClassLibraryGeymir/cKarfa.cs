@@ -1431,8 +1431,8 @@ namespace ClassLibraryGeymir
 
             }
 
-            int skjan = Convert.ToInt32(cSkjalamyndari.sækjaIdEftirNafni(noudur.Trim()));
-            string skja = cSkjalamyndari.sækjaEinindi(skjan, "auðkenni");
+            int iSkjalamyndari = Convert.ToInt32(cSkjalamyndari.sækjaIdEftirNafni(noudur.Trim()));
+            string strAuðkenniSkjalamyndara = cSkjalamyndari.sækjaEinindi(iSkjalamyndari, "auðkenni");
 
             string[] num = numeri.Split('-');
             int firsttala = Convert.ToInt32(num[1]);
@@ -1452,30 +1452,30 @@ namespace ClassLibraryGeymir
                 }
             }
 
-            string koma = string.Empty;
+            string strAuðkenni = string.Empty;
 
             if (itemið[0].Contains("ÞÍ"))
             {
                 if (teljari == 1)
                 {
 
-                    koma = "IS-ÞÍ-" + skja + "-" + num[0] + "-" + firsttala.ToString("000");
+                    strAuðkenni = "IS-ÞÍ-" + strAuðkenniSkjalamyndara + "-" + num[0] + "-" + firsttala.ToString("000");
                 }
 
                 if (teljari == 2)
                 {
-                    koma = "IS-ÞÍ-" + skja + "-" + num[0] + "-" + firsttala.ToString("000") + "-" + askja;
+                    strAuðkenni = "IS-ÞÍ-" + strAuðkenniSkjalamyndara + "-" + num[0] + "-" + firsttala.ToString("000") + "-" + askja;
                 }
                 if (teljari == 3)
                 {
                     if (filma2 != 0 && bind == 0)
                     {
-                        koma = "IS-ÞÍ-" + skja + "-" + num[0] + "-" + firsttala.ToString("000") + "-" + askja + "-" + filma2.ToString("0000");
+                        strAuðkenni = "IS-ÞÍ-" + strAuðkenniSkjalamyndara + "-" + num[0] + "-" + firsttala.ToString("000") + "-" + askja + "-" + filma2.ToString("0000");
                     }
 
                     if (filma2 != 0 && bind != 0)
                     {
-                        koma = "IS-ÞÍ-" + skja + "-" + num[0] + "-" + firsttala.ToString("000") + "-" + askja + "-" + filma2.ToString("0000") + "-" + bind.ToString("00");
+                        strAuðkenni = "IS-ÞÍ-" + strAuðkenniSkjalamyndara + "-" + num[0] + "-" + firsttala.ToString("000") + "-" + askja + "-" + filma2.ToString("0000") + "-" + bind.ToString("00");
                     }
                 }
 
@@ -1486,29 +1486,29 @@ namespace ClassLibraryGeymir
                 if (teljari == 1)
                 {
 
-                    koma = "IS-HA-" + skja + "-" + num[0] + "-" + firsttala.ToString("000");
+                    strAuðkenni = "IS-HA-" + strAuðkenniSkjalamyndara + "-" + num[0] + "-" + firsttala.ToString("000");
                 }
 
                 if (teljari == 2)
                 {
-                    koma = "IS-HA-" + skja + "-" + num[0] + "-" + firsttala.ToString("000") + "-" + askja;
+                    strAuðkenni = "IS-HA-" + strAuðkenniSkjalamyndara + "-" + num[0] + "-" + firsttala.ToString("000") + "-" + askja;
                 }
                 if (teljari == 3)
                 {
                     if (filma2 != 0 && bind == 0)
                     {
-                        koma = "IS-HA-" + skja + "-" + num[0] + "-" + firsttala.ToString("000") + "-" + askja + "-" + filma2.ToString("0000");
+                        strAuðkenni = "IS-HA-" + strAuðkenniSkjalamyndara + "-" + num[0] + "-" + firsttala.ToString("000") + "-" + askja + "-" + filma2.ToString("0000");
                     }
 
                     if (filma2 != 0 && bind != 0)
                     {
-                        koma = "IS-HA-" + skja + "-" + num[0] + "-" + firsttala.ToString("000") + "-" + askja + "-" + filma2.ToString("0000") + "-" + bind.ToString("00");
+                        strAuðkenni = "IS-HA-" + strAuðkenniSkjalamyndara + "-" + num[0] + "-" + firsttala.ToString("000") + "-" + askja + "-" + filma2.ToString("0000") + "-" + bind.ToString("00");
                     }
                 }
 
             }
 
-            return "\"" + koma + "\"";
+            return "\"" + strAuðkenni + "\"";
 
         }
 
@@ -1574,15 +1574,15 @@ namespace ClassLibraryGeymir
             {
                 string[] arrayPoka = pantanir.Split('/');
 
-                string oreind = string.Format("<karfa><notandi>{0}</notandi><abyrgdarmadur>{1}</abyrgdarmadur><dagspantad>{2}</dagspantad><dagslokid>{3}</dagslokid><korfunumer>{4}</korfunumer><pantanir>", Eigandi, null, dagsPantad, dagsLokid, idKarfa);
+                string strXml = string.Format("<karfa><notandi>{0}</notandi><abyrgdarmadur>{1}</abyrgdarmadur><dagspantad>{2}</dagspantad><dagslokid>{3}</dagslokid><korfunumer>{4}</korfunumer><pantanir>", Eigandi, null, dagsPantad, dagsLokid, idKarfa);
                 foreach (string k in arrayPoka)
                 {
                     skrá.sækjaSkráninguVefur(k);
-                    oreind += string.Format("<pontun><heiti>{0}</heiti><audkenni>{1}</audkenni><skjalamyndari>{2}</skjalamyndari><timabil>{3}</timabil><upplysingastig>{4}</upplysingastig><magnlysing>{5}</magnlysing></pontun>", skrá.Heiti, skrá.Auðkenni, skrá.HeitiSkjalamyndara, skrá.Tímabil, skrá.Upplýsingastig, skrá.MagnLýsing);
+                    strXml += string.Format("<pontun><heiti>{0}</heiti><audkenni>{1}</audkenni><skjalamyndari>{2}</skjalamyndari><timabil>{3}</timabil><upplysingastig>{4}</upplysingastig><magnlysing>{5}</magnlysing></pontun>", skrá.Heiti, skrá.Auðkenni, skrá.HeitiSkjalamyndara, skrá.Tímabil, skrá.Upplýsingastig, skrá.MagnLýsing);
                 }
-                oreind += "</pantanir></karfa>";
+                strXml += "</pantanir></karfa>";
 
-                return oreind;
+                return strXml;
             }
 
         }
